@@ -1,0 +1,289 @@
+// Stand-in for the brand's server: answers the app's form posts to /front/?m=api from a small data folder.
+using System.Collections.Concurrent;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.FileProviders;
+
+/// <summary>One form the app sent: its action (field "a") and all its fields.</summary>
+public sealed record PostedForm(string Action, IReadOnlyDictionary<string, string> Fields, DateTime Time);
+
+/// <summary>One SMS code request that passed the image code.</summary>
+public sealed record SmsVerification(string Id, string CountryCode, string Phone, string UserName, string Code);
+
+/// <summary>One scene opening recorded by openscenenum; its id is the one the app ties product clicks to.</summary>
+public sealed record SceneOpening(string Id, string SceneId, string UserName, string BrandId);
+
+/// <summary>The state of one server instance. Everything the app posts stays here, in memory.</summary>
+public sealed class BrandServerState
+{
+    readonly object gate = new object();
+    readonly List<PostedForm> posts = new List<PostedForm>();
+    readonly List<SceneOpening> openings = new List<SceneOpening>();
+    readonly ConcurrentDictionary<string, int> sceneUse = new ConcurrentDictionary<string, int>();
+    readonly ConcurrentDictionary<string, SmsVerification> verifications = new ConcurrentDictionary<string, SmsVerification>();
+
+    public BrandServerState(string dataDir) { DataDir = dataDir; }
+
+    /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml, files served under /files/).</summary>
+    public string DataDir { get; }
+
+    /// <summary>When set, version_ncheck answers this version instead of the one in data/version.xml.</summary>
+    public string Version { get; set; }
+
+    /// <summary>The last image code issued by imgcode (null before the first one).</summary>
+    public string ImageCode { get; set; }
+
+    public IReadOnlyList<PostedForm> Posts { get { lock (gate) return posts.ToArray(); } }
+    public IReadOnlyList<PostedForm> PostsOf(string action) { lock (gate) return posts.Where(p => p.Action == action).ToArray(); }
+    public IReadOnlyList<SceneOpening> Openings { get { lock (gate) return openings.ToArray(); } }
+    public IReadOnlyDictionary<string, SmsVerification> Verifications => verifications;
+
+    /// <summary>The current use count of a scene (its usenum in scenes.xml until openscenenum raises it).</summary>
+    public int UseCount(string sceneId)
+    {
+        var scene = BrandServer.ReadScenes(DataDir).FirstOrDefault(s => s.GetAttribute("id") == sceneId);
+        return scene == null ? 0 : CountOf(scene);
+    }
+
+    internal int CountOf(XmlElement scene) =>
+        sceneUse.GetOrAdd(scene.GetAttribute("id"), _ => int.TryParse(scene.GetAttribute("usenum"), out int n) ? n : 0);
+
+    internal void Raise(XmlElement scene)
+    {
+        CountOf(scene);
+        sceneUse.AddOrUpdate(scene.GetAttribute("id"), 1, (_, n) => n + 1);
+    }
+
+    internal void Record(PostedForm form) { lock (gate) posts.Add(form); }
+
+    internal SceneOpening Open(string sceneId, string userName, string brandId)
+    {
+        lock (gate)
+        {
+            var opening = new SceneOpening((openings.Count + 1).ToString(), sceneId, userName, brandId);
+            openings.Add(opening);
+            return opening;
+        }
+    }
+
+    internal void AddVerification(SmsVerification v) => verifications[v.Id] = v;
+}
+
+public static class BrandServer
+{
+    /// <summary>A blank 4x4 grey PNG: the image code picture (it carries no text).</summary>
+    static readonly byte[] BlankPng = Convert.FromBase64String(
+        "iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAAAAACMmsGiAAAADklEQVR4nGNoAAIGVAIAUBQIAXAlrj8AAAAASUVORK5CYII=");
+
+    /// <summary>
+    /// Builds and starts (without blocking) one server instance bound to url, e.g. "http://127.0.0.1:0".
+    /// dataDir defaults to the data folder next to the assembly.
+    /// </summary>
+    public static WebApplication Start(string url, string dataDir = null)
+    {
+        dataDir = Path.GetFullPath(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
+        var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions { ContentRootPath = dataDir });
+        builder.WebHost.UseKestrelCore().UseUrls(url);
+        builder.Logging.AddConsole().SetMinimumLevel(LogLevel.Warning);
+        builder.Services.AddSingleton(new BrandServerState(dataDir));
+
+        var app = builder.Build();
+        var state = app.Services.GetRequiredService<BrandServerState>();
+        app.Use(async (context, next) =>
+        {
+            string path = context.Request.Path.Value ?? "";
+            if (path == "/front" || path == "/front/")
+                await HandleApi(context, state);
+            else
+                await next(context);
+        });
+        app.UseStaticFiles(new StaticFileOptions
+        {
+            FileProvider = new PhysicalFileProvider(dataDir),
+            RequestPath = "/files",
+            ServeUnknownFileTypes = true,
+            DefaultContentType = "application/octet-stream",
+        });
+        app.StartAsync().GetAwaiter().GetResult();
+        return app;
+    }
+
+    /// <summary>The address the instance is really bound to, e.g. "http://127.0.0.1:41234" (no trailing slash).</summary>
+    public static string Address(WebApplication app)
+    {
+        var addresses = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses;
+        return addresses.First().TrimEnd('/');
+    }
+
+    /// <summary>The per-instance state of a started server.</summary>
+    public static BrandServerState State(WebApplication app) => app.Services.GetRequiredService<BrandServerState>();
+
+    static async Task HandleApi(HttpContext context, BrandServerState state)
+    {
+        var request = context.Request;
+        if (request.Query["m"] != "api")
+        {
+            context.Response.StatusCode = 404;
+            return;
+        }
+        var fields = new Dictionary<string, string>();
+        foreach (var q in request.Query)
+            if (q.Key != "m")
+                fields[q.Key] = q.Value.ToString();
+        if (request.HasFormContentType)
+            foreach (var f in await request.ReadFormAsync())
+                fields[f.Key] = f.Value.ToString();
+        string action = Field(fields, "a");
+        state.Record(new PostedForm(action, fields, DateTime.Now));
+
+        string baseUrl = request.Scheme + "://" + request.Host.Value;
+        switch (action)
+        {
+            case "xieyi":
+                await Text(context, File.ReadAllText(Path.Combine(state.DataDir, "xieyi.txt")).Trim());
+                break;
+            case "version_ncheck":
+                await Xml(context, VersionNote(state, baseUrl));
+                break;
+            case "sceneuse":
+                await Xml(context, SceneUseNote(state));
+                break;
+            case "openscenenum":
+                await Text(context, OpenScene(state, fields));
+                break;
+            // Sign-in is not rebuilt and the account expiry is a licence check: every one is refused.
+            case "m_login":
+                await Text(context, "-2");          // 该用户不存在
+                break;
+            case "m_reg":
+                await Text(context, "-3");          // 当前不允许注册用户，请联系软件管理员
+                break;
+            case "modify":
+                await Text(context, "-2");          // 用户名不存在
+                break;
+            case "modifypassword":
+                await Text(context, "-2");          // 用户名不存在
+                break;
+            // The device binding is a licence check: never bound. "-2" would keep the view polling.
+            case "uPcYaoCodeT":
+                await Text(context, "-1");
+                break;
+            case "imgcode":
+                state.ImageCode = RandomNumberGenerator.GetInt32(0, 10000).ToString("D4");
+                context.Response.Headers.CacheControl = "no-store";
+                context.Response.ContentType = "image/png";
+                await context.Response.Body.WriteAsync(BlankPng);
+                break;
+            case "smscode":
+                await Text(context, SmsCode(state, fields));
+                break;
+            default:
+                await Text(context, "");
+                break;
+        }
+    }
+
+    static string Field(Dictionary<string, string> fields, params string[] names)
+    {
+        foreach (string name in names)
+            if (fields.TryGetValue(name, out string value) && value != "")
+                return value;
+        return "";
+    }
+
+    static Task Text(HttpContext context, string body)
+    {
+        context.Response.ContentType = "text/plain; charset=utf-8";
+        return context.Response.WriteAsync(body, new UTF8Encoding(false));
+    }
+
+    static Task Xml(HttpContext context, string body)
+    {
+        context.Response.ContentType = "text/xml; charset=utf-8";
+        return context.Response.WriteAsync(body, new UTF8Encoding(false));
+    }
+
+    /// <summary>Reads a data file, pointing "{base}" at this instance's own address.</summary>
+    static string ReadData(string dataDir, string name, string baseUrl)
+    {
+        string text = File.ReadAllText(Path.Combine(dataDir, name)).Trim();
+        return baseUrl == null ? text : text.Replace("{base}", baseUrl);
+    }
+
+    /// <summary>The scene elements of data/scenes.xml, read afresh each time.</summary>
+    internal static List<XmlElement> ReadScenes(string dataDir)
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml(ReadData(dataDir, "scenes.xml", null));
+        return doc.SelectNodes("note/scene").Cast<XmlElement>().ToList();
+    }
+
+    /// <summary>&lt;note&gt;&lt;xml version="…" link="…"/&gt;&lt;/note&gt;, from data/version.xml unless State.Version is set.</summary>
+    static string VersionNote(BrandServerState state, string baseUrl)
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml(ReadData(state.DataDir, "version.xml", baseUrl));
+        if (state.Version != null)
+            ((XmlElement)doc.SelectSingleNode("note/xml")).SetAttribute("version", state.Version);
+        return doc.DocumentElement.OuterXml;
+    }
+
+    /// <summary>&lt;note&gt;&lt;scene id="…" usenum="…"/&gt;…&lt;/note&gt; with no whitespace: the callers read every child node.</summary>
+    static string SceneUseNote(BrandServerState state)
+    {
+        var sb = new StringBuilder("<note>");
+        foreach (var scene in ReadScenes(state.DataDir))
+            sb.Append("<scene id=\"").Append(System.Security.SecurityElement.Escape(scene.GetAttribute("id")))
+              .Append("\" usenum=\"").Append(state.CountOf(scene)).Append("\"/>");
+        return sb.Append("</note>").ToString();
+    }
+
+    /// <summary>Raises the scene's use count and answers "1*&lt;opening id&gt;", or "-1" for an unknown scene.</summary>
+    static string OpenScene(BrandServerState state, Dictionary<string, string> fields)
+    {
+        string sceneId = Field(fields, "sceneid");
+        var scene = ReadScenes(state.DataDir).FirstOrDefault(s => s.GetAttribute("id") == sceneId);
+        if (scene == null)
+            return "-1";
+        state.Raise(scene);
+        return "1*" + state.Open(sceneId, Field(fields, "username"), Field(fields, "brandid")).Id;
+    }
+
+    /// <summary>"1*&lt;verification id&gt;" when imgcode matches the last image code, else "-1*图形验证码错误".</summary>
+    static string SmsCode(BrandServerState state, Dictionary<string, string> fields)
+    {
+        string phone = Field(fields, "phone", "tel");
+        string userName = Field(fields, "username", "name");
+        if (phone == "" && userName == "")
+            return "-3*请填写手机号码或用户名";
+        string code = Field(fields, "imgcode");
+        if (state.ImageCode == null || code != state.ImageCode)
+            return "-1*图形验证码错误";
+        var v = new SmsVerification(Guid.NewGuid().ToString("N"), Field(fields, "coutrycode", "countrycode"),
+            phone, userName, RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6"));
+        state.AddVerification(v);
+        return "1*" + v.Id;
+    }
+}
+
+static class Program
+{
+    static void Main(string[] args)
+    {
+        string url = "http://127.0.0.1:5080";
+        string data = null;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i].StartsWith("--urls=")) url = args[i].Substring(7);
+            else if (args[i].StartsWith("--data=")) data = args[i].Substring(7);
+            else if (args[i] == "--urls" && i + 1 < args.Length) url = args[++i];
+            else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+        }
+        var app = BrandServer.Start(url, data);
+        Console.WriteLine("Brand server stand-in listening on " + BrandServer.Address(app));
+        app.WaitForShutdownAsync().GetAwaiter().GetResult();
+    }
+}
