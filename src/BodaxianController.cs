@@ -301,7 +301,7 @@ public class BodaxianController : MonoBehaviour
 	{
 		UguiMessageBox.Show("提示", "您确定要退出自定义波打线功能吗？", UguiMessageButtonStyle.OkAndCanel, (UBtn) =>
 		 {
-			 if (UBtn == UguiMessageButton.OK)
+			 if (UBtn == UguiMessageButton.Ok)
 			 {
 				 SetStateNone();
 				 EditWindows.SetActive(false);

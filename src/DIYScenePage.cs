@@ -74,7 +74,7 @@ public class DIYScenePage : PageListBase
 		yield return null;
 		for (int i=0;i<Items.Count;i++){
 			GameObjectItems[i].transform.Find("DownLoadPanel").gameObject.SetActive(false);
-			SceneInformation temp=Items[i] as SceneInformation;
+			SceneInformation temp=(SceneInformation)Items[i];
 			try{
 				// This loads the image before the UnityException catch. If it throws, the slot
 				// stays inactive and that item is skipped.
@@ -196,7 +196,7 @@ public class DIYScenePage : PageListBase
 				string ID=Item.name;
 				int SceneIndex=GetIndexInItems(Item);
 				try{
-					SceneInformation temp=Items[SceneIndex] as SceneInformation;
+					SceneInformation temp=(SceneInformation)Items[SceneIndex];
 					File.Delete(GlobalClass.GetApp_FilePath()+"/"+temp.Scene_Path);
 					// In the all-scenes view the item stays and only goes back to the download
 					// state. In the filtered views a deleted file no longer matches, so the item
@@ -257,7 +257,7 @@ public class DIYScenePage : PageListBase
 		}
 	}
 	IEnumerator IDeleteUpdateItems(int ItemIndex){
-		SceneInformation temp=Items[ItemIndex] as SceneInformation;
+		SceneInformation temp=(SceneInformation)Items[ItemIndex];
 		GameObjectItems [pageItems - 1].name = temp.Scene_ID;
 		if(temp.Istour=="0"){
 			GameObjectItems [pageItems - 1].transform.Find ("360Label").gameObject.SetActive(false);

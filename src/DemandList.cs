@@ -147,7 +147,7 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             // On a network error the user is offered a retry, which restarts this same coroutine.
             UguiMessageBox.Show("提示", "网络连接错误，是否重试", UguiMessageButtonStyle.OkAndCanel, delegate (UguiMessageButton Ubtn) {
-                if (Ubtn == UguiMessageButton.Yes)
+                if (Ubtn == UguiMessageButton.Ok)
                 {
                     StartCoroutine(GetDemands());
                 }
@@ -392,7 +392,7 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         // when the list redraws.
         UguiMessageBox.Show("提示", "您确定要删除该需求吗", UguiMessageButtonStyle.OkAndCanel, delegate (UguiMessageButton MessageButton)
         {
-            if(MessageButton == UguiMessageButton.Yes)
+            if(MessageButton == UguiMessageButton.Ok)
             {
                 //删除存储中的数据
                 StartCoroutine(DeleteItem(DemandNumber));

@@ -621,7 +621,7 @@ public class LoadProduct:MonoBehaviour {
                 TextureController.UserTexture.SelectTextureName="组合铺贴@"+name.Split(new char[]{'.'})[0];
                 // The texture is registered at twice the image's pixel size. A 300 by 200 image
                 // becomes 600 by 400.
-                TextureController.UserTexture.SetSelectTexture(ImageTool.ApplyTextureByTexture(LoadTexture.texture),width*2,height*2);
+                TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(LoadTexture.texture),width*2,height*2);
                 CombinationClass.CmbObject.IsChangedTexture=true;
                 // A combination cannot be applied inside the combination mode, so that mode only
                 // shows a notice. The other modes take the new texture.
@@ -795,7 +795,7 @@ public class LoadProduct:MonoBehaviour {
                     TextureController.UserTexture.SelectTextureName="组合铺贴@"+Tog.name.Split(new char[]{'.'})[0];
                 }
                 // Unlike combinations, the size here is the image's own pixel size, not doubled.
-                TextureController.UserTexture.SetSelectTexture(ImageTool.ApplyTextureByTexture(tex2d),width,height);
+                TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(tex2d),width,height);
                 CombinationClass.CmbObject.IsChangedTexture=true;
                 if (CombinationClass.CmbObject.IsChangeTexture)
                 {
@@ -1194,7 +1194,7 @@ public class LoadProduct:MonoBehaviour {
                         }
                         
                     }
-                    TextureController.UserTexture.SetSelectTexture(ImageTool.ApplyTextureByTexture(LoadTexture.texture),width,height);                
+                    TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(LoadTexture.texture),width,height);                
                     if (CombinationClass.CmbObject.IsChangeTexture)
                     {
                         // Combination and pinhua modes accept only public products. Otherwise the

@@ -150,7 +150,7 @@ public class LoginController : MonoBehaviour
     {
         GlobalClass.ProductMenuNodes = null;
         GlobalClass.Products = null;
-        ProductConllection.ProductList.Clear();
+        ProductConllection.ConllectionList.Clear();
         
         CleanCache();
         GlobalClass.App_Type = App_Type;

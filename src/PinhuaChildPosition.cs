@@ -79,8 +79,8 @@ public class PinhuaChildPosition : MonoBehaviour
         float x, y;
         if (IsDaZhuanCut)//如果开启了大转角切
         {
-            x =BodaxianWidth*1000 / Zhuanjiao.width * ImageTool.PinhuaScale();
-            y =  BodaxianWidth*1000 /Zhuanjiao.height * ImageTool.PinhuaScale();
+            x =BodaxianWidth*1000 / Zhuanjiao.width * GlobalClass.PinhuaScale();
+            y =  BodaxianWidth*1000 /Zhuanjiao.height * GlobalClass.PinhuaScale();
         }
         else
         {
@@ -119,8 +119,8 @@ public class PinhuaChildPosition : MonoBehaviour
         }
         else
         {
-            x = 1000f / Huapian.width * ImageTool.PinhuaScale();
-            y = 1000f / Huapian.height * ImageTool.PinhuaScale();
+            x = 1000f / Huapian.width * GlobalClass.PinhuaScale();
+            y = 1000f / Huapian.height * GlobalClass.PinhuaScale();
         }
 
         centen.GetComponent<Renderer>().material.mainTextureScale = new Vector2(x, y);
@@ -137,12 +137,12 @@ public class PinhuaChildPosition : MonoBehaviour
             if (Bodaxian.name.Contains("Default"))
             {
                 x = centenup.localScale.x / 0.8f;
-                y =BodaxianWidth*1000 / Bodaxian.height*ImageTool.PinhuaScale();
+                y =BodaxianWidth*1000 / Bodaxian.height*GlobalClass.PinhuaScale();
             }
             else
             {
-                x = centenup.localScale.x * 1000 / Bodaxian.width*ImageTool.PinhuaScale();
-                y =  BodaxianWidth*1000 / Bodaxian.height * ImageTool.PinhuaScale();
+                x = centenup.localScale.x * 1000 / Bodaxian.width*GlobalClass.PinhuaScale();
+                y =  BodaxianWidth*1000 / Bodaxian.height * GlobalClass.PinhuaScale();
             }
         }
         else
@@ -154,7 +154,7 @@ public class PinhuaChildPosition : MonoBehaviour
             }
             else
             {
-                x = centenup.localScale.x * 1000 / Bodaxian.width * ImageTool.PinhuaScale();
+                x = centenup.localScale.x * 1000 / Bodaxian.width * GlobalClass.PinhuaScale();
                 y = 1;
             }
 
@@ -176,12 +176,12 @@ public class PinhuaChildPosition : MonoBehaviour
             if (Bodaxian.name.Contains("Default"))
             {
                 x = centenleft.localScale.x / 0.8f;
-                y =  BodaxianWidth*1000 / Bodaxian.height * ImageTool.PinhuaScale();
+                y =  BodaxianWidth*1000 / Bodaxian.height * GlobalClass.PinhuaScale();
             }
             else
             {
-                x = centenleft.localScale.x * 1000 / Bodaxian.width * ImageTool.PinhuaScale();
-                y = BodaxianWidth * 1000 / Bodaxian.height * ImageTool.PinhuaScale();
+                x = centenleft.localScale.x * 1000 / Bodaxian.width * GlobalClass.PinhuaScale();
+                y = BodaxianWidth * 1000 / Bodaxian.height * GlobalClass.PinhuaScale();
             }
         }
         else
@@ -194,7 +194,7 @@ public class PinhuaChildPosition : MonoBehaviour
             }
             else
             {
-                x = centenleft.localScale.x * 1000 / Bodaxian.width * ImageTool.PinhuaScale();
+                x = centenleft.localScale.x * 1000 / Bodaxian.width * GlobalClass.PinhuaScale();
 
                 y = 1;
             }

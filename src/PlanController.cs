@@ -196,7 +196,7 @@ public class PlanController : MonoBehaviour
                             // Each saved material texture is named <id>_<material index>.jpg. The
                             // attributes texture-<index> and productname<index> let the loader put
                             // it back on the same material slot.
-                            File.WriteAllBytes(Dirpath + "/" + guanIndex + "_" + a.ToString() + ".jpg", ImageTool.ApplyTextureByTexture(pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture as Texture2D).EncodeToJPG());
+                            File.WriteAllBytes(Dirpath + "/" + guanIndex + "_" + a.ToString() + ".jpg", GlobalClass.ApplyTextureByTexture(pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture as Texture2D).EncodeToJPG());
                             texturexml3 += " texture-" + a.ToString() + "='" + guanIndex + "_" + a.ToString() + ".jpg' productname" + a.ToString() + "='" + pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture.name + "'";
                         }
                     }
@@ -663,7 +663,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        zhuan.mainTexture = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                         zhuan.mainTexture.name = node.Attributes["productname"].Value;
                                         Vector2 Scale = GlobalClass.StringToVector2(node.Attributes["tiling"].Value);
                                         Vector2 Offset = GlobalClass.StringToVector2(node.Attributes["offset"].Value);
@@ -806,7 +806,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -818,7 +818,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -830,7 +830,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -934,7 +934,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -946,7 +946,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -958,7 +958,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2 = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2 = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2.name = node.Attributes["bdx2productname"].Value;
                                                     }
                                                 }
@@ -970,7 +970,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Huapian = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -1083,7 +1083,7 @@ public class PlanController : MonoBehaviour
                                                         yield return LoadTexture;
                                                         if (string.IsNullOrEmpty(LoadTexture.error))
                                                         {
-                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                             pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture.name = node.Attributes["productname" + i.ToString()].Value;
                                                         }
                                                         else
@@ -1150,7 +1150,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        Texture2D texture = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        Texture2D texture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                         texture.name = node.Attributes["productname"].Value;
                                         BodaxianController.Init.BodaxianList.Add(BodaxianData.GetBodaxianData(node, texture));
                                     }
@@ -1163,7 +1163,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        zhuan.mainTexture = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                         zhuan.mainTexture.name = node.Attributes["productname"].Value;
                                         Vector2 scale = GlobalClass.StringToVector2(node.Attributes["tiling"].Value);
                                         Vector2 offset = GlobalClass.StringToVector2(node.Attributes["offset"].Value);
@@ -1219,7 +1219,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -1231,7 +1231,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -1243,7 +1243,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -1294,7 +1294,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -1306,7 +1306,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -1318,7 +1318,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2 = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2 = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian2.name = node.Attributes["bdx2productname"].Value;
                                                     }
                                                 }
@@ -1330,7 +1330,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Huapian = ImageTool.ApplyTextureOfMips(LoadTexture.texture);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -1397,7 +1397,7 @@ public class PlanController : MonoBehaviour
                                                         yield return LoadTexture;
                                                         if (string.IsNullOrEmpty(LoadTexture.error))
                                                         {
-                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = ImageTool.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
                                                             pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture.name = node.Attributes["productname" + i.ToString()].Value;
                                                         }
                                                         else

@@ -110,7 +110,7 @@ public class QRBindingHardwareView : MonoBehaviour
             UguiMessageBox.Show("提示", "服务器失联了，是否重试？", UguiMessageButtonStyle.OkAndCanel,
            (UguiMessageButton Ubtn) =>
            {
-               if (Ubtn == UguiMessageButton.OK)
+               if (Ubtn == UguiMessageButton.Ok)
                {
                    StartCoroutine(ValidationHardware());
                }

@@ -817,7 +817,7 @@ public class UIController : MonoBehaviour {
                                           int TemHeight = Result.texture.height;
 
                                           TextureController.UserTexture.SelectTextureName = product_id;
-                                          TextureController.UserTexture.SetSelectTexture(ImageTool.ApplyTextureByTexture(Result.textureNonReadable), TemWidth, TemHeight);
+                                          TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(Result.textureNonReadable), TemWidth, TemHeight);
                                           // Irregular paving of a public product opens the
                                           // irregular editor. Every other case only shows a
                                           // notice.
@@ -858,7 +858,7 @@ public class UIController : MonoBehaviour {
 
                             TextureController.UserTexture.SelectTextureName = product_id;
                             SendMessageToServer.SendProductMessage(product_id);
-                            TextureController.UserTexture.SetSelectTexture(ImageTool.ApplyTextureByTexture(LoadTexture.textureNonReadable), TemWidth, TemHeight);
+                            TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(LoadTexture.textureNonReadable), TemWidth, TemHeight);
                             if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Paving)
                             {
                                 if (LoadProduct.LoadProductObject.ProductType == "public")
@@ -963,7 +963,7 @@ public class UIController : MonoBehaviour {
                         go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty).Split('_')[1];
                         go.transform.SetParent(ConventionList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
-                        go.transform.Find("ConventionImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                        go.transform.Find("ConventionImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                         go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
                         if (go.name.Contains("cg"))
                         {
@@ -996,7 +996,7 @@ public class UIController : MonoBehaviour {
                         go.name = table.Rows[i]["mode_name"].ToString().Split('_')[1];
                         go.transform.SetParent(ConventionList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
-                        go.transform.Find("ConventionImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                        go.transform.Find("ConventionImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                         go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
                         if (go.name.Contains("cg"))
                         {
@@ -1068,7 +1068,7 @@ public class UIController : MonoBehaviour {
                         go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty);
                         go.transform.SetParent(ConventionList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
-                        go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                        go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                         go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
                         go.GetComponent<ToggleValueChange>().ValueChange += Irregular_Click;
                     }
@@ -1088,7 +1088,7 @@ public class UIController : MonoBehaviour {
                         go.name = table.Rows[i]["mode_name"].ToString();
                         go.transform.SetParent(ConventionList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
-                        go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                        go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                         go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
                         go.GetComponent<ToggleValueChange>().ValueChange += Irregular_Click;
                     }
@@ -1233,7 +1233,7 @@ public class UIController : MonoBehaviour {
                             {
                                 GameObject go = Instantiate(Resources.Load("Huapian/CombinationUIBase")) as GameObject;
                                 go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty);
-                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                                 go.GetComponent<RectTransform>().SetParent(CombinationUIList, false);
                                 go.GetComponent<Toggle>().group = CombinationUIList.GetComponent<ToggleGroup>();
                                 go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
@@ -1278,7 +1278,7 @@ public class UIController : MonoBehaviour {
                             {
                                 GameObject go = Instantiate(Resources.Load("Huapian/CombinationUIBase")) as GameObject;
                                 go.name = table.Rows[i]["mode_name"].ToString();
-                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                                 go.GetComponent<RectTransform>().SetParent(CombinationUIList, false);
                                 go.GetComponent<Toggle>().group = CombinationUIList.GetComponent<ToggleGroup>();
                                 go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
@@ -1333,7 +1333,7 @@ public class UIController : MonoBehaviour {
                             {
                                 GameObject go = Instantiate(Resources.Load("ZjBdx/CombinationUIBase")) as GameObject;
                                 go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty);
-                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                                 go.GetComponent<RectTransform>().SetParent(CombinationUIList, false);
                                 go.GetComponent<Toggle>().group = CombinationUIList.GetComponent<ToggleGroup>();
                                 go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
@@ -1373,7 +1373,7 @@ public class UIController : MonoBehaviour {
                             {
                                 GameObject go = Instantiate(Resources.Load("ZjBdx/CombinationUIBase")) as GameObject;
                                 go.name = table.Rows[i]["mode_name"].ToString();
-                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                                go.GetComponent<RectTransform>().Find("CombinationImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                                 go.GetComponent<RectTransform>().SetParent(CombinationUIList, false);
                                 go.GetComponent<Toggle>().group = CombinationUIList.GetComponent<ToggleGroup>();
                                 go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
@@ -1537,7 +1537,7 @@ public class UIController : MonoBehaviour {
                 {
                     GameObject go = Instantiate(Resources.Load("Pinhua/PinhuaUIBase")) as GameObject;
                     go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty);
-                    go.GetComponent<RectTransform>().Find("PinhuaImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                    go.GetComponent<RectTransform>().Find("PinhuaImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                     go.GetComponent<RectTransform>().SetParent(PinhuaUIList, false);
                     go.GetComponent<Toggle>().group = PinhuaUIList.GetComponent<ToggleGroup>();
                     go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
@@ -1562,7 +1562,7 @@ public class UIController : MonoBehaviour {
                 {
                     GameObject go = Instantiate(Resources.Load("Pinhua/PinhuaUIBase")) as GameObject;
                     go.name = table.Rows[i]["mode_name"].ToString();
-                    go.GetComponent<RectTransform>().Find("PinhuaImage").GetComponent<RawImage>().texture = ImageTool.ApplyTextureByTexture(LoadTexture.texture);
+                    go.GetComponent<RectTransform>().Find("PinhuaImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
                     go.GetComponent<RectTransform>().SetParent(PinhuaUIList, false);
                     go.GetComponent<Toggle>().group = PinhuaUIList.GetComponent<ToggleGroup>();
                     go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);

@@ -213,6 +213,10 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(ft) && !IsEngineType(ft))
             {
                 if (owner.go.isAsset) return null;
+                var root = owner.transform;
+                while (root.parentValue != null) root = root.parentValue;
+                var own = root.go.GetComponentsInChildren<Component>(true).FirstOrDefault(ft.IsInstanceOfType);
+                if (own != null) return own;
                 foreach (var b in behaviours)
                     if (!b.destroyed && !b.go.isAsset && ft.IsInstanceOfType(b)) return b;
             }

@@ -19,6 +19,7 @@ namespace UnityEngine
         /// <summary>The data folder: the environment variable HEADLESS_DATA_PATH, else a folder under the user's local data.</summary>
         public static string persistentDataPath { get { return Folder("HEADLESS_DATA_PATH", "data"); } }
         public static string temporaryCachePath { get { return Folder("HEADLESS_CACHE_PATH", "cache"); } }
+        /// <summary>The files shipped with the app: the environment variable HEADLESS_STREAMING_PATH, else a folder under the user's local data.</summary>
         static string Folder(string variable, string fallback)
         {
             var path = Environment.GetEnvironmentVariable(variable);

@@ -133,4 +133,15 @@ namespace UnityEngine
             set { var min = offsetMin; sizeDelta = value - min; anchoredPosition = min + new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y); }
         }
     }
+
+    /// <summary>Nothing is drawn, so the canvas is taken as an overlay at scale 1: a screen point is a world point of the UI.</summary>
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            var p = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0));
+            localPoint = new Vector2(p.x, p.y);
+            return true;
+        }
+    }
 }

@@ -1,0 +1,21 @@
+// The host's part: registers with the engine stand-in the scenes and the Resources prefabs that the app loads by name, with their root scripts.
+using UnityEngine;
+
+public static class Registration
+{
+    public static void RegisterAll()
+    {
+        Headless.RegisterScene("Load", typeof(LoadController));
+        Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
+
+        Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
+        Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
+        Headless.RegisterPrefab("NoticeBoxCanvas", typeof(UguiNoticeBox));
+        Headless.RegisterPrefab("ShowProductCanvas", typeof(uguiShowProduct));
+        Headless.RegisterPrefab("UniWebViewObject", typeof(UniWebView));
+        Headless.RegisterPrefab("FloatingBallCanvas", typeof(FloatingController));
+        Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
+        Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
+        Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+    }
+}
