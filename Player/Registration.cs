@@ -7,6 +7,7 @@ public static class Registration
     {
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
+        Headless.RegisterScene("Main", typeof(MainController));
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));

@@ -79,13 +79,17 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var b in behaviours.ToArray()) StopCoroutines(b, null);
-            foreach (var g in objects.ToArray()) g.destroyed = true;
-            foreach (var p in prefabs.Values) p.destroyed = true;
+            foreach (var g in objects.Concat(prefabs.Values).ToArray())
+            {
+                g.destroyed = true;
+                foreach (var c in g.components) c.destroyed = true;
+            }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); pendingLoads.Clear();
             prefabs.Clear(); loadedScenes.Clear();
             activeScene = new SceneData { name = "", handle = ++sceneHandles };
             loadedScenes.Add(activeScene);
             QuitRequested = false;
+            FrameCount = 0;
             PlayerPrefs.Forget();
             Time.time = 0;
             Time.deltaTime = FrameTime;
@@ -111,6 +115,7 @@ namespace UnityEngine
 
         static void StepOnce()
         {
+            Fetch.WaitFrame(FrameTime);
             FrameCount++;
             Time.deltaTime = FrameTime;
             foreach (var b in behaviours.ToArray())

@@ -17,6 +17,16 @@ namespace UnityEngine
         public string error;
         public long responseCode;
 
+        static readonly List<Task> inFlight = new List<Task>();
+
+        /// <summary>While requests are in flight, a frame lasts as long in real time as on the clock, so that they can answer.</summary>
+        internal static void WaitFrame(float seconds)
+        {
+            Task[] pending;
+            lock (inFlight) { inFlight.RemoveAll(t => t.IsCompleted); pending = inFlight.ToArray(); }
+            if (pending.Length > 0) Task.WaitAny(pending, TimeSpan.FromSeconds(seconds));
+        }
+
         public Fetch(string url, HttpContent post)
         {
             task = Task.Run(async () =>
@@ -39,6 +49,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
             });
+            lock (inFlight) inFlight.Add(task);
         }
         public bool done { get { return task.IsCompleted; } }
         public void Wait() { task.Wait(); }
