@@ -7,7 +7,9 @@ public static class Registration
     {
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
-        Headless.RegisterScene("Main", typeof(MainController));
+        // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
+        Headless.RegisterScene("Main", typeof(MainController), typeof(DownSceneController));
+        Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
@@ -18,5 +20,9 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+        Headless.RegisterPrefab("Peizhuan/TypeBase", typeof(UnityEngine.UI.Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(UnityEngine.UI.Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("DownListCanvas");
+        Headless.RegisterPrefab("DownBase");
     }
 }

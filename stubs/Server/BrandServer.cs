@@ -154,6 +154,9 @@ public static class BrandServer
             case "openscenenum":
                 await Text(context, OpenScene(state, fields));
                 break;
+            case "showsceneimage":
+                await SceneImage(context, state, Field(fields, "sceneid"));
+                break;
             // Sign-in is not rebuilt and the account expiry is a licence check: every one is refused.
             case "m_login":
                 await Text(context, "-2");          // 该用户不存在
@@ -250,6 +253,19 @@ public static class BrandServer
             return "-1";
         state.Raise(scene);
         return "1*" + state.Open(sceneId, Field(fields, "username"), Field(fields, "brandid")).Id;
+    }
+
+    /// <summary>The scene's big image, data/sceneimage/&lt;sceneid&gt;.jpg, as bytes; the text "null" for a scene that has none.</summary>
+    static async Task SceneImage(HttpContext context, BrandServerState state, string sceneId)
+    {
+        string path = Path.Combine(state.DataDir, "sceneimage", Path.GetFileName(sceneId) + ".jpg");
+        if (sceneId == "" || !File.Exists(path))
+        {
+            await Text(context, "null");
+            return;
+        }
+        context.Response.ContentType = "image/jpeg";
+        await context.Response.Body.WriteAsync(await File.ReadAllBytesAsync(path));
     }
 
     /// <summary>"1*&lt;verification id&gt;" when imgcode matches the last image code, else "-1*图形验证码错误".</summary>

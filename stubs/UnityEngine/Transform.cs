@@ -14,7 +14,16 @@ namespace UnityEngine
 
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
+        // True once the code put a child of its own here (not blank content).
+        internal bool codeChildren;
+        // A blank object's children are scene content too: those asked for by index are made blank, until the code adds children of its own.
+        public Transform GetChild(int index)
+        {
+            if (go.blank && !codeChildren)
+                while (children.Count <= index)
+                    new GameObject("Item" + children.Count) { blank = true }.transform.SetParent(this, false);
+            return children[index];
+        }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -28,6 +37,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 parent.children.Add(this);
+                if (!go.blank) parent.codeChildren = true;
                 go.isAsset = parent.go.isAsset;
             }
             go.scene = parent != null ? parent.go.scene : Headless.activeScene;
@@ -65,7 +75,7 @@ namespace UnityEngine
                     if (!c.go.destroyed && c.go.name == part) { next = c; break; }
                 if (next == null)
                 {
-                    var created = new GameObject(part);
+                    var created = new GameObject(part) { blank = true };
                     created.transform.SetParent(t, false);
                     next = created.transform;
                 }
