@@ -372,7 +372,8 @@ public class DownSceneController : MonoBehaviour
                 if (string.IsNullOrEmpty(NetWorkObject.error) && NetWorkObject.responseCode == 200)
                 {  
                     // The file is written together with its version string, so later checks can
-                    // compare versions.
+                    // compare versions. 场景目录（如 Files/scene）第一次下载时还不存在
+                    Directory.CreateDirectory(Path.GetDirectoryName(ScenePath));
                     File.WriteAllBytes(ScenePath, PressData.StructToByte(new MySceneFile(NetWorkObject.downloadHandler.data, Table.Rows[0]["scene_version"].ToString())));
                     // The item leaves the queue only after the file has been written.
                     HTList.RemoveAt(0);

@@ -101,8 +101,7 @@ public class PeiZhuanController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The text search ignores the filter toggles and 720° flag and uses only Sort; the
-    /// "NotDownload" view yields an empty list here.
+    /// The text search ignores the filter toggles and 720° flag and uses only Sort.
     /// </summary>
     private void SelectSceneList(string text)
     {
@@ -127,6 +126,21 @@ public class PeiZhuanController : MonoBehaviour {
                 {
                     // A scene counts as downloaded when its file exists under the app file path.
                     if (File.Exists(GlobalClass.GetApp_FilePath() + "/" + dt.Rows[i]["scene_path"].ToString()))
+                    {
+                        string id = dt.Rows[i]["id"].ToString();
+                        string number = dt.Rows[i]["scene_number"].ToString();
+                        string image = dt.Rows[i]["scene_image"].ToString();
+                        string path = dt.Rows[i]["scene_path"].ToString();
+                        string istour = dt.Rows[i]["scene_istour"].ToString();
+                        string area = dt.Rows[i]["scene_area"].ToString();
+                        SceneItems.Add(new SceneInformation(id, number, image, path, istour, area));
+                    }
+                }
+                break;
+            case "NotDownload":
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    if (!File.Exists(GlobalClass.GetApp_FilePath() + "/" + dt.Rows[i]["scene_path"].ToString()))
                     {
                         string id = dt.Rows[i]["id"].ToString();
                         string number = dt.Rows[i]["scene_number"].ToString();
