@@ -10,6 +10,8 @@ public static class Registration
         // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
         Headless.RegisterScene("Main", typeof(MainController), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
+        // A room scene from a scene bundle: its UI holds the DIY scene list (the room editor's root scripts join this list).
+        Headless.RegisterBundleScene(typeof(DIYSceneController));
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
