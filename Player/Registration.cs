@@ -7,7 +7,13 @@ public static class Registration
     {
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
-        Headless.RegisterScene("Main", typeof(MainController));
+        Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo));
+        // The modules: registered without scripts while their root scripts are left out of the build.
+        Headless.RegisterScene("PeiZhuan");
+        Headless.RegisterScene("Product");
+        Headless.RegisterScene("Scene");
+        Headless.RegisterScene("Paving");
+        Headless.RegisterScene("Manage");
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));

@@ -12,6 +12,8 @@ public class ApplicationController : MonoBehaviour {
     public static ApplicationController Init = null;
 
     private Thread UpdateClick;
+    //停止写入线程（Thread.Abort 在 .NET 上不可用）
+    private volatile bool StopUpdate = false;
 
     /// <summary>
     /// Creates the one persistent controller; later calls while Init is set do nothing, so the
@@ -96,6 +98,8 @@ public class ApplicationController : MonoBehaviour {
         Hashtable NetClick = (Hashtable)List;
         foreach (DictionaryEntry Item in NetClick)
         {
+            if (StopUpdate)
+                break;
             db.UpdateSceneClick(Item.Key.ToString(), Item.Value.ToString());
         }
         // The thread opens its own DataHelper and closes the connection when done.
@@ -104,7 +108,6 @@ public class ApplicationController : MonoBehaviour {
 
     private void OnDestroy()
     {
-        if(UpdateClick!=null)
-            UpdateClick.Abort();
+        StopUpdate = true;
     }
 }

@@ -82,6 +82,8 @@ public class LoginController : MonoBehaviour
     int DownProgress = 0;
     //文件下载的线程
     Thread DownThread;
+    //停止下载线程（线程在下一个文件前结束）
+    volatile bool StopDown = false;
 
     public AppTypeEnum App_Type;
 
@@ -1235,6 +1237,8 @@ public class LoginController : MonoBehaviour
 
             foreach (XmlNode node in nodelist)
             {
+                if (StopDown)
+                    return;
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
@@ -1302,6 +1306,8 @@ public class LoginController : MonoBehaviour
 
             foreach (XmlNode node in nodelist)
             {
+                if (StopDown)
+                    return;
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
@@ -1529,8 +1535,7 @@ public class LoginController : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        if (DownThread != null)
-            DownThread.Abort();
+        StopDown = true;
     }
 
     /// <summary>

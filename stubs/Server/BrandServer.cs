@@ -27,11 +27,14 @@ public sealed class BrandServerState
 
     public BrandServerState(string dataDir) { DataDir = dataDir; }
 
-    /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml, files served under /files/).</summary>
+    /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml; the brand's files in &lt;brand&gt;/, each user's own in user/&lt;name&gt;/, room scenes in scene/; all served under /files/).</summary>
     public string DataDir { get; }
 
     /// <summary>When set, version_ncheck answers this version instead of the one in data/version.xml.</summary>
     public string Version { get; set; }
+
+    /// <summary>Versions rlistxml answers for the files named by their path under Files/ (every other file is version "1").</summary>
+    public ConcurrentDictionary<string, string> FileVersions { get; } = new ConcurrentDictionary<string, string>();
 
     /// <summary>The last image code issued by imgcode (null before the first one).</summary>
     public string ImageCode { get; set; }
@@ -97,6 +100,9 @@ public static class BrandServer
             string path = context.Request.Path.Value ?? "";
             if (path == "/front" || path == "/front/")
                 await HandleApi(context, state);
+            else if (path.StartsWith("/files/") && path.EndsWith(".xml") && !path.Contains("..") && File.Exists(dataDir + path.Substring(6)))
+                // The brand's XML files name this instance's own address as "{base}".
+                await Xml(context, ReadData(dataDir, dataDir + path.Substring(6), context.Request.Scheme + "://" + context.Request.Host.Value));
             else
                 await next(context);
         });
@@ -147,6 +153,12 @@ public static class BrandServer
                 break;
             case "version_ncheck":
                 await Xml(context, VersionNote(state, baseUrl));
+                break;
+            case "rlistxml":
+                await Xml(context, FileList(state, fields, baseUrl));
+                break;
+            case "productclick":
+                await Text(context, "1");
                 break;
             case "sceneuse":
                 await Xml(context, SceneUseNote(state));
@@ -239,6 +251,36 @@ public static class BrandServer
             sb.Append("<scene id=\"").Append(System.Security.SecurityElement.Escape(scene.GetAttribute("id")))
               .Append("\" usenum=\"").Append(state.CountOf(scene)).Append("\"/>");
         return sb.Append("</note>").ToString();
+    }
+
+    /// <summary>
+    /// &lt;note size="…"&gt; with &lt;xml title="…" url="…" version="…"/&gt; for every file of the brand's folder and of the
+    /// user's own folder (title: the path under Files/), then the brand's scenes with their current use counts.
+    /// </summary>
+    static string FileList(BrandServerState state, Dictionary<string, string> fields, string baseUrl)
+    {
+        var sb = new StringBuilder();
+        long size = 0;
+        foreach (string folder in new[] { Field(fields, "brandid"), "user/" + Field(fields, "username") })
+        {
+            string dir = Path.Combine(state.DataDir, folder);
+            if (folder.EndsWith("/") || folder == "" || folder.Contains("..") || !Directory.Exists(dir))
+                continue;
+            foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+            {
+                string title = Path.GetRelativePath(state.DataDir, file).Replace('\\', '/');
+                size += new FileInfo(file).Length;
+                sb.Append("<xml title=\"").Append(System.Security.SecurityElement.Escape(title))
+                  .Append("\" url=\"").Append(System.Security.SecurityElement.Escape(baseUrl + "/files/" + title))
+                  .Append("\" version=\"").Append(state.FileVersions.TryGetValue(title, out string v) ? v : "1").Append("\"/>");
+            }
+        }
+        foreach (var scene in ReadScenes(state.DataDir))
+        {
+            scene.SetAttribute("usenum", state.CountOf(scene).ToString());
+            sb.Append(scene.OuterXml.Replace("{base}", baseUrl));
+        }
+        return "<note size=\"" + size + "\">" + sb + "</note>";
     }
 
     /// <summary>Raises the scene's use count and answers "1*&lt;opening id&gt;", or "-1" for an unknown scene.</summary>

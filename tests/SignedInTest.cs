@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// Starts behind the sign-in: the test sets the user's state as a successful sign-in leaves it (m_login is always refused).
+public abstract class SignedInTest : AppTest
+{
+    protected const string User = "zhang";
+    protected static string FilesPath { get { return GlobalClass.persistentDataPath + "/Files"; } }
+
+    /// <summary>Opens the login screen and sets what a successful sign-in sets: the user's fields, the databases, the brand row and the use counts.</summary>
+    protected LoginController SignIn()
+    {
+        // A fresh app: the catalogues of an earlier run are gone.
+        GlobalClass.ProductMenuNodes = null;
+        GlobalClass.Products = null;
+        GlobalClass.Scenes = null;
+        GlobalClass.Effects = null;
+        GlobalClass.Videos = null;
+        GlobalClass.SceneClicks = new Hashtable();
+        var login = StartApp();
+        UserDataHelper.User_Name = User;
+        UserDataHelper.Brand = "65";
+        UserDataHelper.Permissions = "111102";
+        UserDataHelper.Role = "4";
+        UserDataHelper.ExpirationTime = DateTime.Now.AddDays(30);
+        DataHelper.CreateAllSceneDataBase();
+        UserDataHelper.CreatUserSceneDataBase();
+        DataHelper.SetBrandAndIsInvitecode(User, "65", "111102", UserDataHelper.ExpirationTime.ToString("yyyy-MM-dd"), "4");
+        login.StartCoroutine("GetSceneClickCount");
+        RunUntil(() => UguiWaitingBox.WaitingBox == null);
+        return login;
+    }
+
+    /// <summary>The download that the Ok of the sign-in's "sync" box starts.</summary>
+    protected static void StartDownFile(LoginController login)
+    {
+        typeof(LoginController).GetMethod("StartDownFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, null);
+    }
+
+    protected static string ActiveScene() { return SceneManager.GetActiveScene().name; }
+
+    /// <summary>Runs until the sync's worker thread has finished and Main has loaded (the thread runs in real time).</summary>
+    protected static void WaitForMain()
+    {
+        RunUntil(() => { System.Threading.Thread.Sleep(5); return ActiveScene() == "Main"; });
+    }
+
+    /// <summary>Signs in, syncs and runs until Main has loaded its catalogues.</summary>
+    protected MainController SyncToMain()
+    {
+        StartDownFile(SignIn());
+        WaitForMain();
+        RunUntil(() => UguiWaitingBox.WaitingBox == null);
+        return Headless.FindObject<MainController>();
+    }
+}
