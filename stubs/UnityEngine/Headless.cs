@@ -78,7 +78,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets the loop's state: a fresh start for the next run.</summary>
         public static void Reset()
         {
-            foreach (var b in behaviours.ToArray()) StopCoroutines(b, null);
+            foreach (var g in objects.Where(g => !g.destroyed && g.transform.parentValue == null).ToArray()) DestroyNow(g);
             foreach (var g in objects.Concat(prefabs.Values).ToArray())
             {
                 g.destroyed = true;
