@@ -8,10 +8,15 @@ public static class Registration
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
         // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
-        Headless.RegisterScene("Main", typeof(MainController), typeof(DownSceneController));
+        Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
         // A room scene from a scene bundle: its UI holds the DIY scene list (the room editor's root scripts join this list).
         Headless.RegisterBundleScene(typeof(DIYSceneController));
+        // The modules: registered without scripts while their root scripts are left out of the build.
+        Headless.RegisterScene("Product");
+        Headless.RegisterScene("Scene");
+        Headless.RegisterScene("Paving");
+        Headless.RegisterScene("Manage");
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
