@@ -8,41 +8,16 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class SceneLibraryTests : AppTest
+public class SceneLibraryTests : SignedInTest
 {
     BrandServerState server;
-    static string FilesPath { get { return GlobalClass.persistentDataPath + "/Files"; } }
-
-    // TEMP: stands for the sync until issue 4 lands
-    void Seed()
-    {
-        server = StartServer();
-        LoginController.NetWorkUrl = ServerUrl;
-        GlobalClass.SceneTypeNodes = null;
-        GlobalClass.SceneClicks = new Hashtable();
-        string files = GlobalClass.GetApp_FilePath();
-        Directory.CreateDirectory(files + "/65/xml");
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "data/65/xml/typeclass.xml"), files + "/65/xml/typeclass.xml");
-        DataHelper.CreateAllSceneDataBase();
-        var doc = new XmlDocument();
-        doc.LoadXml(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data/scenes.xml")).Replace("{base}", ServerUrl));
-        var data = new DataHelper();
-        foreach (XmlElement s in doc.SelectNodes("note/scene"))
-        {
-            data.InsertScene(s.GetAttribute("id"), s.GetAttribute("name"), s.GetAttribute("src"), s.GetAttribute("version"), s.GetAttribute("text"), s.GetAttribute("FunctionSpace"), s.GetAttribute("SpaceStyle"), s.GetAttribute("ProductCate"), s.GetAttribute("url"), s.GetAttribute("title"), s.GetAttribute("istour"), s.GetAttribute("usenum"), s.GetAttribute("area"));
-            Directory.CreateDirectory(Path.GetDirectoryName(files + "/" + s.GetAttribute("src")));
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "data/" + s.GetAttribute("src")), files + "/" + s.GetAttribute("src"), true);
-            GlobalClass.SceneClicks[s.GetAttribute("id")] = s.GetAttribute("usenum");
-        }
-        SceneManager.LoadScene("Main");
-        Headless.Step(3);
-    }
 
     /// <summary>From Main to the scene library, run until its first page is filled.</summary>
     ScenePage OpenLibrary()
     {
-        Seed();
-        SceneManager.LoadScene("PeiZhuan");
+        server = StartServer();
+        GlobalClass.SceneTypeNodes = null;
+        SyncToMain().Menu_Click(new GameObject("PeiZhuan").AddComponent<Button>());
         RunUntil(() => Headless.FindObject<ScenePage>() != null && Shown(Headless.FindObject<ScenePage>()).Length > 0);
         return Headless.FindObject<ScenePage>();
     }
@@ -211,7 +186,7 @@ public class SceneLibraryTests : AppTest
         Assert.Equal(new[] { "CF1002", "PeiZhuan", "CF1002" }, new[] { PSBLoadProduct.ParentName, GlobalClass.HideSceneName, GlobalClass.OpenSceneName });
         Assert.Equal(Bundle("1002"), PeiZhuanController.SceneTemp.bytes);
         RunUntil(() => GlobalClass.SceneClicks["1002"].ToString() == "6");
-        Assert.Equal(("1002", "zhang", "65"), server.Openings.Select(o => (o.SceneId, o.UserName, o.BrandId)).Single());
+        Assert.Equal(("1002", User, "65"), server.Openings.Select(o => (o.SceneId, o.UserName, o.BrandId)).Single());
 
         page.Delete_Click(tile);
         Assert.Equal("您确定要删除该场景文件吗", ShownMessage());
