@@ -227,7 +227,7 @@ namespace UnityEngine
             }
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
-                var child = new GameObject(name) { blank = true };
+                var child = new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
                 if (ft == typeof(GameObject)) return child;
                 return child.GetComponent(ft);

@@ -48,8 +48,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool isAsset;
-        // Made by the stand-in as blank scene content (a field's blank object, or a child that Find made).
-        internal bool blank;
         internal Headless.SceneData scene;
         readonly Transform trans;
 

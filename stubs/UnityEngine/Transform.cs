@@ -14,14 +14,10 @@ namespace UnityEngine
 
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
-        // True once the code put a child of its own here (not blank content).
-        internal bool codeChildren;
-        // A blank object's children are scene content too: those asked for by index are made blank, until the code adds children of its own.
+        // A child slot the scene would hold is made blank, as scene content is, when one past the last is asked for.
         public Transform GetChild(int index)
         {
-            if (go.blank && !codeChildren)
-                while (children.Count <= index)
-                    new GameObject("Item" + children.Count) { blank = true }.transform.SetParent(this, false);
+            while (index >= children.Count) new GameObject(children.Count.ToString()).transform.SetParent(this, false);
             return children[index];
         }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -37,7 +33,6 @@ namespace UnityEngine
             if (parent != null)
             {
                 parent.children.Add(this);
-                if (!go.blank) parent.codeChildren = true;
                 go.isAsset = parent.go.isAsset;
             }
             go.scene = parent != null ? parent.go.scene : Headless.activeScene;
@@ -75,7 +70,7 @@ namespace UnityEngine
                     if (!c.go.destroyed && c.go.name == part) { next = c; break; }
                 if (next == null)
                 {
-                    var created = new GameObject(part) { blank = true };
+                    var created = new GameObject(part);
                     created.transform.SetParent(t, false);
                     next = created.transform;
                 }
