@@ -234,6 +234,7 @@ public class BodaxianController : MonoBehaviour
 				else
 				{
 					UguiMessageBox.Show("提示", "名称已存在");
+					return;
 				}
 			}
 			else
@@ -326,9 +327,6 @@ public class BodaxianController : MonoBehaviour
 				 }
 			 }
 		 });
-
-		// Runs as soon as the dialog opens, before the user answers.
-		UIController.UIObject.QuanjingBtn.isOn = true;
 	}
 
 	/// <summary>

@@ -40,7 +40,7 @@ public class CGMode : ConventionMode
 
     void Awake()
     {
-        GameObject Zhuan = new GameObject("Zhuan");
+        Zhuan = new GameObject("Zhuan");
         Zhuan.transform.SetParent(transform, false);
         Zhuan.transform.localScale = Vector3.one;
         Zhuan.AddComponent<MeshFilter>();

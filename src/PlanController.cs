@@ -516,8 +516,7 @@ public class PlanController : MonoBehaviour
     /// </summary>
     private IEnumerator SavePlan()
     {
-        // The UI is hidden so that it does not appear in the screenshot. It is not turned back on
-        // here.
+        // The UI is hidden so that it does not appear in the screenshot, and shown again after it.
         WindowsUI.SetActive(false);
         //关闭展厅名称
         bool LocationShow = false;
@@ -557,6 +556,7 @@ public class PlanController : MonoBehaviour
         {
             ModeStaticClass.ModeClass.LocationObject.SetActive(true);
         }
+        WindowsUI.SetActive(true);
         CreatPlanXml(Dirpath);
         // The timestamp is recorded as yyyy-MM-dd hh:mm, using the 12-hour hh field.
         UserDataHelper.InsertPlan(PlanName, GlobalClass.OpenSceneName, time.ToString("yyyy-MM-dd hh:mm"));

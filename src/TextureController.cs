@@ -94,7 +94,7 @@ public class TextureController : MonoBehaviour
             ConventionController.UserConvention.setModeTexture();
             if (PavingType == PavingMethod.Irregular)
             {
-                if (PM == ProductModel.Modify)
+                if (PM == ProductModel.Paving)
                 {
                     // The part before the first '@' names the texture family. Combination patterns
                     // and the ZJBDX series are refused for irregular paving.
@@ -345,7 +345,7 @@ public class TextureController : MonoBehaviour
                         else
                         {
                             //小范围内移动时计算纹理处理不会出现错乱 但是大范围就会出现问题，现在的计算方式是根据上一帧射线碰到的位置计算偏移量 分解偏移量到正交面
-                            if (PM == ProductModel.Modify)
+                            if (PM == ProductModel.Paving)
                             {
                                 float a = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
                                 if (MoveGO.tag == "floor")
@@ -455,7 +455,7 @@ public class TextureController : MonoBehaviour
                 ClearState();
                 return;
             }
-            if (PM == ProductModel.Modify)
+            if (PM == ProductModel.Paving)
             {
                 if (!IsMove && !IsRotate && MoveGO.tag != "pinhua")
                 {
@@ -562,7 +562,7 @@ public class TextureController : MonoBehaviour
         }
         if (LoadProduct.LoadProductObject.ProductType == "public")
         {
-            if (PavingType == PavingMethod.Regular)
+            if (PavingType == PavingMethod.Convention)
             {
                 if (SelectTexture)
                 {

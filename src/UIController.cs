@@ -1066,10 +1066,10 @@ public class UIController : MonoBehaviour {
                     {
                         GameObject go = Instantiate(Resources.Load("Irregular/IrregularUIBase")) as GameObject;
                         go.name = Files[i].Name.Replace(Files[i].Extension, string.Empty);
-                        go.transform.SetParent(ConventionList, false);
+                        go.transform.SetParent(IrregularList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
                         go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
-                        go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
+                        go.GetComponent<Toggle>().group = IrregularList.GetComponent<ToggleGroup>();
                         go.GetComponent<ToggleValueChange>().ValueChange += Irregular_Click;
                     }
                 }
@@ -1086,10 +1086,10 @@ public class UIController : MonoBehaviour {
                     {
                         GameObject go = Instantiate(Resources.Load("Irregular/IrregularUIBase")) as GameObject;
                         go.name = table.Rows[i]["mode_name"].ToString();
-                        go.transform.SetParent(ConventionList, false);
+                        go.transform.SetParent(IrregularList, false);
                         go.transform.localScale = new Vector3(1, 1, 1);
                         go.transform.Find("IrregularImage").GetComponent<RawImage>().texture = GlobalClass.ApplyTextureByTexture(LoadTexture.texture);
-                        go.GetComponent<Toggle>().group = ConventionList.GetComponent<ToggleGroup>();
+                        go.GetComponent<Toggle>().group = IrregularList.GetComponent<ToggleGroup>();
                         go.GetComponent<ToggleValueChange>().ValueChange += Irregular_Click;
                     }
                 }

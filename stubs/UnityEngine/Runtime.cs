@@ -73,6 +73,9 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return ButtonsHeld.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return ButtonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return ButtonsUp.Contains(button); }
+        /// <summary>The value of each named axis, as a test sets it (0 when unset).</summary>
+        public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+        public static float GetAxis(string axisName) { float v; return Axes.TryGetValue(axisName, out v) ? v : 0; }
     }
 
     public static class Resources
@@ -109,6 +112,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60;
+        public RenderTexture targetTexture { get; set; }
         /// <summary>The camera tagged MainCamera; scene content, so a blank one is made on first use.</summary>
         public static Camera main
         {

@@ -109,10 +109,13 @@ namespace UnityEngine.UI
         public bool readOnly { get; set; }
     }
 
-    public class ScrollRect : Behaviour
+    public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public bool horizontal { get; set; } = true;
         public Vector2 velocity { get; set; }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
     public abstract class LayoutGroup : Behaviour
