@@ -1,5 +1,6 @@
 // The host's part: registers with the engine stand-in the scenes and the Resources prefabs that the app loads by name, with their root scripts.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Registration
 {
@@ -18,5 +19,24 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+
+        // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.
+        Headless.RegisterBundleScene(typeof(ModeStaticClass.ModeClass), typeof(PublicModeClass), typeof(UIController), typeof(TextureController),
+            typeof(PlanController), typeof(LoadProduct), typeof(ZFController), typeof(CutController), typeof(ConventionController),
+            typeof(IrregularController), typeof(CombinationClass), typeof(PinhuaController), typeof(BodaxianController),
+            typeof(RejectController), typeof(OrderController));
+        foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
+            Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Prefabs/DIYProductBase", typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZDYHPProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZJBDXProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZFBase", typeof(ZFType));
+        Headless.RegisterPrefab("Prefabs/ProductModeBase", typeof(DragMode));
+        Headless.RegisterPrefab("Item");
+        Headless.RegisterPrefab("DIYModeCanvas", typeof(DIYModeView), typeof(ModeManagement));
+        Headless.RegisterPrefab("CreateImageViewCanvas", typeof(CreateImageView));
+        Headless.RegisterPrefab("cg01", typeof(CGMode));
+        Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
     }
 }
