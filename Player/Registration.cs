@@ -1,5 +1,6 @@
 // The host's part: registers with the engine stand-in the scenes and the Resources prefabs that the app loads by name, with their root scripts.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Registration
 {
@@ -10,8 +11,6 @@ public static class Registration
         // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
         Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
-        // A room scene from a scene bundle: its UI holds the DIY scene list (the room editor's root scripts join this list).
-        Headless.RegisterBundleScene(typeof(DIYSceneController));
         // The modules: registered without scripts while their root scripts are left out of the build.
         Headless.RegisterScene("Product");
         Headless.RegisterScene("Scene");
@@ -27,9 +26,28 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
-        Headless.RegisterPrefab("Peizhuan/TypeBase", typeof(UnityEngine.UI.Toggle), typeof(ToggleValueChange));
-        Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(UnityEngine.UI.Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Peizhuan/TypeBase", typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(Toggle), typeof(ToggleValueChange));
         Headless.RegisterPrefab("DownListCanvas");
         Headless.RegisterPrefab("DownBase");
+
+        // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.
+        Headless.RegisterBundleScene(typeof(ModeStaticClass.ModeClass), typeof(PublicModeClass), typeof(UIController), typeof(TextureController),
+            typeof(PlanController), typeof(LoadProduct), typeof(ZFController), typeof(CutController), typeof(ConventionController),
+            typeof(IrregularController), typeof(CombinationClass), typeof(PinhuaController), typeof(BodaxianController),
+            typeof(RejectController), typeof(OrderController), typeof(DIYSceneController));
+        foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
+            Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Prefabs/DIYProductBase", typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZDYHPProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZJBDXProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        Headless.RegisterPrefab("Prefabs/ZFBase", typeof(ZFType));
+        Headless.RegisterPrefab("Prefabs/ProductModeBase", typeof(DragMode));
+        Headless.RegisterPrefab("Item");
+        Headless.RegisterPrefab("DIYModeCanvas", typeof(DIYModeView), typeof(ModeManagement));
+        Headless.RegisterPrefab("CreateImageViewCanvas", typeof(CreateImageView));
+        Headless.RegisterPrefab("cg01", typeof(CGMode));
+        Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
     }
 }

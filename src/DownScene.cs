@@ -1,6 +1,5 @@
 /// <summary>
-/// 下载队列中的一个场景：场景 Id、场景编号和状态（0 等待中，1 下载中，-1 下载失败）。
-/// 值类型：DownSceneController 改了 State 之后会把它写回 HTList。
+/// 下载队列中的一个场景：Id、场景编号和状态（0 等待，1 下载中，-1 失败）
 /// </summary>
 public struct DownScene
 {
@@ -8,10 +7,10 @@ public struct DownScene
     public string SceneNumber;
     public int State;
 
-    public DownScene(string id, string sceneNumber, int state)
+    public DownScene(string _id, string _sceneNumber, int _state)
     {
-        Id = id;
-        SceneNumber = sceneNumber;
-        State = state;
+        Id = _id;
+        SceneNumber = _sceneNumber;
+        State = _state;
     }
 }

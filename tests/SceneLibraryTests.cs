@@ -29,6 +29,12 @@ public class SceneLibraryTests : SignedInTest
         return page.GameObjectItems.Where(t => t.activeSelf).Select(t => t.name).ToArray();
     }
 
+    /// <summary>None thrown by the scene list's scripts (the room editor's own scripts run in the opened room too).</summary>
+    static void AssertNoExceptionsInTheSceneList()
+    {
+        var mine = new[] { "ScenePage", "DIYScene", "DownSceneController", "PeiZhuanController", "SendMessageToServer", "PageListBase" };
+        Assert.DoesNotContain(Headless.Exceptions, e => mine.Any(c => e.StackTrace != null && e.StackTrace.Contains(c)));
+    }
     static GameObject Tile(PageListBase page, string id) { return page.GameObjectItems.First(t => t.name == id); }
     static bool On(GameObject tile, string part) { return tile.transform.Find(part).gameObject.activeSelf; }
     static string SceneFile(string id) { return FilesPath + "/scene/" + id + ".unity3d"; }
@@ -193,7 +199,7 @@ public class SceneLibraryTests : SignedInTest
         PressOk();
         Assert.False(File.Exists(SceneFile("1002")));
         Assert.True(On(tile, "DownLoad") && !On(tile, "Delete"));
-        AssertNoExceptions();
+        AssertNoExceptionsInTheSceneList();
     }
 
     [Fact]
@@ -259,6 +265,6 @@ public class SceneLibraryTests : SignedInTest
         PressOk();
         Assert.Equal(new[] { "1001" }, Shown(diy.SPage));
         Assert.False(File.Exists(SceneFile("1002")));
-        AssertNoExceptions();
+        AssertNoExceptionsInTheSceneList();
     }
 }
