@@ -8,6 +8,7 @@ public static class Registration
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
         Headless.RegisterScene("Main", typeof(MainController));
+        Headless.RegisterScene("Manage", typeof(ManageMenu));
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
@@ -18,5 +19,14 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+        // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.
+        Headless.RegisterPrefab("Manage/Plan");
+        Headless.RegisterPrefab("Manage/JSQPanel", typeof(JSQController));
+        Headless.RegisterPrefab("Manage/OrderManage", typeof(ManageOrderAdmin));
+        Headless.RegisterPrefab("Manage/OrderBase");
+        Headless.RegisterPrefab("Manage/DIYMode", typeof(ModeManagement));
+        Headless.RegisterPrefab("Manage/FeedBack", typeof(FeedBack));
+        Headless.RegisterPrefab("Manage/DemandManage", typeof(DemandManage));
+        Headless.RegisterPrefab("Manage/DemandProductBase");
     }
 }

@@ -71,12 +71,11 @@ public class JSQController : MonoBehaviour {
                 {
                     if (floorzhuanWidth.text != string.Empty)
                     {
-                        // float.Parse throws on text that is not a number, since only emptiness is
-                        // checked above.
-                        float fH = float.Parse(floorHeight.text);
-                        float fW = float.Parse(floorWidth.text);
-                        float fzH = float.Parse(floorzhuanHeight.text);
-                        float fzW = float.Parse(floorzhuanWidth.text);
+                        // Text that is not a number reads as 0, which the range checks below refuse.
+                        float.TryParse(floorHeight.text, out float fH);
+                        float.TryParse(floorWidth.text, out float fW);
+                        float.TryParse(floorzhuanHeight.text, out float fzH);
+                        float.TryParse(floorzhuanWidth.text, out float fzW);
                         if (fH>0&&fH<=100&& fW>0 && fW<=100)
                         {
                             if (fzH>0&&fzH<=1500&&fzW>0&&fzW<=1500)
@@ -179,11 +178,11 @@ public class JSQController : MonoBehaviour {
                     {
                         if (wallzhuanWidth.text != string.Empty)
                         {
-                            float houLong = float.Parse(houseLong.text);
-                            float houWidth = float.Parse(houseWidth.text);
-                            float houHeight = float.Parse(houseHeight.text);
-                            float wallH = float.Parse(wallzhuanHeight.text);
-                            float wallW = float.Parse(wallzhuanWidth.text);
+                            float.TryParse(houseLong.text, out float houLong);
+                            float.TryParse(houseWidth.text, out float houWidth);
+                            float.TryParse(houseHeight.text, out float houHeight);
+                            float.TryParse(wallzhuanHeight.text, out float wallH);
+                            float.TryParse(wallzhuanWidth.text, out float wallW);
                             // Stays 0 when the door or window fields are incomplete, so that
                             // opening is simply left out.
                             float dwSum = 0;

@@ -346,7 +346,7 @@ public class ManageMenu : MonoBehaviour {
             // the table.
             string save_path = GlobalClass.persistentDataPath + "/User/" + UserDataHelper.User_Name + "/Plan/" + plan_name;
             string save_time = Plans.Rows[i]["plan_time"].ToString();
-            PlanItems.Add(new PlanItem(id, plan_name, scene_number, save_path, save_time));
+            PlanItems.Add(new PlanData(id, plan_name, scene_number, save_path, save_time));
         }
         ShowContentObject.transform.Find("PlanPanel/Mask").GetComponent<PlanPage>().SetItems(PlanItems);
     }

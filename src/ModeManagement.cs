@@ -114,7 +114,7 @@ public class ModeManagement : MonoBehaviour
         switch (type)
         {
             case "Combination":
-                CombinationMenuObject.SetActive(false);
+                CombinationMenuObject.SetActive(true);
                 if (IsZjbdx)
                 {
                     SquareObject.SetActive(false);
@@ -171,8 +171,8 @@ public class ModeManagement : MonoBehaviour
             }
             if (type=="Combination"&&IsZjbdx)
             {
-                RectangleObject.GetComponent<SquarePage>().IsAll = true;
-                RectangleObject.GetComponent<SquarePage>().SetItems(Item);
+                RectangleObject.GetComponent<RectangleList>().IsAll = true;
+                RectangleObject.GetComponent<RectangleList>().SetItems(Item);
             }
             else
             {
@@ -201,8 +201,8 @@ public class ModeManagement : MonoBehaviour
             }
             if (type == "Combination" && IsZjbdx)
             {
-                RectangleObject.GetComponent<SquarePage>().IsAll = false;
-                RectangleObject.GetComponent<SquarePage>().SetItems(Item);
+                RectangleObject.GetComponent<RectangleList>().IsAll = false;
+                RectangleObject.GetComponent<RectangleList>().SetItems(Item);
             }
             else
             {

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
+using System.Xml.Linq;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.FileProviders;
@@ -15,6 +16,15 @@ public sealed record SmsVerification(string Id, string CountryCode, string Phone
 
 /// <summary>One scene opening recorded by openscenenum; its id is the one the app ties product clicks to.</summary>
 public sealed record SceneOpening(string Id, string SceneId, string UserName, string BrandId);
+
+/// <summary>One order of a designer (name) of a brand; State is its status, "0"…"8". Id and Number are given when it is added.</summary>
+public sealed record BrandOrder(string Name, string BrandId, string State, string Total = "", string Pay = "", string Way = "", string Note = "",
+    string MinImage = "", string BigImage = "", string CustomerName = "", string CustomerPhone = "", string CustomerAddress = "")
+{
+    public string Id { get; init; } = "";
+    public string Number { get; init; } = "";
+    public string Time { get; init; } = "";
+}
 
 /// <summary>The state of one server instance. Everything the app posts stays here, in memory.</summary>
 public sealed class BrandServerState
@@ -70,6 +80,32 @@ public sealed class BrandServerState
     }
 
     internal void AddVerification(SmsVerification v) => verifications[v.Id] = v;
+
+    readonly List<BrandOrder> orders = new List<BrandOrder>();
+    readonly HashSet<string> deletedDemands = new HashSet<string>();
+
+    /// <summary>The orders this instance keeps, in the order they were added.</summary>
+    public IReadOnlyList<BrandOrder> Orders { get { lock (gate) return orders.ToArray(); } }
+
+    /// <summary>Keeps a new order, giving it its id, number and time.</summary>
+    public BrandOrder AddOrder(BrandOrder order)
+    {
+        lock (gate)
+        {
+            int id = orders.Count + 1;
+            order = order with { Id = id.ToString(), Number = DateTime.Now.ToString("yyyyMMdd") + id.ToString("D4"), Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm") };
+            orders.Add(order);
+            return order;
+        }
+    }
+
+    /// <summary>Removes a demand of data/demands.xml from this instance; false if it is unknown or gone already.</summary>
+    internal bool DeleteDemand(string id)
+    {
+        lock (gate) return BrandServer.ReadDemands(DataDir).Any(d => d.GetAttribute("id") == id) && deletedDemands.Add(id);
+    }
+
+    internal bool DemandDeleted(string id) { lock (gate) return deletedDemands.Contains(id); }
 }
 
 public static class BrandServer
@@ -150,6 +186,18 @@ public static class BrandServer
                 break;
             case "sceneuse":
                 await Xml(context, SceneUseNote(state));
+                break;
+            case "feedback":
+                await Text(context, "1");
+                break;
+            case "getplan":
+                await Xml(context, DemandNote(state, baseUrl));
+                break;
+            case "delplan":
+                await Text(context, state.DeleteDemand(Field(fields, "id")) ? "1" : "-1");
+                break;
+            case "getorder":
+                await Xml(context, OrderNote(state, fields));
                 break;
             case "openscenenum":
                 await Text(context, OpenScene(state, fields));
@@ -239,6 +287,38 @@ public static class BrandServer
             sb.Append("<scene id=\"").Append(System.Security.SecurityElement.Escape(scene.GetAttribute("id")))
               .Append("\" usenum=\"").Append(state.CountOf(scene)).Append("\"/>");
         return sb.Append("</note>").ToString();
+    }
+
+    /// <summary>The demand elements of data/demands.xml, read afresh each time.</summary>
+    internal static List<XmlElement> ReadDemands(string dataDir)
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml(ReadData(dataDir, "demands.xml", null));
+        return doc.SelectNodes("note/plan").Cast<XmlElement>().ToList();
+    }
+
+    /// <summary>&lt;note&gt;&lt;plan id style thumb caseid location content status detail/&gt;…&lt;/note&gt;: the demands not deleted, with no whitespace.</summary>
+    static string DemandNote(BrandServerState state, string baseUrl)
+    {
+        var sb = new StringBuilder("<note>");
+        foreach (var demand in ReadDemands(state.DataDir))
+            if (!state.DemandDeleted(demand.GetAttribute("id")))
+                sb.Append(demand.OuterXml.Replace("{base}", baseUrl));
+        return sb.Append("</note>").ToString();
+    }
+
+    /// <summary>&lt;note&gt;&lt;order …/&gt;…&lt;/note&gt;: the orders of the designer (name) and brand, of one status or "all".</summary>
+    static string OrderNote(BrandServerState state, Dictionary<string, string> fields)
+    {
+        string status = Field(fields, "status");
+        var note = new XElement("note");
+        foreach (var o in state.Orders)
+            if (o.Name == Field(fields, "name") && o.BrandId == Field(fields, "brandid") && (status == "all" || o.State == status))
+                note.Add(new XElement("order", new XAttribute("id", o.Id), new XAttribute("number", o.Number), new XAttribute("time", o.Time),
+                    new XAttribute("total", o.Total), new XAttribute("pay", o.Pay), new XAttribute("state", o.State), new XAttribute("way", o.Way),
+                    new XAttribute("note", o.Note), new XAttribute("minimage", o.MinImage), new XAttribute("bigimage", o.BigImage),
+                    new XAttribute("cname", o.CustomerName), new XAttribute("cphone", o.CustomerPhone), new XAttribute("caddress", o.CustomerAddress)));
+        return note.ToString(SaveOptions.DisableFormatting);
     }
 
     /// <summary>Raises the scene's use count and answers "1*&lt;opening id&gt;", or "-1" for an unknown scene.</summary>
