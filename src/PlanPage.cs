@@ -156,9 +156,9 @@ public class PlanPage : PageListBase
             if (string.IsNullOrEmpty(LoadFile.error))
             {
                 MySceneFile msf = PressData.ByteToStruct<MySceneFile>(LoadFile.bytes);
-                //W PeiZhuanController.SceneTemp = AssetBundle.LoadFromMemory(msf.AbByte);
-                //W PlanController.IsLoadPlan = true;
-                //W PlanController.LoadPlanName = Plan.Plan_Name;
+                PeiZhuanController.SceneTemp = AssetBundle.LoadFromMemory(msf.AbByte);
+                PlanController.IsLoadPlan = true;
+                PlanController.LoadPlanName = Plan.Plan_Name;
                 GlobalClass.ProOpenSceneName = string.Empty;
                 GlobalClass.HideSceneName = SceneManager.GetActiveScene().name;
                 GlobalClass.OpenSceneName = Plan.Scene_Number;

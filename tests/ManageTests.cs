@@ -124,6 +124,9 @@ public class ManageTests : SignedInTest
         page.Open_Click(page.GameObjectItems[1]);
         RunUntil(() => SceneManager.GetSceneByName("KT1001").IsValid());
         Assert.Equal(new[] { "KT1001", "Manage" }, new[] { GlobalClass.OpenSceneName, GlobalClass.HideSceneName });
+        // The room's PlanController restores the plan these name when it starts.
+        Assert.True(PlanController.IsLoadPlan);
+        Assert.Equal("KT1001a", PlanController.LoadPlanName);
         AssertNoExceptions();
     }
 
