@@ -208,6 +208,12 @@ public static class BrandServer
             case "delplan":
                 await Text(context, state.DeleteDemand(Field(fields, "id")) ? "1" : "-1");
                 break;
+            case "addorder":
+                // The order window's plan and customer: a new order, status "0".
+                state.AddOrder(new BrandOrder(Field(fields, "name"), Field(fields, "brandid"), "0", Note: Field(fields, "note"),
+                    CustomerName: Field(fields, "customername"), CustomerPhone: Field(fields, "customerphone"), CustomerAddress: Field(fields, "customeraddress")));
+                await Text(context, "1");
+                break;
             case "getorder":
                 await Xml(context, OrderNote(state, fields));
                 break;
