@@ -14,7 +14,7 @@ public static class Registration
         Headless.RegisterScene("Product");
         Headless.RegisterScene("Scene");
         Headless.RegisterScene("Paving");
-        Headless.RegisterScene("Manage");
+        Headless.RegisterScene("Manage", typeof(ManageMenu));
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
@@ -25,6 +25,15 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+        // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.
+        Headless.RegisterPrefab("Manage/Plan");
+        Headless.RegisterPrefab("Manage/JSQPanel", typeof(JSQController));
+        Headless.RegisterPrefab("Manage/OrderManage", typeof(ManageOrderAdmin));
+        Headless.RegisterPrefab("Manage/OrderBase");
+        Headless.RegisterPrefab("Manage/DIYMode", typeof(ModeManagement));
+        Headless.RegisterPrefab("Manage/FeedBack", typeof(FeedBack));
+        Headless.RegisterPrefab("Manage/DemandManage", typeof(DemandManage));
+        Headless.RegisterPrefab("Manage/DemandProductBase");
 
         // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.
         Headless.RegisterBundleScene(typeof(ModeStaticClass.ModeClass), typeof(PublicModeClass), typeof(UIController), typeof(TextureController),
