@@ -8,9 +8,10 @@ public static class Registration
     {
         Headless.RegisterScene("Load", typeof(LoadController));
         Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
-        Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo));
+        // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
+        Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
+        Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
         // The modules: registered without scripts while their root scripts are left out of the build.
-        Headless.RegisterScene("PeiZhuan");
         Headless.RegisterScene("Product");
         Headless.RegisterScene("Scene");
         Headless.RegisterScene("Paving");
@@ -25,6 +26,10 @@ public static class Registration
         Headless.RegisterPrefab("CoutryCodeCanvas", typeof(CoutryCodeController));
         Headless.RegisterPrefab("ImageCodeCanvas", typeof(ImageCodeView));
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
+        Headless.RegisterPrefab("Peizhuan/TypeBase", typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("DownListCanvas");
+        Headless.RegisterPrefab("DownBase");
         // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.
         Headless.RegisterPrefab("Manage/Plan");
         Headless.RegisterPrefab("Manage/JSQPanel", typeof(JSQController));
@@ -39,7 +44,7 @@ public static class Registration
         Headless.RegisterBundleScene(typeof(ModeStaticClass.ModeClass), typeof(PublicModeClass), typeof(UIController), typeof(TextureController),
             typeof(PlanController), typeof(LoadProduct), typeof(ZFController), typeof(CutController), typeof(ConventionController),
             typeof(IrregularController), typeof(CombinationClass), typeof(PinhuaController), typeof(BodaxianController),
-            typeof(RejectController), typeof(OrderController));
+            typeof(RejectController), typeof(OrderController), typeof(DIYSceneController));
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
         Headless.RegisterPrefab("Prefabs/DIYProductBase", typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
