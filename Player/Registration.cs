@@ -11,8 +11,8 @@ public static class Registration
         Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo));
         // The modules: registered without scripts while their root scripts are left out of the build.
         Headless.RegisterScene("PeiZhuan");
-        Headless.RegisterScene("Product");
-        Headless.RegisterScene("Scene");
+        Headless.RegisterScene("Product", typeof(Product));
+        Headless.RegisterScene("Scene", typeof(SceneController));
         Headless.RegisterScene("Paving");
         Headless.RegisterScene("Manage");
 
@@ -44,5 +44,24 @@ public static class Registration
         Headless.RegisterPrefab("cg01", typeof(CGMode));
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+
+        // The Product scene's screens.
+        Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));
+        Headless.RegisterPrefab("NavigationBase", typeof(NavigationBase), typeof(Button), typeof(ButtonClick));
+        Headless.RegisterPrefab("ChildMenuBase", typeof(Button), typeof(ButtonClick));
+        Headless.RegisterPrefab("ProductContentCanvas", typeof(ProductContent), typeof(ProductSceneController));
+        Headless.RegisterPrefab("Peizhuan/ProductTypeBase", typeof(Toggle), typeof(ToggleValueChange), typeof(ColorAnim));
+        Headless.RegisterPrefab("Prefabs/ProductContentBtn", typeof(Toggle), typeof(ToggleValueChange));
+        Headless.RegisterPrefab("ProductConllectionCanvas", typeof(ProductConllection));
+        Headless.RegisterPrefab("ShowImageListCanvas", typeof(uguiShowImageList));
+        Headless.RegisterPrefab("PrintProductCanvas", typeof(PrintProductController));
+        Headless.RegisterPrefab("PrintListCanvas", typeof(PrintListController));
+        Headless.RegisterPrefab("SceneVR", typeof(SceneVRCtontroller), typeof(VRShowController));
+        Headless.RegisterPrefab("VRButton", typeof(Button));
+        Headless.RegisterPrefab("XGTButton", typeof(Button));
+        Headless.RegisterPrefab("VideoButton", typeof(Button));
+        Headless.RegisterPrefab("VRCanvas");
+        Headless.RegisterPrefab("VRCamera", typeof(Camera));
+        Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
     }
 }

@@ -60,6 +60,7 @@ public class Product : MonoBehaviour
     bool IsSetXilie = false;   //是否设置的系列菜单
 
     public ProductPage PPage;
+    public NavigationMenu Navigation;              //导航菜单（分隔栏和子菜单）
 
     /// <summary>
     /// 数据初始化
@@ -85,6 +86,10 @@ public class Product : MonoBehaviour
                 MenuData.Add(tid, parentid);//加入菜单数据集合
             }
         }
+        //导航菜单：顶级菜单项下的产品菜单，选择菜单或分隔栏时刷新产品
+        Navigation.OnMenu_Click.AddListener(() => { MenuClick(Navigation); });
+        Navigation.OnNavigation_Click.AddListener(() => { NavigationClick(Navigation); });
+        Navigation.Initialize(GlobalClass.ProductMenuNodes, PraentId);
         //字段创建下拉列表菜单
         StartCoroutine(ICreatXiLie1());
         // The detail panel starts hidden. Only a first-menu click opens it, and BackFristMenu
@@ -581,7 +586,7 @@ public class Product : MonoBehaviour
             ProductConllection.ConllectionList.Clear();
             foreach (XmlNode node in Node)
             {
-                Products.Add(new ProductConllectionItem(node.Attributes["id"].Value, node.Attributes["proid"].Value));
+                Products.Add(new ProductFavoriteData(node.Attributes["id"].Value, node.Attributes["proid"].Value));
                 // A proid repeated in the response would make Add throw and end the coroutine.
                 ProductConllection.ConllectionList.Add(node.Attributes["proid"].Value, node.Attributes["id"].Value);
             }

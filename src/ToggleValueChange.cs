@@ -16,6 +16,13 @@ public class ToggleValueChange : MonoBehaviour, IPointerDownHandler, IPointerUpH
 
     public event ToggleValueChangeEventHandler ValueChange;
 
+    void Awake()
+    {
+        // Hands the toggle's own changes on to ValueChange.
+        Toggle Tog = GetComponent<Toggle>();
+        Tog.onValueChanged.AddListener((bool isOn) => { Toggle_ValueChange(Tog); });
+    }
+
     public void Toggle_ValueChange(Toggle Tog)
     {
         if (ValueChange != null)

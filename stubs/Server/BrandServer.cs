@@ -73,7 +73,28 @@ public sealed class BrandServerState
     }
 
     internal void AddVerification(SmsVerification v) => verifications[v.Id] = v;
+
+    readonly List<Favourite> favourites = new List<Favourite>();
+
+    /// <summary>The favourites the app added, each user's in the order added.</summary>
+    public IReadOnlyList<Favourite> Favourites { get { lock (gate) return favourites.ToArray(); } }
+
+    /// <summary>Keeps a favourite and gives its id; a product the user already keeps gives null.</summary>
+    public string AddFavourite(string brandId, string userName, string productId)
+    {
+        lock (gate)
+        {
+            if (favourites.Any(f => f.BrandId == brandId && f.UserName == userName && f.ProductId == productId))
+                return null;
+            var favourite = new Favourite((favourites.Count + 1).ToString(), brandId, userName, productId);
+            favourites.Add(favourite);
+            return favourite.Id;
+        }
+    }
 }
+
+/// <summary>One product a user keeps among their favourites.</summary>
+public sealed record Favourite(string Id, string BrandId, string UserName, string ProductId);
 
 public static class BrandServer
 {
@@ -192,6 +213,12 @@ public static class BrandServer
             case "smscode":
                 await Text(context, SmsCode(state, fields));
                 break;
+            case "Get_Userfavorite":
+                await Xml(context, FavouritesNote(state, fields));
+                break;
+            case "Add_Userfavorite":
+                await Text(context, AddFavourite(state, fields));
+                break;
             default:
                 await Text(context, "");
                 break;
@@ -292,6 +319,23 @@ public static class BrandServer
             return "-1";
         state.Raise(scene);
         return "1*" + state.Open(sceneId, Field(fields, "username"), Field(fields, "brandid")).Id;
+    }
+
+    /// <summary>&lt;note&gt;&lt;favorite id="…" proid="…"/&gt;…&lt;/note&gt;: the user's favourites, no whitespace.</summary>
+    static string FavouritesNote(BrandServerState state, Dictionary<string, string> fields)
+    {
+        var sb = new StringBuilder("<note>");
+        foreach (var f in state.Favourites.Where(f => f.BrandId == Field(fields, "brandid") && f.UserName == Field(fields, "username")))
+            sb.Append("<favorite id=\"").Append(f.Id).Append("\" proid=\"")
+              .Append(System.Security.SecurityElement.Escape(f.ProductId)).Append("\"/>");
+        return sb.Append("</note>").ToString();
+    }
+
+    /// <summary>"1*&lt;favourite id&gt;", or "-1*已经收藏过了" for a product the user already keeps.</summary>
+    static string AddFavourite(BrandServerState state, Dictionary<string, string> fields)
+    {
+        string id = state.AddFavourite(Field(fields, "brandid"), Field(fields, "username"), Field(fields, "proid"));
+        return id == null ? "-1*已经收藏过了" : "1*" + id;
     }
 
     /// <summary>"1*&lt;verification id&gt;" when imgcode matches the last image code, else "-1*图形验证码错误".</summary>

@@ -215,6 +215,8 @@ namespace UnityEngine
         static Object Blank(Type ft, string name, Component owner)
         {
             if (ft.IsAbstract || ft.IsInterface) return null;
+            // A text asset is content of its own: a field that names none stays null.
+            if (ft == typeof(TextAsset)) return null;
             if (typeof(Component).IsAssignableFrom(ft) && !IsEngineType(ft))
             {
                 if (owner.go.isAsset) return null;
@@ -225,11 +227,11 @@ namespace UnityEngine
                 foreach (var b in behaviours)
                     if (!b.destroyed && !b.go.isAsset && ft.IsInstanceOfType(b)) return b;
             }
-            if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+            if (ft == typeof(GameObject) || ft == typeof(Object) || typeof(Component).IsAssignableFrom(ft))
             {
                 var child = new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
-                if (ft == typeof(GameObject)) return child;
+                if (ft == typeof(GameObject) || ft == typeof(Object)) return child;
                 return child.GetComponent(ft);
             }
             if (ft == typeof(Texture2D) || ft == typeof(Texture)) return new Texture2D(2, 2) { name = name };

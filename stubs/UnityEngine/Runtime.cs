@@ -156,7 +156,9 @@ namespace UnityEngine
 
     public sealed class Skybox : Behaviour
     {
-        public Material material { get; set; }
+        Material mat;
+        // A blank skybox material, as scene content is blank.
+        public Material material { get { return mat ?? (mat = new Material(Shader.Find("Skybox/6 Sided")) { name = name }); } set { mat = value; } }
     }
 
     public sealed class Shader : Object
@@ -325,6 +327,7 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return default(T); }
         public T Get<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return default(T); }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -14,7 +14,12 @@ namespace UnityEngine
 
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
+        // A child slot the scene would hold is made blank, as scene content is, when one past the last is asked for.
+        public Transform GetChild(int index)
+        {
+            while (index >= children.Count) new GameObject(children.Count.ToString()).transform.SetParent(this, false);
+            return children[index];
+        }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
