@@ -85,7 +85,7 @@ public class SelectProducCompent : MonoBehaviour {
         foreach(string ProdId in GlobalClass.Products.Keys)
         {
             ProductData product = (ProductData)GlobalClass.Products[ProdId];
-            if(product.IsNew)
+            if(product.IsNew && !ToruleoutProductList.Contains(product.Id))
             {
                 products.Add(product);
                 // Each product's spare parts are added right after it, so the list shows a product

@@ -273,7 +273,7 @@ public class ProductTests : SignedInTest
         StartServer();
         SyncToMain();
         ArrayList chosen = null;
-        SelectProducCompent.Show(new Hashtable { { "102", "102" } }, ids => chosen = ids);
+        SelectProducCompent.Show(new Hashtable { { "102", "102" }, { "103", "103" } }, ids => chosen = ids);
         Headless.Step(2);
         var picker = SelectProducCompent.Init;
         Assert.Equal(new[] { "61", "62", "new" }, Names(picker.TreeViewMenu.List));
@@ -284,7 +284,7 @@ public class ProductTests : SignedInTest
         picker.PList.GameObjectItems[0].GetComponent<Toggle>().isOn = true;
 
         ClickRow(picker, "new");
-        Assert.Equal(new[] { "101", "103" }, Listed(picker.PList));
+        Assert.Equal(new[] { "101" }, Listed(picker.PList));
         Assert.True(picker.PList.GameObjectItems[0].GetComponent<Toggle>().isOn);
         var text = new GameObject("SelectText").AddComponent<InputField>();
         text.text = "云石";
