@@ -40,7 +40,8 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
     public bool IsTouchChangePage = true;
 
     public GameObject ColliderGamgObject;
-    public bool IsSetItemsHaveImage;
+    // 各页都由 SetPageOrItems 填写：没有子类重写 SetItem
+    public bool IsSetItemsHaveImage = true;
 
     public GameObject PageButton;
     private bool IsStart = true;

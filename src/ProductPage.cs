@@ -11,8 +11,6 @@ public class ProductPage : PageListBase
 
     public override void AdaptiveScreen()
     {
-        // The slots are filled by SetPageOrItems, which loads the thumbnails one by one.
-        IsSetItemsHaveImage = true;
         GridLayoutGroup Grid = List.GetComponent<GridLayoutGroup>();
 
         //计算可用高度

@@ -36,16 +36,35 @@ public class SelectProductPage : PageListBase
         Item.SetActive(false);
     }
 
-    public override void SetItem(GameObject ItemObject, object ItemData)
+    public override void SetPageOrItems(ArrayList Items)
     {
-        ProductData data = (ProductData)ItemData;
-        ItemObject.name = data.Id;
-        ItemObject.transform.Find("ProductName").GetComponent<Text>().text = data.Title + data.Name;
-        ItemObject.transform.Find("ProductImage").GetComponent<Image>().sprite = ImageTool.LoadSpritByPath(data.MinPath, 168, 168, false);
-        IsSetItem = true;
-        ItemObject.GetComponent<Toggle>().isOn = SelectProduts.Contains(data.Id);
-        IsSetItem = false;
-        ItemObject.SetActive(true);
+        // 新的一页开始填写时，停止上一页的填写
+        StopCoroutine("ISetItems");
+        StartCoroutine("ISetItems", Items);
+    }
+
+    /// <summary>
+    /// 每帧填写一项：名称、缩略图和是否选中
+    /// </summary>
+    IEnumerator ISetItems(ArrayList Items)
+    {
+        for (int i = 0; i < Items.Count; i++)
+        {
+            ProductData data = (ProductData)Items[i];
+            GameObject ItemObject = GameObjectItems[i];
+            ItemObject.name = data.Id;
+            ItemObject.transform.Find("ProductName").GetComponent<Text>().text = data.Title + data.Name;
+            ItemObject.transform.Find("ProductImage").GetComponent<Image>().sprite = ImageTool.LoadSpritByPath(data.MinPath, 168, 168, false);
+            IsSetItem = true;
+            ItemObject.GetComponent<Toggle>().isOn = SelectProduts.Contains(data.Id);
+            IsSetItem = false;
+            ItemObject.SetActive(true);
+            yield return null;
+        }
+        if (ColliderGamgObject != null)
+        {
+            ColliderGamgObject.SetActive(false);
+        }
     }
 
     /// <summary>

@@ -83,7 +83,12 @@ public class ProductTests : SignedInTest
         AssertNoExceptions();
     }
 
-    static string Decode(Texture2D tex) { return new BarcodeReader().Decode(tex.GetPixels32(), tex.width, tex.height).Text; }
+    static string Decode(Texture2D tex)
+    {
+        var reader = new BarcodeReader();
+        reader.Options.PureBarcode = true;
+        return reader.Decode(tex.GetPixels32(), tex.width, tex.height).Text;
+    }
 
     [Fact]
     public void DetailsShowTextImagesShareQRSaveAndGallery()
