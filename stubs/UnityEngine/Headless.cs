@@ -27,7 +27,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
         static readonly Dictionary<string, Type[]> prefabDefs = new Dictionary<string, Type[]>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
-        static Type[] bundleSceneScripts = new Type[0];
+        static Action bundleScene = () => { };
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -56,7 +56,9 @@ namespace UnityEngine
         // ---- registration by the host ----
         public static void RegisterScene(string name, params Type[] rootScripts) { scenes[name] = rootScripts; }
         /// <summary>The root scripts of a room scene that a loaded asset bundle holds.</summary>
-        public static void RegisterBundleScene(params Type[] rootScripts) { bundleSceneScripts = rootScripts; }
+        public static void RegisterBundleScene(params Type[] rootScripts) { bundleScene = () => CreateRoots(rootScripts); }
+        /// <summary>A room scene laid out by the host: the build makes its objects, with their scripts and the values the scene gives them.</summary>
+        public static void RegisterBundleScene(Action build) { bundleScene = build; }
         public static void RegisterPrefab(string path, params Type[] rootScripts) { prefabDefs[path] = rootScripts; prefabs.Remove(path); }
 
         internal static GameObject LoadPrefab(string path)
@@ -419,14 +421,12 @@ namespace UnityEngine
         static void LoadNow(string name, bool additive)
         {
             Type[] scripts;
-            if (!scenes.TryGetValue(name, out scripts))
+            Action build = bundleScene;
+            if (scenes.TryGetValue(name, out scripts)) build = () => CreateRoots(scripts);
+            else if (!AssetBundle.AnyLoaded)
             {
-                if (!AssetBundle.AnyLoaded)
-                {
-                    Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                    return;
-                }
-                scripts = bundleSceneScripts;
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return;
             }
             if (!additive)
             {
@@ -442,8 +442,14 @@ namespace UnityEngine
             loadedScenes.Add(scene);
             var previous = activeScene;
             activeScene = scene;
-            foreach (var type in scripts) new GameObject(type.Name, type);
+            try { build(); }
+            catch (Exception e) { Debug.LogException(e); }
             if (additive) activeScene = previous;
+        }
+
+        static void CreateRoots(Type[] scripts)
+        {
+            foreach (var type in scripts) new GameObject(type.Name, type);
         }
 
         internal static void UnloadScene(SceneData s, AsyncOperation op)
