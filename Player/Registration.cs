@@ -48,7 +48,7 @@ public static class Registration
             model.AddComponent<ModeStaticClass.ModeClass>();
             foreach (var type in new[] { typeof(PublicModeClass), typeof(UIController), typeof(TextureController), typeof(PlanController), typeof(LoadProduct),
                 typeof(ZFController), typeof(CutController), typeof(ConventionController), typeof(IrregularController), typeof(CombinationClass),
-                typeof(PinhuaController), typeof(BodaxianController), typeof(RejectController), typeof(OrderController) })
+                typeof(PinhuaController), typeof(BodaxianController), typeof(RejectController), typeof(OrderController), typeof(DIYSceneController) })
                 new GameObject(type.Name, type);
             // The grout colours the grout panel offers.
             Headless.FindObject<ZFController>().ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
