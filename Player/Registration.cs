@@ -46,16 +46,20 @@ public static class Registration
             var model = new GameObject("Model");
             model.transform.SetParent(new GameObject("Room").transform, false);
             model.AddComponent<ModeStaticClass.ModeClass>();
-            foreach (var type in new[] { typeof(PublicModeClass), typeof(UIController), typeof(TextureController), typeof(PlanController), typeof(LoadProduct),
-                typeof(ZFController), typeof(CutController), typeof(ConventionController), typeof(IrregularController), typeof(CombinationClass),
-                typeof(PinhuaController), typeof(BodaxianController), typeof(RejectController), typeof(OrderController), typeof(DIYSceneController) })
-                new GameObject(type.Name, type);
-            // The grout colours the grout panel offers.
-            Headless.FindObject<ZFController>().ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
-                new Color(0.25f, 0.25f, 0.25f), Color.black, new Color(0.93f, 0.87f, 0.76f), new Color(0.55f, 0.4f, 0.28f) };
-            // The product list is the content of its scroll view's viewport.
-            var load = Headless.FindObject<LoadProduct>();
-            load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+            foreach (var type in new[] { typeof(PublicModeClass), typeof(UIController), typeof(TextureController), typeof(PlanController),
+                typeof(LoadProduct), typeof(ZFController), typeof(CutController), typeof(ConventionController), typeof(IrregularController),
+                typeof(CombinationClass), typeof(PinhuaController), typeof(BodaxianController), typeof(RejectController),
+                typeof(OrderController), typeof(DIYSceneController) })
+            {
+                var script = new GameObject(type.Name, type).GetComponent(type);
+                // The product list is the content of its scroll view's viewport.
+                if (script is LoadProduct load)
+                    load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                // The grout colours the grout panel offers.
+                if (script is ZFController zf)
+                    zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
+                        new Color(0.25f, 0.25f, 0.25f), Color.black, new Color(0.93f, 0.87f, 0.76f), new Color(0.55f, 0.4f, 0.28f) };
+            }
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));

@@ -19,7 +19,7 @@ public class SyncTests : SignedInTest
         var form = server.PostsOf("rlistxml").Single().Fields;
         Assert.Equal(new[] { "65", User, "androidphone" }, new[] { form["brandid"], form["username"], form["type"] });
         var listed = Listed(FilesPath + "/65/zips.xml");
-        Assert.Equal(31, listed.Count);
+        Assert.Equal(34, listed.Count);
         foreach (XmlNode node in listed)
             Assert.True(File.Exists(FilesPath + "/" + node.Attributes["title"].Value), node.Attributes["title"].Value);
         Assert.Equal(File.ReadAllBytes(server.DataDir + "/65/MainLogo.png"), File.ReadAllBytes(FilesPath + "/65/MainLogo.png"));
