@@ -95,7 +95,7 @@ public class MainTests : SignedInTest
         new HttpClient().Send(new HttpRequestMessage(HttpMethod.Post, ServerUrl + "/front/?m=api") { Content = new FormUrlEncodedContent(
             new Dictionary<string, string> { { "a", "openscenenum" }, { "sceneid", "1003" }, { "username", "li" }, { "brandid", "65" } }) });
         RunUntil(() => "1".Equals(GlobalClass.SceneClicks["1003"]), 1500);
-        RunUntil(() => DataHelper.SelectSceneBySceneId("1003").Rows[0]["scene_clicksum"].ToString() == "1");
+        RunUntil(() => { System.Threading.Thread.Sleep(5); return DataHelper.SelectSceneBySceneId("1003").Rows[0]["scene_clicksum"].ToString() == "1"; });
         Assert.Equal("12", GlobalClass.SceneClicks["1001"]);
 
         UserDataHelper.ExpirationTime = System.DateTime.Now.AddMinutes(-1);

@@ -19,7 +19,9 @@ public class SyncTests : SignedInTest
         var form = server.PostsOf("rlistxml").Single().Fields;
         Assert.Equal(new[] { "65", User, "androidphone" }, new[] { form["brandid"], form["username"], form["type"] });
         var listed = Listed(FilesPath + "/65/zips.xml");
-        Assert.Equal(34, listed.Count);
+        int files = Directory.GetFiles(server.DataDir + "/65", "*", SearchOption.AllDirectories).Length
+            + Directory.GetFiles(server.DataDir + "/user/" + User, "*", SearchOption.AllDirectories).Length;
+        Assert.Equal(files, listed.Count);
         foreach (XmlNode node in listed)
             Assert.True(File.Exists(FilesPath + "/" + node.Attributes["title"].Value), node.Attributes["title"].Value);
         Assert.Equal(File.ReadAllBytes(server.DataDir + "/65/MainLogo.png"), File.ReadAllBytes(FilesPath + "/65/MainLogo.png"));
@@ -31,7 +33,7 @@ public class SyncTests : SignedInTest
         Assert.Equal(new[] { "CF1002", "scene/1002.unity3d", ServerUrl + "/files/scene/1002.unity3d", "31,32", "5" },
             new[] { "scene_number", "scene_path", "scene_url", "product_cate", "scene_clicksum" }.Select(c => row[c].ToString()));
 
-        Assert.Equal(31 + 3 + 1, progress.MaxValue);
+        Assert.Equal(files + 3 + 1, progress.MaxValue);
         Assert.Equal(progress.MaxValue, progress.SliderValue);
         Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("IsDown"));
         AssertNoExceptions();
