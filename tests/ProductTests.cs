@@ -320,4 +320,39 @@ public class ProductTests : SignedInTest
         Assert.False(picker.PList.GameObjectItems[1].GetComponent<Toggle>().isOn);
         AssertNoExceptions();
     }
+
+    [Fact]
+    public void TheProductsScenesFilterFromTheListAndQueueADownload()
+    {
+        var server = StartServer();
+        var product = OpenProduct();
+        product.PPage.ItemClick(Btn("104"));
+        var content = Headless.FindObject<ProductContent>();
+        var scenes = content.GetComponent<ProductSceneController>();
+        Headless.Step(2);
+        Assert.Equal(new[] { "11", "12", "13" }, Names(scenes.FunctionList));
+        Assert.Equal(new[] { "21", "22", "23" }, Names(scenes.SpaceStyleList));
+        Assert.Equal(new[] { "31", "32" }, Names(scenes.ProductCateList));
+
+        var panel = new GameObject("ScenePanel");
+        content.SceneBtn_Click(panel);
+        Assert.False(content.ContentObject.activeSelf);
+        var page = scenes.SPage;
+        RunUntil(() => page.GameObjectItems.Count(g => g.activeSelf) == 3);
+        Assert.Equal(new[] { "1003", "1002", "1001" }, page.GameObjectItems.Where(g => g.activeSelf).Select(g => g.name));
+        scenes.FunctionList.Find("12").GetComponent<Toggle>().isOn = true;
+        RunUntil(() => page.GameObjectItems.Count(g => g.activeSelf) == 1);
+        var tile = page.GameObjectItems[0];
+        Assert.Equal("型号：CF1002", tile.transform.Find("SceneNumber").GetComponent<Text>().text);
+
+        // Not downloaded yet: a click queues it, and the download fetches the room's file.
+        Assert.True(tile.transform.Find("DownLoad").gameObject.activeSelf);
+        page.Item_Click(tile);
+        Assert.False(tile.transform.Find("DownLoad").gameObject.activeSelf);
+        Assert.NotEqual(-2, DownSceneController.Init.ExiteId("1002"));
+        RunUntil(() => { System.Threading.Thread.Sleep(5); return File.Exists(FilesPath + "/scene/1002.unity3d"); });
+        content.CloseScenePanel(panel);
+        Assert.True(content.ContentObject.activeSelf);
+        AssertNoExceptions();
+    }
 }
