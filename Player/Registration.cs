@@ -4,6 +4,13 @@ using UnityEngine.UI;
 
 public static class Registration
 {
+    static Sprite Icon(string name)
+    {
+        var icon = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+        icon.name = name;
+        return icon;
+    }
+
     public static void RegisterAll()
     {
         Headless.RegisterScene("Load", typeof(LoadController));
@@ -12,7 +19,12 @@ public static class Registration
         Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
         Headless.RegisterScene("Product", typeof(Product));
-        Headless.RegisterScene("Scene", typeof(SceneController));
+        Headless.RegisterScene("Scene", () =>
+        {
+            // The list's type icons, by the scene's type: 0 a picture, 1 a panorama.
+            var page = new GameObject("SceneController", typeof(SceneController)).GetComponent<SceneController>().SPage;
+            page.IcoList = new[] { Icon("TypePicture"), Icon("TypePanorama") };
+        });
         Headless.RegisterScene("Paving", typeof(PavingAtController));
         Headless.RegisterScene("Manage", typeof(ManageMenu));
 
@@ -29,6 +41,7 @@ public static class Registration
         Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(Toggle), typeof(ToggleValueChange));
         Headless.RegisterPrefab("DownListCanvas");
         Headless.RegisterPrefab("DownBase");
+        Headless.RegisterPrefab("QJCanvas", typeof(SceneQJ));
         // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.
         Headless.RegisterPrefab("Manage/Plan");
         Headless.RegisterPrefab("Manage/JSQPanel", typeof(JSQController));

@@ -25,7 +25,7 @@ public class MainTests : SignedInTest
         Assert.Equal("u" + User, GlobalClass.Products["9001"].ParentId);
         Assert.Equal(GlobalClass.persistentDataPath + "/Files/user/" + User + "/9001.png", GlobalClass.Products["9001"].MinPath);
         Assert.True(File.Exists(GlobalClass.Products["101"].PavPath));
-        Assert.Equal(new[] { "201", "202" }, GlobalClass.Scenes.Keys.OrderBy(k => k));
+        Assert.Equal(new[] { "201", "202", "203" }, GlobalClass.Scenes.Keys.OrderBy(k => k));
         Assert.Equal(2, GlobalClass.Effects["31"].BigImages.Count);
         Assert.True(File.Exists(GlobalClass.Videos["41"].VideoFile));
         AssertNoExceptions();

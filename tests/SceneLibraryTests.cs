@@ -46,7 +46,7 @@ public class SceneLibraryTests : SignedInTest
         handler(tog);
     }
     static Toggle Filter(RectTransform list, string id) { return list.Find(id).GetComponent<Toggle>(); }
-    static void TapFilter(RectTransform list, string id) { var t = Filter(list, id); Tap(t, t.GetComponent<ToggleValueChange>().Toggle_ValueChange); }
+    static void TapFilter(RectTransform list, string id) { Filter(list, id).isOn = true; }
 
     [Fact]
     public void FiltersAndSearchListTheMatchingScenes()

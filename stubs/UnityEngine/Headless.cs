@@ -24,7 +24,7 @@ namespace UnityEngine
         }
 
         const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Type[]> prefabDefs = new Dictionary<string, Type[]>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         static Action bundleScene = () => { };
@@ -54,7 +54,9 @@ namespace UnityEngine
         static Headless() { Reset(); }
 
         // ---- registration by the host ----
-        public static void RegisterScene(string name, params Type[] rootScripts) { scenes[name] = rootScripts; }
+        public static void RegisterScene(string name, params Type[] rootScripts) { scenes[name] = () => CreateRoots(rootScripts); }
+        /// <summary>A scene laid out by the host: the build makes its objects, with their scripts and the values the scene gives them.</summary>
+        public static void RegisterScene(string name, Action build) { scenes[name] = build; }
         /// <summary>The root scripts of a room scene that a loaded asset bundle holds.</summary>
         public static void RegisterBundleScene(params Type[] rootScripts) { bundleScene = () => CreateRoots(rootScripts); }
         /// <summary>A room scene laid out by the host: the build makes its objects, with their scripts and the values the scene gives them.</summary>
@@ -420,13 +422,15 @@ namespace UnityEngine
 
         static void LoadNow(string name, bool additive)
         {
-            Type[] scripts;
-            Action build = bundleScene;
-            if (scenes.TryGetValue(name, out scripts)) build = () => CreateRoots(scripts);
-            else if (!AssetBundle.AnyLoaded)
+            Action build;
+            if (!scenes.TryGetValue(name, out build))
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                return;
+                if (!AssetBundle.AnyLoaded)
+                {
+                    Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                    return;
+                }
+                build = bundleScene;
             }
             if (!additive)
             {
