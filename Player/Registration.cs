@@ -42,9 +42,13 @@ public static class Registration
         // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.
         Headless.RegisterBundleScene(() =>
         {
-            // The room's model sits beside the surfaces under the room's root.
+            // The room's model sits beside its surfaces (a plain floor and two walls: the bundle's geometry is engine data) under the room's root.
+            var room = new GameObject("Room").transform;
+            Surface(room, "Floor", "floor", new Vector3(0, 0, 0), new Vector3(90, 0, 0));
+            Surface(room, "WallA", "wall", new Vector3(0, 1.4f, 2), Vector3.zero);
+            Surface(room, "WallB", "wall", new Vector3(-2, 1.4f, 0), new Vector3(0, -90, 0));
             var model = new GameObject("Model");
-            model.transform.SetParent(new GameObject("Room").transform, false);
+            model.transform.SetParent(room, false);
             model.AddComponent<ModeStaticClass.ModeClass>();
             foreach (var type in new[] { typeof(PublicModeClass), typeof(UIController), typeof(TextureController), typeof(PlanController),
                 typeof(LoadProduct), typeof(ZFController), typeof(CutController), typeof(ConventionController), typeof(IrregularController),
@@ -93,5 +97,22 @@ public static class Registration
         Headless.RegisterPrefab("VRCanvas");
         Headless.RegisterPrefab("VRCamera", typeof(Camera));
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
+    }
+
+    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader.</summary>
+    static void Surface(Transform room, string name, string tag, Vector3 position, Vector3 rotation)
+    {
+        var surface = new GameObject(name) { tag = tag, layer = LayerMask.NameToLayer("House") };
+        surface.transform.SetParent(room, false);
+        surface.transform.localPosition = position;
+        surface.transform.localEulerAngles = rotation;
+        surface.AddComponent<MeshFilter>().sharedMesh = new Mesh
+        {
+            vertices = new[] { new Vector3(-2, -1.4f, 0), new Vector3(2, -1.4f, 0), new Vector3(2, 1.4f, 0), new Vector3(-2, 1.4f, 0) },
+            uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) },
+            triangles = new[] { 0, 2, 1, 0, 3, 2 }
+        };
+        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan"));
+        surface.AddComponent<BoxCollider>();
     }
 }
