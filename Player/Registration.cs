@@ -59,6 +59,9 @@ public static class Registration
                 // The product list is the content of its scroll view's viewport.
                 if (script is LoadProduct load)
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                // No product is chosen when the room opens.
+                if (script is TextureController texture)
+                    texture.SelectTexture = null;
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
