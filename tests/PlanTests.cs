@@ -64,7 +64,7 @@ public class PlanTests : RoomTest
         Assert.Equal(new[] { "波打线1" }, bdx.BodaxianList.Select(b => b.Name));
         Assert.Null(DrawWaveLineController.Init);
         // Two segments of 2 m, 0.1 m wide, joined at their corner into one mesh.
-        Assert.Equal(8, strip.GetComponent<MeshFilter>().mesh.vertexCount);
+        Assert.Equal(8, strip.GetComponent<MeshFilter>().mesh.vertices.Length);
         Assert.Equal(0, strip.childCount);
         Assert.Same(TextureController.UserTexture.SelectTexture, strip.GetComponent<MeshRenderer>().material.mainTexture);
 
@@ -78,7 +78,7 @@ public class PlanTests : RoomTest
         PressOk();
         Headless.Step(2);
         Assert.Null(DrawWaveLineController.Init);
-        Assert.Empty(bdx.Canvas3D.transform.Cast<Transform>().Where(t => t.name == "Point"));
+        Assert.DoesNotContain(bdx.Canvas3D.transform.Cast<Transform>(), t => t.name == "Point");
 
         bdx.ShowBodaxianListWindows();
         var item = bdx.BodaxianUIList.GetChild(0).gameObject;
