@@ -62,6 +62,9 @@ public static class Registration
                 // No product is chosen when the room opens.
                 if (script is TextureController texture)
                     texture.SelectTexture = null;
+                // The order window is hidden until a plan is saved.
+                if (script is OrderController order)
+                    order.OrderWindow.SetActive(false);
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
@@ -115,7 +118,8 @@ public static class Registration
             uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) },
             triangles = new[] { 0, 2, 1, 0, 3, 2 }
         };
-        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan"));
+        // The room's own (default) texture, as the bundle gives it.
+        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan")) { mainTexture = new Texture2D(4, 4) { name = "Default" } };
         surface.AddComponent<BoxCollider>();
     }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -103,6 +104,90 @@ public class PlanTests : RoomTest
         Headless.Step(2);
         Assert.Empty(bdx.BodaxianList);
         Assert.False(strip);
+        AssertNoExceptions();
+    }
+
+    /// <summary>In an opened room, lays two products on the floor and a wall and a strip, saves the plan as the given role and gives its folder.</summary>
+    static string SavePlan(string role)
+    {
+        var room = ModeStaticClass.ModeClass.transform.parent;
+        ChooseProduct();
+        Drop(room.Find("Floor").gameObject);
+        ChooseProduct(1);
+        Drop(room.Find("WallA").gameObject);
+        SaveStrip();
+        UserDataHelper.Role = role;
+        PlanController.UserPlan.SavePlan_Click();
+        RunUntil(() => UserDataHelper.GetPlan().Rows.Count > 0);
+        Headless.Step(2);
+        return GlobalClass.GetUserPlan_Path() + "/" + UserDataHelper.GetPlan().Rows[0]["plan_name"];
+    }
+
+    /// <summary>The room's surfaces: texture, tiling and grout.</summary>
+    static string[] Surfaces()
+    {
+        return ModeStaticClass.ModeClass.transform.parent.Cast<Transform>().Where(t => t.gameObject.layer == LayerMask.NameToLayer("House"))
+            .Select(t => t.GetComponent<MeshRenderer>().material)
+            .Select(m => m.mainTexture.name + m.mainTextureScale + m.mainTextureOffset + m.GetFloat("_OpenZF") + m.GetVector("_ZhuanFeng")).ToArray();
+    }
+
+    [Fact]
+    public void PlansAreSavedWithTheirFilesAndRow()
+    {
+        OpenRoom();
+        PlanController.UserPlan.SavePlan_Click();
+        Assert.Equal("必须使用一种产品才可以保存方案", WaitForMessage());
+        PressOk();
+        var dir = SavePlan("5");
+        Assert.Equal("方案已经保存到本地，请前往个人中心查看", Headless.FindObject<UguiNoticeBox>().Message.text);
+        Assert.False(OrderController.Init.OrderWindow.activeSelf);
+        Assert.Equal(new[] { "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
+            Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
+        Assert.Equal("CF1002", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
+        var plan = File.ReadAllText(dir + "/plan.xml");
+        Assert.Contains("productname='常规铺贴@cg01@101@", plan);
+        Assert.Contains("bodaxianname='波打线1' height='100'", plan);
+        Assert.Contains("<xml objectname='WallA' pavingname='常规铺贴' pavingnum='cg01' productnames='103'/>", File.ReadAllText(dir + "/paving.xml"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void PlansAreRestoredFromThePlanList()
+    {
+        OpenRoom();
+        RejectController.Init.SetReflectionAndShadow(0.5f, 0.2f, false);
+        var dir = SavePlan("5");
+        var saved = Surfaces();
+        var parent = PSBLoadProduct.ParentName;
+        PSBLoadProduct.ParentName = "";
+
+        // From the Manage scene's plan list, as its entry and item are chosen.
+        UserDataHelper.Permissions = "111102";
+        SceneManager.LoadScene("Manage");
+        ManageMenu menu = null;
+        RunUntil(() => (menu = Headless.FindObject<ManageMenu>()) != null);
+        Headless.Step(3);
+        if (MessageBox() != null) PressOk();
+        var tog = menu.Xilie2Object.Find("Entries/List/Plan").GetComponent<Toggle>();
+        tog.isOn = true;
+        menu.ChildMenuChange(tog);
+        PlanPage page = null;
+        RunUntil(() => (page = Headless.FindObject<PlanPage>()) != null && page.List.Cast<Transform>().Count(t => t.gameObject.activeSelf) == 1);
+        page.Open_Click(page.GameObjectItems[0]);
+        RunUntil(() => PlanController.UserPlan != null && !PlanController.IsLoadPlan);
+        Headless.Step(5);
+        Assert.Equal(saved, Surfaces());
+        Assert.Equal(parent, PSBLoadProduct.ParentName);
+        Assert.Equal((0.5f, 0.2f, false), (RejectController.Init.FloorReflectionDepth, RejectController.Init.WallReflectionDepth, RejectController.Init.IsEnableShadow));
+        var strip = BodaxianController.Init.BodaxianList.Single();
+        Assert.Equal(Corners, strip.Points);
+        Assert.Equal(100, strip.Height);
+        Assert.Equal(8, BodaxianController.Init.Canvas3D.transform.Find("波打线1").GetComponent<MeshFilter>().mesh.vertices.Length);
+
+        // A plan written by another version of the app.
+        File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
+        PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
+        Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", WaitForMessage());
         AssertNoExceptions();
     }
 }
