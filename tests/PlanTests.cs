@@ -162,17 +162,8 @@ public class PlanTests : RoomTest
         PSBLoadProduct.ParentName = "";
 
         // From the Manage scene's plan list, as its entry and item are chosen.
-        UserDataHelper.Permissions = "111102";
-        SceneManager.LoadScene("Manage");
-        ManageMenu menu = null;
-        RunUntil(() => (menu = Headless.FindObject<ManageMenu>()) != null);
-        Headless.Step(3);
-        if (MessageBox() != null) PressOk();
-        var tog = menu.Xilie2Object.Find("Entries/List/Plan").GetComponent<Toggle>();
-        tog.isOn = true;
-        menu.ChildMenuChange(tog);
-        PlanPage page = null;
-        RunUntil(() => (page = Headless.FindObject<PlanPage>()) != null && page.List.Cast<Transform>().Count(t => t.gameObject.activeSelf) == 1);
+        var page = Manage<PlanPage>("Plan");
+        RunUntil(() => page.List.Cast<Transform>().Count(t => t.gameObject.activeSelf) == 1);
         page.Open_Click(page.GameObjectItems[0]);
         RunUntil(() => PlanController.UserPlan != null && !PlanController.IsLoadPlan);
         Headless.Step(5);
@@ -188,6 +179,53 @@ public class PlanTests : RoomTest
         File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
         PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
         Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", WaitForMessage());
+        AssertNoExceptions();
+    }
+
+    /// <summary>Opens the Manage scene with the user's permissions and gives the page of the entry chosen.</summary>
+    static T Manage<T>(string entry) where T : Component
+    {
+        UserDataHelper.Permissions = "111102";
+        if (Headless.FindObject<ManageMenu>() == null)
+        {
+            SceneManager.LoadScene("Manage");
+            RunUntil(() => Headless.FindObject<ManageMenu>() != null);
+            Headless.Step(3);
+            if (MessageBox() != null) PressOk();
+        }
+        var menu = Headless.FindObject<ManageMenu>();
+        var tog = menu.Xilie2Object.Find("Entries/List/" + entry).GetComponent<Toggle>();
+        tog.isOn = true;
+        menu.ChildMenuChange(tog);
+        Headless.Step(2);
+        return Headless.FindObject<T>();
+    }
+
+    [Fact]
+    public void OrdersAreSentFromASavedPlanAndListed()
+    {
+        OpenRoom();
+        var dir = SavePlan("3");
+        var order = OrderController.Init;
+        Assert.True(order.OrderWindow.activeSelf);
+        Assert.Equal(new[] { Path.GetFileName(dir), "CF1002", "常规铺贴(cg01)：101\n常规铺贴(cg01)：103\n常规铺贴(cg01)：101\n" },
+            new[] { order.PlanNameText.text, order.SceneNumberText.text, order.ProductListText.text });
+        Assert.Equal(Screen.width, order.PlanImage.texture.width);
+        order.Submit_Click();
+        Assert.Equal("请输入客户姓名", WaitForMessage());
+        PressOk();
+        order.CustomerName.text = "王";
+        order.CustomerPhone.text = "13800000000";
+        order.CustomerAddress.text = "上海";
+        order.Submit_Click();
+        RunUntil(() => !order.OrderWindow.activeSelf);
+        foreach (var status in new[] { "all", "0" })
+        {
+            var admin = Manage<ManageOrderAdmin>(status + "Order");
+            RunUntil(() => Server.PostsOf("getorder").Any(p => p.Fields["status"] == status) && UguiWaitingBox.WaitingBox == null);
+            Headless.Step();
+            Assert.Equal(new[] { "王" }, admin.OrderList.Cast<Transform>().Select(r => r.Find("CustomerName").GetComponent<Text>().text));
+        }
         AssertNoExceptions();
     }
 }
