@@ -70,6 +70,7 @@ public class PlanTests : RoomTest
         Assert.Same(TextureController.UserTexture.SelectTexture, strip.GetComponent<MeshRenderer>().material.mainTexture);
 
         Draw().NameInputField.text = "波打线1";
+        Assert.Equal(2, DrawWaveLineController.Init.Lines.Count);
         bdx.SaveBodaxian();
         Assert.Equal("名称已存在", WaitForMessage());
         PressOk();
