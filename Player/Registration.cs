@@ -72,6 +72,12 @@ public static class Registration
                 // The product list is the content of its scroll view's viewport.
                 if (script is LoadProduct load)
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                // No product is chosen when the room opens.
+                if (script is TextureController texture)
+                    texture.SelectTexture = null;
+                // The order window is hidden until a plan is saved.
+                if (script is OrderController order)
+                    order.OrderWindow.SetActive(false);
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
@@ -125,7 +131,8 @@ public static class Registration
             uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) },
             triangles = new[] { 0, 2, 1, 0, 3, 2 }
         };
-        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan"));
+        // The room's own (default) texture, as the bundle gives it.
+        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan")) { mainTexture = new Texture2D(4, 4) { name = "Default" } };
         surface.AddComponent<BoxCollider>();
     }
 }
