@@ -58,12 +58,22 @@ public static class Registration
                 var script = new GameObject(type.Name, type).GetComponent(type);
                 // The product list is the content of its scroll view's viewport.
                 if (script is LoadProduct load)
+                {
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                    load.NFaceList.SetParent(load.transform.Find("NFaceScrollView/Viewport"), false);
+                }
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
                         new Color(0.25f, 0.25f, 0.25f), Color.black, new Color(0.93f, 0.87f, 0.76f), new Color(0.55f, 0.4f, 0.28f) };
             }
+            // A product tile shows the several-faces mark only for a product with faces.
+            ((GameObject)Resources.Load("Prefabs/DIYProductBase")).transform.Find("MainPanel/NFaceIco").gameObject.SetActive(false);
+            // The irregular template's size (mm) and its two product slots (the bundle's engine data).
+            var yx = (GameObject)Resources.Load("yx01");
+            yx.GetComponent<IrregularMode>().width = 1200;
+            yx.GetComponent<IrregularMode>().height = 600;
+            yx.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Unlit/Texture")), new Material(Shader.Find("Unlit/Texture")) };
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
@@ -78,6 +88,7 @@ public static class Registration
         Headless.RegisterPrefab("cg01", typeof(CGMode));
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        Headless.RegisterPrefab("yx01", typeof(IrregularMode));
 
         // The Product scene's screens.
         Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));

@@ -1,0 +1,60 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The room editor's patterns: irregular, combination and medallion paving, creative tiles, the DIY pattern set.
+public class PatternTests : RoomTest
+{
+    /// <summary>Selects a product of the room's product list, as its tile's toggle does.</summary>
+    static void SelectProduct(string id)
+    {
+        Entry(LoadProduct.LoadProductObject.ProductList, id).isOn = true;
+        Headless.RunUntil(() => TextureController.UserTexture.SelectTexture != null && TextureController.UserTexture.SelectTexture.name == id);
+    }
+
+    /// <summary>The list's entry of that name once the list holds it (Find would make a blank one).</summary>
+    static Toggle Entry(Transform list, string name)
+    {
+        Headless.RunUntil(() => list.Cast<Transform>().Any(t => t.name == name));
+        return list.Cast<Transform>().First(t => t.name == name).GetComponent<Toggle>();
+    }
+
+    /// <summary>Opens a bottom panel by its toggle, as the bottom bar does.</summary>
+    static void OpenPanel(UIController ui, RectTransform button)
+    {
+        var tog = button.GetComponent<Toggle>();
+        tog.isOn = true;
+        ui.BottomButtonValueChange(tog);
+    }
+
+    /// <summary>The surface's tile as the hit on it leads to it.</summary>
+    static void Pave(string surface)
+    {
+        var target = Surface(surface).gameObject;
+        typeof(TextureController).GetMethod("SetNewTex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(TextureController.UserTexture, new object[] { target.tag, target });
+    }
+
+    static Transform Surface(string name) { return ModeStaticClass.ModeClass.transform.parent.Find(name); }
+
+    [Fact]
+    public void IrregularPavingBakesTheTemplateWithTheSelectedTile()
+    {
+        var ui = OpenRoom();
+        SelectProduct("101");
+        OpenPanel(ui, ui.Irregular);
+        Entry(ui.IrregularList, "yx01").isOn = true;
+        Headless.RunUntil(() => IrregularController.UserIrregular.UIMode != null);
+        Assert.Equal("101", IrregularController.UserIrregular.UIMode.transform.Find("Zhuan").GetComponent<Renderer>().materials[1].mainTexture.name);
+        ui.Irregular_Apply();
+        Pave("Floor");
+        var floor = Surface("Floor").GetComponent<Renderer>().material;
+        Assert.Equal("不规则铺贴@yx01@101", floor.mainTexture.name);
+        Assert.Equal(new Vector2(1000f / 1200, 1000f / 600), floor.mainTextureScale);
+        ui.Irregular_Canel();
+        Assert.Null(IrregularController.UserIrregular.UIMode);
+        Assert.Null(IrregularController.UserIrregular.IrregularTexture);
+        AssertNoExceptions();
+    }
+}
