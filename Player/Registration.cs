@@ -110,7 +110,7 @@ public static class Registration
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
     }
 
-    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader.</summary>
+    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader and its own texture.</summary>
     static void Surface(Transform room, string name, string tag, Vector3 position, Vector3 rotation)
     {
         var surface = new GameObject(name) { tag = tag, layer = LayerMask.NameToLayer("House") };
@@ -123,7 +123,7 @@ public static class Registration
             uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) },
             triangles = new[] { 0, 2, 1, 0, 3, 2 }
         };
-        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan"));
+        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan")) { mainTexture = new Texture2D(1, 1) { name = name } };
         surface.AddComponent<BoxCollider>();
     }
 }

@@ -52,6 +52,14 @@ public class PatternTests : RoomTest
         var floor = Surface("Floor").GetComponent<Renderer>().material;
         Assert.Equal("不规则铺贴@yx01@101", floor.mainTexture.name);
         Assert.Equal(new Vector2(1000f / 1200, 1000f / 600), floor.mainTextureScale);
+        // A several-faced product's faces go to the template's slots in turn.
+        Entry(LoadProduct.LoadProductObject.XiLie0List, "62").isOn = true;
+        Entry(LoadProduct.LoadProductObject.ProductList, "104").isOn = true;
+        ui.NFace_Paving();
+        Headless.RunUntil(() => IrregularController.UserIrregular.UIMode.transform.Find("Zhuan").GetComponent<Renderer>().materials[1].mainTexture.name == "105");
+        ui.Irregular_Apply();
+        Pave("WallA");
+        Assert.Equal("不规则铺贴@yx01@104$105", Surface("WallA").GetComponent<Renderer>().material.mainTexture.name);
         ui.Irregular_Canel();
         Assert.Null(IrregularController.UserIrregular.UIMode);
         Assert.Null(IrregularController.UserIrregular.IrregularTexture);
