@@ -65,4 +65,34 @@ public class PatternTests : RoomTest
         Assert.Null(IrregularController.UserIrregular.IrregularTexture);
         AssertNoExceptions();
     }
+
+    static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
+
+    [Fact]
+    public void TheDiyPatternSetChoosesTheRoomsLists()
+    {
+        var ui = OpenRoom();
+        // Permission character 2 "0": the default images, and no chooser.
+        UserDataHelper.Permissions = "110102";
+        OpenPanel(ui, ui.Irregular);
+        Assert.True(Headless.RunUntil(() => ui.IrregularList.childCount == 2));
+        Assert.Equal(new[] { "yx01", "yx02" }, Names(ui.IrregularList));
+        ui.DIYModeShow(ui.Irregular.gameObject);
+        Assert.Equal("您的账号没有该功能权限，是否获取权限？", ShownMessage());
+        Assert.Null(Headless.FindObject<DIYModeView>());
+        // "1": the chooser changes the user's set, and the list shows that set.
+        UserDataHelper.Permissions = "111102";
+        ui.DIYModeShow(ui.Irregular.gameObject);
+        var mode = Headless.FindObject<ModeManagement>();
+        var irregular = new GameObject("Irregular").AddComponent<Toggle>();
+        irregular.isOn = true;
+        mode.ChangeModeType(irregular);
+        var square = mode.SquareObject.GetComponent<SquarePage>();
+        Headless.RunUntil(() => square.GameObjectItems.Any(t => t.name == "yx02" && t.activeSelf));
+        square.Add_Click(square.GameObjectItems.First(t => t.name == "yx02"));
+        Headless.FindObject<DIYModeView>().Close_Click();
+        Assert.True(Headless.RunUntil(() => ui.IrregularList.childCount == 1));
+        Assert.Equal(new[] { "yx02" }, Names(ui.IrregularList));
+        AssertNoExceptions();
+    }
 }
