@@ -73,7 +73,10 @@ public static class Registration
             var yx = (GameObject)Resources.Load("yx01");
             yx.GetComponent<IrregularMode>().width = 1200;
             yx.GetComponent<IrregularMode>().height = 600;
-            yx.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Unlit/Texture")), new Material(Shader.Find("Unlit/Texture")) };
+            yx.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = Slots(2);
+            // The combination templates' product slots.
+            foreach (var cmb in new[] { "hp01", "zj01" })
+                ((GameObject)Resources.Load(cmb)).GetComponent<MeshRenderer>().materials = Slots(2);
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
@@ -89,6 +92,8 @@ public static class Registration
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("yx01", typeof(IrregularMode));
+        Headless.RegisterPrefab("hp01", typeof(CombinationMode));
+        Headless.RegisterPrefab("zj01", typeof(CombinationMode));
 
         // The Product scene's screens.
         Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));
@@ -108,6 +113,14 @@ public static class Registration
         Headless.RegisterPrefab("VRCanvas");
         Headless.RegisterPrefab("VRCamera", typeof(Camera));
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
+    }
+
+    /// <summary>A template's product slots: materials of the shader that takes a product's texture.</summary>
+    static Material[] Slots(int count)
+    {
+        var slots = new Material[count];
+        for (int i = 0; i < count; i++) slots[i] = new Material(Shader.Find("Unlit/Texture"));
+        return slots;
     }
 
     /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader and its own texture.</summary>

@@ -95,4 +95,36 @@ public class PatternTests : RoomTest
         Assert.Equal(new[] { "yx02" }, Names(ui.IrregularList));
         AssertNoExceptions();
     }
+
+    static Toggle On(string name) { var t = new GameObject(name).AddComponent<Toggle>(); t.isOn = true; return t; }
+
+    /// <summary>The template under an editor's camera (none once cleared).</summary>
+    static Renderer Template(Transform camera, string name)
+    {
+        var t = camera.Cast<Transform>().FirstOrDefault(c => c.name == name);
+        return t != null ? t.GetComponent<Renderer>() : null;
+    }
+
+    [Fact]
+    public void CombinationPatternsOfBothTypesTakeTilesOnTheirParts()
+    {
+        var ui = OpenRoom();
+        OpenPanel(ui, ui.Combination);
+        Entry(ui.CombinationUIList, "hp01").isOn = true;
+        Assert.True(Headless.RunUntil(() => Template(PublicModeClass.UserMode.CombinationCamera, "hp01") != null));
+        CombinationClass.CmbObject.ChangePart(On("1"));
+        SelectProduct("101");
+        Assert.Equal("101", Template(PublicModeClass.UserMode.CombinationCamera, "hp01").materials[1].mainTexture.name);
+        // The corner border type lists its own patterns and opens the first.
+        ui.ChangeCombinationType(On("zjbdx"));
+        Assert.True(Headless.RunUntil(() => Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01") != null));
+        Assert.Null(Template(PublicModeClass.UserMode.CombinationCamera, "hp01"));
+        SelectProduct("103");
+        Assert.Equal("103", Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01").materials[0].mainTexture.name);
+        ui.Combination_Canel();
+        Headless.Step();
+        Assert.Null(Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01"));
+        Assert.False(CombinationClass.CmbObject.IsChangeTexture);
+        AssertNoExceptions();
+    }
 }
