@@ -77,6 +77,11 @@ public static class Registration
             // The combination templates' product slots.
             foreach (var cmb in new[] { "hp01", "zj01" })
                 ((GameObject)Resources.Load(cmb)).GetComponent<MeshRenderer>().materials = Slots(2);
+            // The medallions' kinds; the single piece's picture slot.
+            ((GameObject)Resources.Load("ph02")).GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian;
+            var dt = (GameObject)Resources.Load("dt01");
+            dt.GetComponent<PinhuaTypeObject>().Type = PinhuaType.monomer;
+            dt.GetComponent<MeshRenderer>().materials = Slots(1);
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
@@ -94,6 +99,7 @@ public static class Registration
         Headless.RegisterPrefab("yx01", typeof(IrregularMode));
         Headless.RegisterPrefab("hp01", typeof(CombinationMode));
         Headless.RegisterPrefab("zj01", typeof(CombinationMode));
+        Headless.RegisterPrefab("dt01", typeof(PinhuaMonomer), typeof(PinhuaTypeObject), typeof(BoxCollider));
 
         // The Product scene's screens.
         Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));

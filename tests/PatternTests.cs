@@ -127,4 +127,51 @@ public class PatternTests : RoomTest
         Assert.False(CombinationClass.CmbObject.IsChangeTexture);
         AssertNoExceptions();
     }
+
+    [Fact]
+    public void MedallionsArePlacedListedEditedAndDeleted()
+    {
+        var ui = OpenRoom();
+        var pinhua = PinhuaController.UserController;
+        OpenPanel(ui, ui.Pinhua);
+        ui.CreatPinhua();
+        foreach (var (name, part) in new[] { ("ph01", "Bodaxian"), ("ph02", "Bodaxian2"), ("dt01", "0") })
+        {
+            Entry(ui.PinhuaUIList, name).isOn = true;
+            Assert.True(Headless.RunUntil(() => pinhua.UIPinhua != null && pinhua.UIPinhua.name == name));
+            pinhua.ChangePart(On(part));
+            if (name == "ph01") SelectProduct("101"); else pinhua.ChangeTexture();
+            ui.Pinhua_Apply();
+            // The click that places it.
+            Input.ButtonsUp.Add(0);
+            Headless.Step();
+            Input.ButtonsUp.Clear();
+            Headless.Step();
+            Assert.False(pinhua.CreatPinhua);
+        }
+        Assert.Equal(new[] { "ph01*0", "ph02*1", "dt01*2" }, pinhua.PinhuaList.Select(p => p.PinhuaObject.name));
+        Assert.Equal("101", pinhua.PinhuaList[0].PinhuaObject.GetComponent<PinhuaChildPosition>().Bodaxian.name);
+        Assert.Equal("101", pinhua.PinhuaList[1].PinhuaObject.GetComponent<Pinhua2ChildPosition>().Bodaxian2.name);
+        Assert.Equal("101", pinhua.PinhuaList[2].PinhuaObject.GetComponent<Renderer>().materials[0].mainTexture.name);
+        // Listed with its preview; edited from the list and by a double click.
+        ui.ManagePinhua();
+        Assert.True(Headless.RunUntil(() => ui.PinhuaManageUIList.childCount == 3));
+        Assert.Same(pinhua.PinhuaList[1].Image, ui.PinhuaManageUIList.GetChild(1).Find("PinhuaImage").GetComponent<RawImage>().texture);
+        Entry(ui.PinhuaManageUIList, "ph02*1").isOn = true;
+        Assert.True(Headless.RunUntil(() => pinhua.UIPinhua != null && pinhua.UIPinhua.name == "ph02*1"));
+        pinhua.ChangePart(On("Huapian"));
+        pinhua.ChangeTexture();
+        ui.Pinhua_Apply();
+        Headless.Step();
+        Assert.Equal("101", pinhua.PinhuaList[1].PinhuaObject.GetComponent<Pinhua2ChildPosition>().Huapian.name);
+        Assert.Equal(3, pinhua.PinhuaList.Count);
+        typeof(PinhuaTypeObject).GetMethod("Double_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(pinhua.PinhuaList[2].PinhuaObject.GetComponent<PinhuaTypeObject>(), null);
+        Assert.True(Headless.RunUntil(() => pinhua.UIPinhua != null && pinhua.UIPinhua.name == "dt01*2"));
+        ui.Pinhua_Delete();
+        Headless.Step();
+        Assert.Equal(new[] { "ph01*0", "ph02*1" }, pinhua.PinhuaList.Select(p => p.PinhuaObject.name));
+        Assert.Equal(new[] { "ph01*0", "ph02*1" }, Names(ui.PinhuaManageUIList));
+        AssertNoExceptions();
+    }
 }
