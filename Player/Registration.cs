@@ -62,6 +62,13 @@ public static class Registration
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
                     load.NFaceList.SetParent(load.transform.Find("NFaceScrollView/Viewport"), false);
                 }
+                // The creative tile's size sliders (mm).
+                if (script is UIController ui)
+                    foreach (var slider in new[] { "WidthSlider", "HeightSlider" })
+                    {
+                        ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().minValue = 1;
+                        ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().maxValue = 3000;
+                    }
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),

@@ -174,4 +174,51 @@ public class PatternTests : RoomTest
         Assert.Equal(new[] { "ph01*0", "ph02*1" }, Names(ui.PinhuaManageUIList));
         AssertNoExceptions();
     }
+
+    [Fact]
+    public void CreativeTilesAreMadeSizedToggledAndDeleted()
+    {
+        var ui = OpenRoom();
+        var texture = TextureController.UserTexture;
+        SelectProduct("101");
+        ui.ChangeModel_Value(On("ChangeModel"));
+        // The click on a wall, as the hit leads to it.
+        typeof(TextureController).GetField("MoveGO", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(texture, Surface("WallA").gameObject);
+        Input.ButtonsUp.Add(0);
+        Headless.Step();
+        Input.ButtonsUp.Clear();
+        var tile = Headless.FindObject<DragMode>();
+        var zhuan = tile.transform.Find("Zhuan").GetComponent<Renderer>().material;
+        Assert.Same(texture.SelectTexture, zhuan.mainTexture);
+        // Its click selects it and opens its settings.
+        DragMode.ModeBase = tile;
+        ui.ShowSetCreatWindows();
+        var set = ui.SetCreatWindows.transform.Find("ProductSet");
+        var width = set.Find("WidthSlider").GetComponent<Slider>();
+        var widthField = set.Find("WidthInputField").GetComponent<InputField>();
+        var heightField = set.Find("HeightInputField").GetComponent<InputField>();
+        Assert.True(Headless.RunUntil(() => heightField.text == texture.SelectTexture.height.ToString()));
+        width.value = 600;
+        ui.SetModeWidth(width);
+        Assert.Equal("600", widthField.text);
+        heightField.text = "5000";
+        ui.SetModeHeightInputFiled(heightField);
+        Assert.Equal("3000", heightField.text);
+        Assert.Equal(new Vector3(0.6f, tile.transform.localScale.y, 3f), tile.transform.localScale);
+        ui.ResetWidth();
+        ui.ResetHeight();
+        Assert.Equal(new Vector3(texture.SelectTexture.width, 1, texture.SelectTexture.height), tile.DefaultScale);
+        Assert.Equal(texture.SelectTexture.width.ToString(), widthField.text);
+        ui.SetZhuanFeng(On("IsZhuanFeng"));
+        ui.SetLockUV(On("IsLockUV"));
+        ui.SetModeLockPosition(On("IsLockPosition"));
+        Assert.Equal(1f, zhuan.GetFloat("_OpenZF"));
+        Assert.True(tile.IsLockUV && tile.IsLockPosition);
+        ui.DeleteCreatBase();
+        Assert.Equal("是否要删除该产品？", ShownMessage());
+        PressOk();
+        Headless.Step();
+        Assert.Null(Headless.FindObject<DragMode>());
+        AssertNoExceptions();
+    }
 }
