@@ -71,18 +71,43 @@ public static class Registration
                 var script = new GameObject(type.Name, type).GetComponent(type);
                 // The product list is the content of its scroll view's viewport.
                 if (script is LoadProduct load)
+                {
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                    load.NFaceList.SetParent(load.transform.Find("NFaceScrollView/Viewport"), false);
+                }
                 // No product is chosen when the room opens.
                 if (script is TextureController texture)
                     texture.SelectTexture = null;
                 // The order window is hidden until a plan is saved.
                 if (script is OrderController order)
                     order.OrderWindow.SetActive(false);
+                // The creative tile's size sliders (mm).
+                if (script is UIController ui)
+                    foreach (var slider in new[] { "WidthSlider", "HeightSlider" })
+                    {
+                        ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().minValue = 1;
+                        ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().maxValue = 3000;
+                    }
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
                         new Color(0.25f, 0.25f, 0.25f), Color.black, new Color(0.93f, 0.87f, 0.76f), new Color(0.55f, 0.4f, 0.28f) };
             }
+            // A product tile shows the several-faces mark only for a product with faces.
+            ((GameObject)Resources.Load("Prefabs/DIYProductBase")).transform.Find("MainPanel/NFaceIco").gameObject.SetActive(false);
+            // The irregular template's size (mm) and its two product slots (the bundle's engine data).
+            var yx = (GameObject)Resources.Load("yx01");
+            yx.GetComponent<IrregularMode>().width = 1200;
+            yx.GetComponent<IrregularMode>().height = 600;
+            yx.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = Slots(2);
+            // The combination templates' product slots.
+            foreach (var cmb in new[] { "hp01", "zj01" })
+                ((GameObject)Resources.Load(cmb)).GetComponent<MeshRenderer>().materials = Slots(2);
+            // The medallions' kinds; the single piece's picture slot.
+            ((GameObject)Resources.Load("ph02")).GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian;
+            var dt = (GameObject)Resources.Load("dt01");
+            dt.GetComponent<PinhuaTypeObject>().Type = PinhuaType.monomer;
+            dt.GetComponent<MeshRenderer>().materials = Slots(1);
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
@@ -97,6 +122,10 @@ public static class Registration
         Headless.RegisterPrefab("cg01", typeof(CGMode));
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        Headless.RegisterPrefab("yx01", typeof(IrregularMode));
+        Headless.RegisterPrefab("hp01", typeof(CombinationMode));
+        Headless.RegisterPrefab("zj01", typeof(CombinationMode));
+        Headless.RegisterPrefab("dt01", typeof(PinhuaMonomer), typeof(PinhuaTypeObject), typeof(BoxCollider));
 
         // The Product scene's screens.
         Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));
@@ -118,7 +147,15 @@ public static class Registration
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
     }
 
-    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader.</summary>
+    /// <summary>A template's product slots: materials of the shader that takes a product's texture.</summary>
+    static Material[] Slots(int count)
+    {
+        var slots = new Material[count];
+        for (int i = 0; i < count; i++) slots[i] = new Material(Shader.Find("Unlit/Texture"));
+        return slots;
+    }
+
+    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader and its own texture.</summary>
     static void Surface(Transform room, string name, string tag, Vector3 position, Vector3 rotation)
     {
         var surface = new GameObject(name) { tag = tag, layer = LayerMask.NameToLayer("House") };
