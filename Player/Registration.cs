@@ -58,7 +58,11 @@ public static class Registration
                 var script = new GameObject(type.Name, type).GetComponent(type);
                 // The product list is the content of its scroll view's viewport.
                 if (script is LoadProduct load)
+                {
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
+                    // The face list likewise, in the face panel's scroll view.
+                    load.NFaceList.SetParent(load.NFace.transform.Find("ScrollView/Viewport"), false);
+                }
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
@@ -67,7 +71,8 @@ public static class Registration
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
-        Headless.RegisterPrefab("Prefabs/DIYProductBase", typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        // A product's face mark shows only on a product with several faces.
+        Headless.RegisterPrefab("Prefabs/DIYProductBase", p => p.transform.Find("MainPanel/NFaceIco").gameObject.SetActive(false), typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZDYHPProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZJBDXProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZFBase", typeof(ZFType));
@@ -75,7 +80,9 @@ public static class Registration
         Headless.RegisterPrefab("Item");
         Headless.RegisterPrefab("DIYModeCanvas", typeof(DIYModeView), typeof(ModeManagement));
         Headless.RegisterPrefab("CreateImageViewCanvas", typeof(CreateImageView));
-        Headless.RegisterPrefab("cg01", typeof(CGMode));
+        Headless.RegisterPrefab("QRViewerCanvas", typeof(QRViewer));
+        // The default regular template: one tile a repeat, its grout drawn by the tile shader.
+        Headless.RegisterPrefab("cg01", p => { var cg = p.GetComponent<CGMode>(); cg.DynamicZF = true; cg.WidthScale = cg.HeightScale = 1; }, typeof(CGMode));
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
         Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
 
@@ -99,7 +106,7 @@ public static class Registration
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
     }
 
-    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader.</summary>
+    /// <summary>A 4 m wide surface of the room, of the layer that takes tiles, with the tile shader and a texture.</summary>
     static void Surface(Transform room, string name, string tag, Vector3 position, Vector3 rotation)
     {
         var surface = new GameObject(name) { tag = tag, layer = LayerMask.NameToLayer("House") };
@@ -112,7 +119,8 @@ public static class Registration
             uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) },
             triangles = new[] { 0, 2, 1, 0, 3, 2 }
         };
-        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan"));
+        // Its own plain texture, as the bundle's surfaces carry one.
+        surface.AddComponent<MeshRenderer>().material = new Material(Shader.Find("MyShader/Zhuan")) { mainTexture = new Texture2D(2, 2) { name = name } };
         surface.AddComponent<BoxCollider>();
     }
 }

@@ -37,6 +37,9 @@ public sealed class BrandServerState
 
     public BrandServerState(string dataDir) { DataDir = dataDir; }
 
+    /// <summary>The users' own products deleted through delproduct (user name/product id).</summary>
+    public ConcurrentDictionary<string, bool> DeletedProducts { get; } = new ConcurrentDictionary<string, bool>();
+
     /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml; the brand's files in &lt;brand&gt;/, each user's own in user/&lt;name&gt;/, room scenes in scene/; all served under /files/).</summary>
     public string DataDir { get; }
 
@@ -187,6 +190,12 @@ public static class BrandServer
     static async Task HandleApi(HttpContext context, BrandServerState state)
     {
         var request = context.Request;
+        // A scanned product QR (the product's page) asked for its image: the reply is the image's address.
+        if (request.Query["a"] == "product" && request.Query["type"] == "peizhuanbao")
+        {
+            await Text(context, ProductImage(state, request.Query["brandid"], request.Query["id"], request.Scheme + "://" + request.Host.Value));
+            return;
+        }
         if (request.Query["m"] != "api")
         {
             context.Response.StatusCode = 404;
@@ -238,6 +247,9 @@ public static class BrandServer
             case "getorder":
                 await Xml(context, OrderNote(state, fields));
                 break;
+            case "delproduct":
+                await Text(context, DeleteProduct(state, fields));
+                break;
             case "openscenenum":
                 await Text(context, OpenScene(state, fields));
                 break;
@@ -280,6 +292,24 @@ public static class BrandServer
                 await Text(context, "");
                 break;
         }
+    }
+
+    /// <summary>"1*&lt;new version&gt;" for a product in the user's own products_content.xml, else "-1*&lt;message&gt;".</summary>
+    static string DeleteProduct(BrandServerState state, Dictionary<string, string> fields)
+    {
+        string name = Field(fields, "name"), id = Field(fields, "id");
+        string file = Path.Combine(state.DataDir, "user", name, "products_content.xml");
+        if (name == "" || !File.Exists(file) || !File.ReadAllText(file).Contains("cid=\"" + id + "\"") || !state.DeletedProducts.TryAdd(name + "/" + id, true))
+            return "-1*该产品不存在";
+        int.TryParse(Field(fields, "version"), out int version);
+        return "1*" + (version + 1);
+    }
+
+    /// <summary>The address of a brand product's laying image, or "" when there is none.</summary>
+    static string ProductImage(BrandServerState state, string brandId, string id, string baseUrl)
+    {
+        string path = "uploadfile/product/" + id + ".png";
+        return brandId != "" && !brandId.Contains("..") && !id.Contains("..") && File.Exists(Path.Combine(state.DataDir, brandId, path)) ? baseUrl + "/files/" + brandId + "/" + path : "";
     }
 
     static string Field(Dictionary<string, string> fields, params string[] names)

@@ -59,7 +59,10 @@ namespace UnityEngine
         public static void RegisterBundleScene(params Type[] rootScripts) { bundleScene = () => CreateRoots(rootScripts); }
         /// <summary>A room scene laid out by the host: the build makes its objects, with their scripts and the values the scene gives them.</summary>
         public static void RegisterBundleScene(Action build) { bundleScene = build; }
-        public static void RegisterPrefab(string path, params Type[] rootScripts) { prefabDefs[path] = rootScripts; prefabs.Remove(path); }
+        public static void RegisterPrefab(string path, params Type[] rootScripts) { prefabDefs[path] = rootScripts; prefabBuilds.Remove(path); prefabs.Remove(path); }
+        /// <summary>A prefab whose content beyond its root scripts the host lays out (children and their values).</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> build, params Type[] rootScripts) { RegisterPrefab(path, rootScripts); prefabBuilds[path] = build; }
+        static readonly Dictionary<string, Action<GameObject>> prefabBuilds = new Dictionary<string, Action<GameObject>>(StringComparer.OrdinalIgnoreCase);
 
         internal static GameObject LoadPrefab(string path)
         {
@@ -71,6 +74,8 @@ namespace UnityEngine
             try
             {
                 prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1), scripts);
+                Action<GameObject> build;
+                if (prefabBuilds.TryGetValue(path, out build)) build(prefab);
             }
             finally { AssetMode--; }
             prefabs[path] = prefab;
