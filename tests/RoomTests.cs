@@ -39,6 +39,7 @@ public class RoomTests : RoomTest
         var reader = new ZXing.BarcodeReader();
         reader.Options.PureBarcode = true;
         Assert.Equal(GlobalClass.OpenSceneName, reader.Decode(qr.GetPixels32(), qr.width, qr.height).Text);
+        Assert.Equal(RejectController.Init.FloorReflectionDepth, Mat("Floor").GetFloat("_ReflectionDepth"));
         AssertNoExceptions();
     }
 
@@ -124,7 +125,8 @@ public class RoomTests : RoomTest
         // A product the surface does not take.
         LoadProduct.LoadProductObject.ProductType = "yaoxian";
         Paint("WallA");
-        Assert.NotNull(Headless.FindObject<UguiNoticeBox>());
+        Assert.Equal("当前产品不可用于所选位置", UguiNoticeBox.Init.Message.text);
+        Assert.Equal("WallA", Mat("WallA").mainTexture.name);
         AssertNoExceptions();
     }
 
