@@ -90,12 +90,17 @@ public class RoomTests : RoomTest
         lp.XilieName = GlobalClass.UserProductPid;
         lp.RefreshUserProduct();
         RunUntil(() => Names(lp.ProductList).Contains("9001"));
-        typeof(LoadProduct).GetMethod("DeleteProduct", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lp, new object[] { lp.ProductList.Find("9001").GetComponent<Toggle>() });
+        var item = lp.ProductList.Find("9001");
+        item.GetComponent<ToggleValueChange>().OnPointerDown(null);
+        Assert.Equal("您确定要删除该产品ZDY6001吗", WaitForMessage());
         PressOk();
         RunUntil(() => !GlobalClass.Products.ContainsKey("9001"));
         Assert.Equal("9001", Server.PostsOf("delproduct").Single().Fields["id"]);
         Assert.False(File.Exists(GlobalClass.GetUserProduct_Path() + "/9001.png"));
         Assert.Equal("2", System.Xml.Linq.XDocument.Load(GlobalClass.GetUserProduct_Path() + "/products_content.xml").Root.Attribute("version").Value);
+        // The server refuses a product the user no longer has.
+        lp.StartCoroutine((System.Collections.IEnumerator)typeof(LoadProduct).GetMethod("DeleteUserProductByNetwork", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lp, new object[] { "9001", null }));
+        Assert.Equal("该产品不存在", WaitForMessage());
         AssertNoExceptions();
     }
 
