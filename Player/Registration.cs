@@ -73,7 +73,8 @@ public static class Registration
                 if (script is LoadProduct load)
                 {
                     load.ProductList.SetParent(load.transform.Find("ProductScrollView/Viewport"), false);
-                    load.NFaceList.SetParent(load.transform.Find("NFaceScrollView/Viewport"), false);
+                    // The face list likewise, in the face panel's scroll view.
+                    load.NFaceList.SetParent(load.NFace.transform.Find("ScrollView/Viewport"), false);
                 }
                 // No product is chosen when the room opens.
                 if (script is TextureController texture)
@@ -93,25 +94,11 @@ public static class Registration
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
                         new Color(0.25f, 0.25f, 0.25f), Color.black, new Color(0.93f, 0.87f, 0.76f), new Color(0.55f, 0.4f, 0.28f) };
             }
-            // A product tile shows the several-faces mark only for a product with faces.
-            ((GameObject)Resources.Load("Prefabs/DIYProductBase")).transform.Find("MainPanel/NFaceIco").gameObject.SetActive(false);
-            // The irregular template's size (mm) and its two product slots (the bundle's engine data).
-            var yx = (GameObject)Resources.Load("yx01");
-            yx.GetComponent<IrregularMode>().width = 1200;
-            yx.GetComponent<IrregularMode>().height = 600;
-            yx.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = Slots(2);
-            // The combination templates' product slots.
-            foreach (var cmb in new[] { "hp01", "zj01" })
-                ((GameObject)Resources.Load(cmb)).GetComponent<MeshRenderer>().materials = Slots(2);
-            // The medallions' kinds; the single piece's picture slot.
-            ((GameObject)Resources.Load("ph02")).GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian;
-            var dt = (GameObject)Resources.Load("dt01");
-            dt.GetComponent<PinhuaTypeObject>().Type = PinhuaType.monomer;
-            dt.GetComponent<MeshRenderer>().materials = Slots(1);
         });
         foreach (var list in new[] { "Convention/ConventionUIBase", "Irregular/IrregularUIBase", "Huapian/CombinationUIBase", "ZjBdx/CombinationUIBase", "Pinhua/PinhuaUIBase", "Prefabs/DIYProductXiLieBase" })
             Headless.RegisterPrefab(list, typeof(Toggle), typeof(ToggleValueChange));
-        Headless.RegisterPrefab("Prefabs/DIYProductBase", typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
+        // A product's face mark shows only on a product with several faces.
+        Headless.RegisterPrefab("Prefabs/DIYProductBase", p => p.transform.Find("MainPanel/NFaceIco").gameObject.SetActive(false), typeof(ImageItem), typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZDYHPProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZJBDXProduct", typeof(Toggle), typeof(ToggleValueChange), typeof(ProductDrag));
         Headless.RegisterPrefab("Prefabs/ZFBase", typeof(ZFType));
@@ -119,13 +106,27 @@ public static class Registration
         Headless.RegisterPrefab("Item");
         Headless.RegisterPrefab("DIYModeCanvas", typeof(DIYModeView), typeof(ModeManagement));
         Headless.RegisterPrefab("CreateImageViewCanvas", typeof(CreateImageView));
-        Headless.RegisterPrefab("cg01", typeof(CGMode));
+        Headless.RegisterPrefab("QRViewerCanvas", typeof(QRViewer));
+        // The default regular template: one tile a repeat, its grout drawn by the tile shader.
+        Headless.RegisterPrefab("cg01", p => { var cg = p.GetComponent<CGMode>(); cg.DynamicZF = true; cg.WidthScale = cg.HeightScale = 1; }, typeof(CGMode));
         Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
-        Headless.RegisterPrefab("ph02", typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
-        Headless.RegisterPrefab("yx01", typeof(IrregularMode));
-        Headless.RegisterPrefab("hp01", typeof(CombinationMode));
-        Headless.RegisterPrefab("zj01", typeof(CombinationMode));
-        Headless.RegisterPrefab("dt01", typeof(PinhuaMonomer), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        // The medallions' kinds; the single piece's picture slot.
+        Headless.RegisterPrefab("ph02", p => p.GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian, typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        // The irregular template's size (mm) and its two product slots (the bundle's engine data).
+        Headless.RegisterPrefab("yx01", p =>
+        {
+            p.GetComponent<IrregularMode>().width = 1200;
+            p.GetComponent<IrregularMode>().height = 600;
+            p.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials = Slots(2);
+        }, typeof(IrregularMode));
+        // The combination templates' product slots.
+        Headless.RegisterPrefab("hp01", p => p.GetComponent<MeshRenderer>().materials = Slots(2), typeof(CombinationMode));
+        Headless.RegisterPrefab("zj01", p => p.GetComponent<MeshRenderer>().materials = Slots(2), typeof(CombinationMode));
+        Headless.RegisterPrefab("dt01", p =>
+        {
+            p.GetComponent<PinhuaTypeObject>().Type = PinhuaType.monomer;
+            p.GetComponent<MeshRenderer>().materials = Slots(1);
+        }, typeof(PinhuaMonomer), typeof(PinhuaTypeObject), typeof(BoxCollider));
 
         // The Product scene's screens.
         Headless.RegisterPrefab("SceneApplication/TypeBase", typeof(Toggle));
