@@ -13,21 +13,6 @@ public class PatternTests : RoomTest
         Headless.RunUntil(() => TextureController.UserTexture.SelectTexture != null && TextureController.UserTexture.SelectTexture.name == id);
     }
 
-    /// <summary>The list's entry of that name once the list holds it (Find would make a blank one).</summary>
-    static Toggle Entry(Transform list, string name)
-    {
-        Headless.RunUntil(() => list.Cast<Transform>().Any(t => t.name == name));
-        return list.Cast<Transform>().First(t => t.name == name).GetComponent<Toggle>();
-    }
-
-    /// <summary>Opens a bottom panel by its toggle, as the bottom bar does.</summary>
-    static void OpenPanel(UIController ui, RectTransform button)
-    {
-        var tog = button.GetComponent<Toggle>();
-        tog.isOn = true;
-        ui.BottomButtonValueChange(tog);
-    }
-
     /// <summary>The surface's tile as the hit on it leads to it.</summary>
     static void Pave(string surface)
     {
@@ -96,8 +81,6 @@ public class PatternTests : RoomTest
         AssertNoExceptions();
     }
 
-    static Toggle On(string name) { var t = new GameObject(name).AddComponent<Toggle>(); t.isOn = true; return t; }
-
     /// <summary>The template under an editor's camera (none once cleared).</summary>
     static Renderer Template(Transform camera, string name)
     {
@@ -143,9 +126,7 @@ public class PatternTests : RoomTest
             if (name == "ph01") SelectProduct("101"); else pinhua.ChangeTexture();
             ui.Pinhua_Apply();
             // The click that places it.
-            Input.ButtonsUp.Add(0);
-            Headless.Step();
-            Input.ButtonsUp.Clear();
+            Click();
             Headless.Step();
             Assert.False(pinhua.CreatPinhua);
         }
@@ -184,9 +165,7 @@ public class PatternTests : RoomTest
         ui.ChangeModel_Value(On("ChangeModel"));
         // The click on a wall, as the hit leads to it.
         typeof(TextureController).GetField("MoveGO", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(texture, Surface("WallA").gameObject);
-        Input.ButtonsUp.Add(0);
-        Headless.Step();
-        Input.ButtonsUp.Clear();
+        Click();
         var tile = Headless.FindObject<DragMode>();
         var zhuan = tile.transform.Find("Zhuan").GetComponent<Renderer>().material;
         Assert.Same(texture.SelectTexture, zhuan.mainTexture);

@@ -108,7 +108,7 @@ public class PlanTests : RoomTest
         AssertNoExceptions();
     }
 
-    /// <summary>In an opened room, lays two products on the floor and a wall and a strip, saves the plan as the given role and gives its folder.</summary>
+    /// <summary>In an opened room, lays two products on the floor and a wall, a strip, a medallion and a creative tile, saves the plan as the given role and gives its folder.</summary>
     static string SavePlan(string role)
     {
         var room = ModeStaticClass.ModeClass.transform.parent;
@@ -117,6 +117,21 @@ public class PlanTests : RoomTest
         ChooseProduct(1);
         Drop(room.Find("WallA").gameObject);
         SaveStrip();
+        // A medallion ph01 with the product on its border, and a creative tile of it on WallB.
+        var ui = UIController.UIObject;
+        var pinhua = PinhuaController.UserController;
+        OpenPanel(ui, ui.Pinhua);
+        ui.CreatPinhua();
+        Entry(ui.PinhuaUIList, "ph01").isOn = true;
+        RunUntil(() => pinhua.UIPinhua != null);
+        pinhua.ChangePart(On("Bodaxian"));
+        pinhua.ChangeTexture();
+        ui.Pinhua_Apply();
+        Click();
+        Headless.Step();
+        ui.ChangeModel_Value(On("ChangeModel"));
+        typeof(TextureController).GetField("MoveGO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TextureController.UserTexture, room.Find("WallB").gameObject);
+        Click();
         UserDataHelper.Role = role;
         PlanController.UserPlan.SavePlan_Click();
         RunUntil(() => UserDataHelper.GetPlan().Rows.Count > 0);
@@ -142,13 +157,20 @@ public class PlanTests : RoomTest
         var dir = SavePlan("5");
         Assert.Equal("方案已经保存到本地，请前往个人中心查看", Headless.FindObject<UguiNoticeBox>().Message.text);
         Assert.False(OrderController.Init.OrderWindow.activeSelf);
-        Assert.Equal(new[] { "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
+        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "Floor.jpg", "Huapian0.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "Zhuanjiao0.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
             Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
         Assert.Equal("CF1002", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
         var plan = File.ReadAllText(dir + "/plan.xml");
         Assert.Contains("productname='常规铺贴@cg01@101@", plan);
         Assert.Contains("bodaxianname='波打线1' height='100'", plan);
-        Assert.Contains("<xml objectname='WallA' pavingname='常规铺贴' pavingnum='cg01' productnames='103'/>", File.ReadAllText(dir + "/paving.xml"));
+        Assert.Contains("modename='ph01*0' image='0.png'", plan);
+        Assert.Contains("bodaxian='Bodaxian0.jpg' bdxproductname='101'", plan);
+        // The 7.0 format has no element for a creative tile: only the product list names it.
+        Assert.DoesNotContain("Product0", plan);
+        var paving = File.ReadAllText(dir + "/paving.xml");
+        Assert.Contains("<xml objectname='WallA' pavingname='常规铺贴' pavingnum='cg01' productnames='103'/>", paving);
+        Assert.Contains("<xml objectname='Product0' pavingname='创意' pavingnum='' productnames='101'/>", paving);
+        Assert.Contains("<xml objectname='Pinhua0' pavingname='拼花' pavingnum='ph01'", paving);
         AssertNoExceptions();
     }
 
@@ -175,6 +197,11 @@ public class PlanTests : RoomTest
         Assert.Equal(Corners, strip.Points);
         Assert.Equal(100, strip.Height);
         Assert.Equal(8, BodaxianController.Init.Canvas3D.transform.Find("波打线1").GetComponent<MeshFilter>().mesh.vertices.Length);
+        var medallion = PinhuaController.UserController.PinhuaList.Single().PinhuaObject;
+        Assert.Equal("ph01*0", medallion.name);
+        Assert.Equal("101", medallion.GetComponent<PinhuaChildPosition>().Bodaxian.name);
+        // The creative tile is not in a 7.0 plan, so none comes back.
+        Assert.Null(Headless.FindObject<DragMode>());
 
         // A plan written by another version of the app.
         File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
@@ -209,7 +236,7 @@ public class PlanTests : RoomTest
         var dir = SavePlan("3");
         var order = OrderController.Init;
         Assert.True(order.OrderWindow.activeSelf);
-        Assert.Equal(new[] { Path.GetFileName(dir), "CF1002", "常规铺贴(cg01)：101\n常规铺贴(cg01)：103\n常规铺贴(cg01)：101\n" },
+        Assert.Equal(new[] { Path.GetFileName(dir), "CF1002", "常规铺贴(cg01)：101\n常规铺贴(cg01)：103\n创意：101\n常规铺贴(cg01)：101\n拼花(ph01)：Zhuanjiao$101$Huapian\n" },
             new[] { order.PlanNameText.text, order.SceneNumberText.text, order.ProductListText.text });
         Assert.Equal(Screen.width, order.PlanImage.texture.width);
         order.Submit_Click();

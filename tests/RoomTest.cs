@@ -24,4 +24,29 @@ public abstract class RoomTest : SignedInTest
         Headless.Step(5);
         return UIController.UIObject;
     }
+
+    /// <summary>The list's entry of that name once the list holds it (Find would make a blank one).</summary>
+    protected static Toggle Entry(Transform list, string name)
+    {
+        Headless.RunUntil(() => list.Cast<Transform>().Any(t => t.name == name));
+        return list.Cast<Transform>().First(t => t.name == name).GetComponent<Toggle>();
+    }
+
+    /// <summary>Opens a bottom panel by its toggle, as the bottom bar does.</summary>
+    protected static void OpenPanel(UIController ui, RectTransform button)
+    {
+        var tog = button.GetComponent<Toggle>();
+        tog.isOn = true;
+        ui.BottomButtonValueChange(tog);
+    }
+
+    protected static Toggle On(string name) { var t = new GameObject(name).AddComponent<Toggle>(); t.isOn = true; return t; }
+
+    /// <summary>A click of the left button, read in the frame run.</summary>
+    protected static void Click()
+    {
+        Input.ButtonsUp.Add(0);
+        Headless.Step();
+        Input.ButtonsUp.Clear();
+    }
 }
