@@ -109,9 +109,19 @@ public static class Registration
         Headless.RegisterPrefab("QRViewerCanvas", typeof(QRViewer));
         // The default regular template: one tile a repeat, its grout drawn by the tile shader.
         Headless.RegisterPrefab("cg01", p => { var cg = p.GetComponent<CGMode>(); cg.DynamicZF = true; cg.WidthScale = cg.HeightScale = 1; }, typeof(CGMode));
-        Headless.RegisterPrefab("ph01", typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
-        // The medallions' kinds; the single piece's picture slot.
-        Headless.RegisterPrefab("ph02", p => p.GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian, typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        // The medallions' parts start with the bundle's default textures; ph02 is the two-border kind.
+        Headless.RegisterPrefab("ph01", p =>
+        {
+            var ph = p.GetComponent<PinhuaChildPosition>();
+            ph.Zhuanjiao.name = ph.Bodaxian.name = ph.Huapian.name = "Default";
+        }, typeof(PinhuaChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        Headless.RegisterPrefab("ph02", p =>
+        {
+            p.GetComponent<PinhuaTypeObject>().Type = PinhuaType.twoBodaxian;
+            var ph = p.GetComponent<Pinhua2ChildPosition>();
+            ph.Zhuanjiao.name = ph.Bodaxian.name = ph.Bodaxian2.name = ph.Huapian.name = "Default";
+        }, typeof(Pinhua2ChildPosition), typeof(PinhuaTypeObject), typeof(BoxCollider));
+        // The single piece's kind and its picture slot.
         // The irregular template's size (mm) and its two product slots (the bundle's engine data).
         Headless.RegisterPrefab("yx01", p =>
         {

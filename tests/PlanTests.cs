@@ -157,7 +157,7 @@ public class PlanTests : RoomTest
         var dir = SavePlan("5");
         Assert.Equal("方案已经保存到本地，请前往个人中心查看", Headless.FindObject<UguiNoticeBox>().Message.text);
         Assert.False(OrderController.Init.OrderWindow.activeSelf);
-        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "Floor.jpg", "Huapian0.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "Zhuanjiao0.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
+        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
             Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
         Assert.Equal("CF1002", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
         var plan = File.ReadAllText(dir + "/plan.xml");
@@ -236,7 +236,7 @@ public class PlanTests : RoomTest
         var dir = SavePlan("3");
         var order = OrderController.Init;
         Assert.True(order.OrderWindow.activeSelf);
-        Assert.Equal(new[] { Path.GetFileName(dir), "CF1002", "常规铺贴(cg01)：101\n常规铺贴(cg01)：103\n创意：101\n常规铺贴(cg01)：101\n拼花(ph01)：Zhuanjiao$101$Huapian\n" },
+        Assert.Equal(new[] { Path.GetFileName(dir), "CF1002", "常规铺贴(cg01)：101\n常规铺贴(cg01)：103\n创意：101\n常规铺贴(cg01)：101\n拼花(ph01)：101\n" },
             new[] { order.PlanNameText.text, order.SceneNumberText.text, order.ProductListText.text });
         Assert.Equal(Screen.width, order.PlanImage.texture.width);
         order.Submit_Click();
