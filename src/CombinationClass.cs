@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -87,6 +88,40 @@ public class CombinationClass : MonoBehaviour
         if (EditIndex < slots.Count)
         {
             slots[EditIndex].mainTexture = TextureController.UserTexture.SelectTexture;
+        }
+    }
+
+    /// <summary>
+    /// 保存组合：拍下模版，存为自定义组合（花片）或转角波打线的图片（模版名@产品$产品），
+    /// 产品列表的对应菜单随之刷新，保存的组合就可以像产品一样铺到面上
+    /// </summary>
+    public void SaveCombination()
+    {
+        if (CmbMode == null)
+            return;
+        Transform CameraObject = Type == CombinationType.huapian ? PublicModeClass.UserMode.CombinationCamera : PublicModeClass.UserMode.ZhuanjiaoCamera;
+        RenderTexture rt = CameraObject.GetComponent<Camera>().targetTexture ?? new RenderTexture(512, 512, 24);
+        RenderTexture.active = rt;
+        Texture2D texture = new Texture2D(rt.width, rt.height, TextureFormat.RGB24, false);
+        texture.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0, false);
+        RenderTexture.active = null;
+        List<string> names = new List<string>();
+        foreach (Material mat in CmbMode.GetComponent<MeshRenderer>().materials)
+        {
+            if (mat.shader.name == "Unlit/Texture" && mat.mainTexture != null)
+            {
+                names.Add(mat.mainTexture.name);
+            }
+        }
+        string dir = Type == CombinationType.huapian ? GlobalClass.GetZDYHP_Path() : GlobalClass.GetZJBDX_Path();
+        File.WriteAllBytes(dir + "/" + CmbMode.name + "@" + string.Join("$", names.ToArray()) + ".jpg", texture.EncodeToJPG());
+        if (Type == CombinationType.huapian)
+        {
+            LoadProduct.LoadProductObject.RefreshZDYHP();
+        }
+        else
+        {
+            LoadProduct.LoadProductObject.RefreshZJBDX();
         }
     }
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -89,7 +90,7 @@ public class PatternTests : RoomTest
     }
 
     [Fact]
-    public void CombinationPatternsOfBothTypesTakeTilesOnTheirParts()
+    public void CombinationPatternsOfBothTypesAreMadeSavedAndLaid()
     {
         var ui = OpenRoom();
         OpenPanel(ui, ui.Combination);
@@ -98,12 +99,23 @@ public class PatternTests : RoomTest
         CombinationClass.CmbObject.ChangePart(On("1"));
         SelectProduct("101");
         Assert.Equal("101", Template(PublicModeClass.UserMode.CombinationCamera, "hp01").materials[1].mainTexture.name);
+        // Saved, the pattern is listed among the user's combinations and is laid as a tile.
+        CombinationClass.CmbObject.SaveCombination();
+        Assert.True(Headless.RunUntil(() => Names(LoadProduct.LoadProductObject.ProductList).Contains("hp01@101.jpg")));
+        Entry(LoadProduct.LoadProductObject.ProductList, "hp01@101.jpg").isOn = true;
+        Assert.True(Headless.RunUntil(() => TextureController.UserTexture.SelectTextureName == "组合铺贴@hp01@101"));
+        Pave("Floor");
+        Assert.Contains("组合铺贴@hp01@101", Surface("Floor").GetComponent<MeshRenderer>().material.mainTexture.name);
+        Entry(LoadProduct.LoadProductObject.XiLie0List, "61").isOn = true;
+        Assert.True(Headless.RunUntil(() => Names(LoadProduct.LoadProductObject.ProductList).Contains("103")));
         // The corner border type lists its own patterns and opens the first.
         ui.ChangeCombinationType(On("zjbdx"));
         Assert.True(Headless.RunUntil(() => Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01") != null));
         Assert.Null(Template(PublicModeClass.UserMode.CombinationCamera, "hp01"));
         SelectProduct("103");
         Assert.Equal("103", Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01").materials[0].mainTexture.name);
+        CombinationClass.CmbObject.SaveCombination();
+        Assert.True(Headless.RunUntil(() => File.Exists(GlobalClass.GetZJBDX_Path() + "/zj01@103.jpg")));
         ui.Combination_Canel();
         Headless.Step();
         Assert.Null(Template(PublicModeClass.UserMode.ZhuanjiaoCamera, "zj01"));
