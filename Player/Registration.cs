@@ -49,7 +49,14 @@ public static class Registration
         Headless.RegisterPrefab("Manage/OrderBase");
         Headless.RegisterPrefab("Manage/DIYMode", typeof(ModeManagement));
         Headless.RegisterPrefab("Manage/FeedBack", typeof(FeedBack));
-        Headless.RegisterPrefab("Manage/DemandManage", typeof(DemandManage));
+        // The demands page: the list on a panel beside the detail window, the products' list inside the window.
+        Headless.RegisterPrefab("Manage/DemandManage", p =>
+        {
+            var manage = p.GetComponent<DemandManage>();
+            manage.DList = p.transform.Find("ListPanel/List").gameObject.AddComponent<DemandList>();
+            manage.DList.DemandWindows = p.transform.Find("DemandWindows");
+            manage.PList = (RectTransform)manage.DList.DemandWindows.Find("DemandPanel/Panel/DemandInformation/Mask/List");
+        }, typeof(DemandManage));
         Headless.RegisterPrefab("Manage/DemandProductBase");
 
         // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.

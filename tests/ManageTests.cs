@@ -248,14 +248,7 @@ public class ManageTests : SignedInTest
     {
         var server = StartServer();
         Manage(sync: true);
-        // The page's layout as its prefab has it: the list on a panel beside the detail window (a blank field's object would sit under its owner).
-        var prefab = (GameObject)Resources.Load("Manage/DemandManage");
-        var manage = prefab.GetComponent<DemandManage>();
-        manage.DList = prefab.transform.Find("ListPanel/List").gameObject.AddComponent<DemandList>();
-        manage.DList.DemandWindows = prefab.transform.Find("DemandWindows");
-        manage.PList = (RectTransform)manage.DList.DemandWindows.Find("DemandPanel/Panel/DemandInformation/Mask/List");
-
-        manage = Open<DemandManage>("DemandManage");
+        var manage = Open<DemandManage>("DemandManage");
         var list = manage.DList;
         Func<string[], bool> shows = rows => list.RefreshBtn.activeSelf && Names(list.DList).SequenceEqual(rows);
         RunUntil(() => shows(new[] { "801", "802", "803" }));
