@@ -55,6 +55,8 @@ public class Advertising : MonoBehaviour
     public void SetImages()
     {
         PlayAnim = false;
+        Index = 0;
+        ChangeTime = 0;
         // Read before any item is created, since each item's size and start position come from it.
         panelSize = GetComponent<RectTransform>().rect.size;
         int i = -1;

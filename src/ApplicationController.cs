@@ -72,10 +72,9 @@ public class ApplicationController : MonoBehaviour {
             Hashtable NetClick = new Hashtable();
             foreach (XmlNode SceneNode in SceneEles)
             {
-                // Hashtable.Add throws on a repeated id, and the lookup below assumes every id is
-                // already a key in SceneClicks.
+                // Hashtable.Add throws on a repeated id. An id not yet in SceneClicks counts as changed.
                 NewClick.Add(SceneNode.Attributes["id"].Value, SceneNode.Attributes["usenum"].Value);
-                if (SceneNode.Attributes["usenum"].Value != GlobalClass.SceneClicks[SceneNode.Attributes["id"].Value].ToString())
+                if (!GlobalClass.SceneClicks.Contains(SceneNode.Attributes["id"].Value) || SceneNode.Attributes["usenum"].Value != GlobalClass.SceneClicks[SceneNode.Attributes["id"].Value].ToString())
                 {
                     NetClick.Add(SceneNode.Attributes["id"].Value, SceneNode.Attributes["usenum"].Value);
                 }

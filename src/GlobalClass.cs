@@ -46,7 +46,7 @@ public class GlobalClass : MonoBehaviour {
 		}
 	}
 
-	public static string UpdateUrl = LoginController.NetWorkUrl + "/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name;
+	public static string UpdateUrl { get { return LoginController.NetWorkUrl + "/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name; } }
 	public static string AppVersion = "2.1.6";
 
 	public static float GetScaleSceneHeight(){

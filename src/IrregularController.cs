@@ -79,6 +79,12 @@ public class IrregularController : MonoBehaviour
         }
         if (TextureController.UserTexture.SelectTexture != null)
         {
+            if (TextureController.UserTexture.SelectTextureName.Split('@')[0] == "组合铺贴" || LoadProduct.LoadProductObject.XilieName == "ZJBDX")
+            {
+                UguiNoticeBox.Show("组合及转角波打线自定义产品不能应用于不规则铺贴");
+                UIController.UIObject.Irregular_Canel();
+                return;
+            }
             SetTexture();
         }
     }

@@ -83,7 +83,7 @@ public class JSQController : MonoBehaviour {
                                 // Room area in square metres divided by tile area, with
                                 // millimetres turned into metres. For example, a 4 x 3 room with
                                 // 600 x 600 tiles gives 12 / 0.36 = 33.33 tiles.
-                                float Sum = (fH * fW) / ((fzH / 1000) * (fzW / 1000));
+                                float Sum = (float)(((decimal)fH * (decimal)fW) / (((decimal)fzH / 1000) * ((decimal)fzW / 1000)));
                                 // Rounds any fractional count up, so 33.33 becomes 34 tiles; an
                                 // exact whole count is left as it is.
                                 if ((Sum % 1)>0)
@@ -217,7 +217,7 @@ public class JSQController : MonoBehaviour {
                                     // so the tile count is always positive.
                                     if (dwSum<Area)
                                     {
-                                        float num = (Area - dwSum) / ((wallH / 1000) * (wallW / 1000));
+                                        float num = (float)(((decimal)Area - (decimal)dwSum) / (((decimal)wallH / 1000) * ((decimal)wallW / 1000)));
                                         if (((num % 1)) > 0)
                                         {
                                             num = (float)System.Math.Floor(num) + 1;

@@ -41,8 +41,8 @@ public class ZFController : MonoBehaviour
     int TypeDirection = 2;//造型方向
 
     /// <summary>
-    /// Starts true, so every SetZhuanFeng overload does nothing until UIApply has run; UIClose sets
-    /// it back to true.
+    /// Starts true, so the SetZhuanFeng overloads that apply the panel's own values do nothing until
+    /// UIApply has run; UIClose sets it back to true.
     /// </summary>
     bool isClose = true;
 
@@ -219,9 +219,6 @@ public class ZFController : MonoBehaviour
 
     public void SetZhuanFeng(GameObject Target, ZhuanFeng ZF)
     {
-        if (isClose)
-            return;
-
         Material TempMaterial = Target.GetComponent<MeshRenderer>().material;
         TempMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
         TempMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
@@ -232,9 +229,6 @@ public class ZFController : MonoBehaviour
 
     public void SetZhuanFeng(Material TempMaterial, ZhuanFeng ZF)
     {
-        if (isClose)
-            return;
-
         TempMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
         TempMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
         TempMaterial.SetFloat("_ZFType", ZF.ZFType);

@@ -91,12 +91,14 @@ public class MainTests : SignedInTest
         var server = StartServer();
         SyncToMain();
         Assert.Equal("0", GlobalClass.SceneClicks["1003"]);
+        // Scene 1002 is new to the app, as if added on the server while it runs.
+        GlobalClass.SceneClicks.Remove("1002");
         // Another showroom opens scene 1003.
         new HttpClient().Send(new HttpRequestMessage(HttpMethod.Post, ServerUrl + "/front/?m=api") { Content = new FormUrlEncodedContent(
             new Dictionary<string, string> { { "a", "openscenenum" }, { "sceneid", "1003" }, { "username", "li" }, { "brandid", "65" } }) });
         RunUntil(() => "1".Equals(GlobalClass.SceneClicks["1003"]), 1500);
         RunUntil(() => { System.Threading.Thread.Sleep(5); return DataHelper.SelectSceneBySceneId("1003").Rows[0]["scene_clicksum"].ToString() == "1"; });
-        Assert.Equal("12", GlobalClass.SceneClicks["1001"]);
+        Assert.Equal(new[] { "12", "5" }, new[] { GlobalClass.SceneClicks["1001"], GlobalClass.SceneClicks["1002"] });
 
         UserDataHelper.ExpirationTime = System.DateTime.Now.AddMinutes(-1);
         RunUntil(() => ActiveScene() == "Login", 1500);

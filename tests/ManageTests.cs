@@ -79,7 +79,7 @@ public class ManageTests : SignedInTest
             Open<PlanPage>(entry);
             Assert.Equal("您的账号没有该功能权限，是否获取权限？", WaitForMessage());
             PressOk();
-            Assert.Equal(GlobalClass.UpdateUrl, Application.OpenedURLs.Last());
+            Assert.Equal(ServerUrl + "/front/?m=api&a=updatepermissions&username=" + User, Application.OpenedURLs.Last());
             Assert.Empty(Names(menu.ContentPanel));
         }
         UserDataHelper.Permissions = "111102";
@@ -144,6 +144,11 @@ public class ManageTests : SignedInTest
         jsq.floorzhuanPrice.text = "50";
         jsq.FloorSumbit();
         Assert.Equal(new[] { "34", "1700.0" }, new[] { jsq.floorSumText.text, jsq.floorTotal.text });
+        // An exact fit stays exact.
+        jsq.floorHeight.text = jsq.floorWidth.text = "4.5";
+        jsq.FloorCombox_Click("450*450");
+        jsq.FloorSumbit();
+        Assert.Equal("100", jsq.floorSumText.text);
         jsq.floorWidth.text = "三";
         Expect("房间的长和宽范围在0-100之间", jsq.FloorSumbit);
         jsq.floorWidth.text = "3";

@@ -106,6 +106,11 @@ public class PatternTests : RoomTest
         Assert.True(Headless.RunUntil(() => TextureController.UserTexture.SelectTextureName == "组合铺贴@hp01@101"));
         Pave("Floor");
         Assert.Contains("组合铺贴@hp01@101", Surface("Floor").GetComponent<MeshRenderer>().material.mainTexture.name);
+        // An irregular template refuses it.
+        OpenPanel(ui, ui.Irregular);
+        Entry(ui.IrregularList, "yx01").isOn = true;
+        Assert.True(Headless.RunUntil(() => UguiNoticeBox.Init != null && UguiNoticeBox.Init.Message.text == "组合及转角波打线自定义产品不能应用于不规则铺贴"));
+        Assert.Null(IrregularController.UserIrregular.UIMode);
         Entry(LoadProduct.LoadProductObject.XiLie0List, "61").isOn = true;
         Assert.True(Headless.RunUntil(() => Names(LoadProduct.LoadProductObject.ProductList).Contains("103")));
         // The corner border type lists its own patterns and opens the first.

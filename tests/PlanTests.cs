@@ -144,7 +144,8 @@ public class PlanTests : RoomTest
     {
         return ModeStaticClass.ModeClass.transform.parent.Cast<Transform>().Where(t => t.gameObject.layer == LayerMask.NameToLayer("House"))
             .Select(t => t.GetComponent<MeshRenderer>().material)
-            .Select(m => m.mainTexture.name + m.mainTextureScale + m.mainTextureOffset + m.GetFloat("_OpenZF") + m.GetVector("_ZhuanFeng")).ToArray();
+            .Select(m => m.mainTexture.name + m.mainTextureScale + m.mainTextureOffset + m.GetFloat("_OpenZF") + m.GetVector("_ZhuanFeng")
+                + (m.GetFloat("_OpenZF") == 1 ? m.GetFloat("_ZFWidth") + "mm" + m.GetColor("_ZFColor") : "")).ToArray();
     }
 
     [Fact]
@@ -177,8 +178,20 @@ public class PlanTests : RoomTest
     [Fact]
     public void PlansAreRestoredFromThePlanList()
     {
-        OpenRoom();
+        var ui = OpenRoom();
         RejectController.Init.SetReflectionAndShadow(0.5f, 0.2f, false);
+        // A 3 mm grout of colour 2 from the grout panel, on WallB paved with the irregular template yx01.
+        OpenPanel(ui, (RectTransform)ui.BottomList.Find("ZFButton"));
+        ZFController.Init.ZFWidth_ValueChange(new GameObject().AddComponent<Slider>().Also(s => { s.maxValue = 10; s.value = 3; }));
+        ZFController.Init.Color_ValueChange(On("2"));
+        ZFController.Init.UIApply();
+        ChooseProduct();
+        OpenPanel(ui, ui.Irregular);
+        Entry(ui.IrregularList, "yx01").isOn = true;
+        RunUntil(() => IrregularController.UserIrregular.UIMode != null);
+        ui.Irregular_Apply();
+        Drop(ModeStaticClass.ModeClass.transform.parent.Find("WallB").gameObject);
+        ui.Irregular_Canel();
         var dir = SavePlan("5");
         var saved = Surfaces();
         var parent = PSBLoadProduct.ParentName;

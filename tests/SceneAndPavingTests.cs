@@ -105,6 +105,11 @@ public class SceneAndPavingTests : SignedInTest
         Headless.Step();
         Assert.False(paving.ImagePanel.activeSelf);
         Assert.Equal(0, adv.ImageList.childCount);
+        // Opened again, it starts at its first image and pages on by itself.
+        paving.Item_Click(Tile(paving.PPage, "501"));
+        Assert.Equal(0, adv.Index);
+        Headless.Step((int)(5 / Headless.FrameTime) + 20);
+        Assert.Equal(1, adv.Index);
         AssertNoExceptions();
     }
 
