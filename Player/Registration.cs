@@ -96,6 +96,9 @@ public static class Registration
                         ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().minValue = 1;
                         ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().maxValue = 3000;
                     }
+                // The calculator (as the Manage page's JSQPanel), hidden until ShowJSQ.
+                if (script is UIController roomUI)
+                    roomUI.JsqUI.AddComponent<JSQController>().gameObject.SetActive(false);
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),

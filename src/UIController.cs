@@ -85,7 +85,7 @@ public class UIController : MonoBehaviour {
     void Awake()
     {
         // The first instance is kept as the shared instance, and later instances do not replace
-        // it.
+        // it, but for a room opened in place of another, which takes it at Start.
         if (UIObject == null)
         {
             UIObject = gameObject.GetComponent<UIController>();
@@ -122,6 +122,17 @@ public class UIController : MonoBehaviour {
 
     void Start ()
 	{
+        // The room takes the place of the scene it was opened from (hidden until BackSceneKu) and of a room left for it.
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName(GlobalClass.OpenSceneName));
+        Scene hidden = SceneManager.GetSceneByName(GlobalClass.HideSceneName);
+        foreach (GameObject root in hidden.IsValid() ? hidden.GetRootGameObjects() : new GameObject[0])
+            root.SetActive(false);
+        UguiWaitingBox.Close();
+        if (GlobalClass.ProOpenSceneName != string.Empty)
+        {
+            SceneManager.UnloadSceneAsync(SceneManager.GetSceneByName(GlobalClass.ProOpenSceneName));
+            UIObject = this;
+        }
         StartCoroutine(InitializeUI());
     }
 

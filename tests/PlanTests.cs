@@ -207,6 +207,12 @@ public class PlanTests : RoomTest
         File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
         PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
         Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", WaitForMessage());
+        // Back returns to the plan list the room was opened from.
+        Assert.False(page.gameObject.activeInHierarchy);
+        UIController.UIObject.BackSceneKu();
+        Headless.Step(2);
+        Assert.Equal("Manage", ActiveScene());
+        Assert.True(page.gameObject.activeInHierarchy && !SceneManager.GetSceneByName("CF1002").IsValid());
         AssertNoExceptions();
     }
 

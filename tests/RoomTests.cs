@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using ModeStaticClass;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -34,6 +35,10 @@ public class RoomTests : RoomTest
     public void EnteringTheRoomSetsUpItsEditor()
     {
         var ui = OpenRoom();
+        // The room replaces the scene library it was opened from.
+        Assert.Equal(GlobalClass.OpenSceneName, ActiveScene());
+        Assert.False(Headless.FindObject<ScenePage>().gameObject.activeInHierarchy);
+        Assert.Null(UguiWaitingBox.WaitingBox);
         Assert.NotNull(ui.Logo.sprite);
         var qr = (Texture2D)ui.QRImage.texture;
         var reader = new ZXing.BarcodeReader();
@@ -211,12 +216,44 @@ public class RoomTests : RoomTest
         ui.ShowProductImage();
         Assert.NotNull(Headless.FindObject<uguiShowProduct>());
         ui.ShowJSQ();
-        Assert.True(ui.JsqUI.activeSelf);
+        var jsq = JSQController.UserJSQ;
+        Assert.True(ui.JsqUI.activeSelf && jsq.gameObject == ui.JsqUI);
+        jsq.floorHeight.text = "4";
+        jsq.floorWidth.text = "3";
+        jsq.FloorCombox_Click("600*600");
+        jsq.FloorSumbit();
+        Assert.Equal("34", jsq.floorSumText.text);
         File.WriteAllText(GlobalClass.GetHelp_Path() + "/DIYHelp.html", "<html></html>");
         ui.Help_Click();
         Assert.EndsWith("/DIYHelp.html", Headless.FindObject<UniWebView>().Url);
         ui.BackSceneKu();
-        RunUntil(() => Headless.FindObject<ScenePage>() != null && Headless.FindObject<ScenePage>().gameObject.activeInHierarchy);
+        Headless.Step(2);
+        Assert.Equal("PeiZhuan", ActiveScene());
+        Assert.False(SceneManager.GetSceneByName(GlobalClass.OpenSceneName).IsValid());
+        Assert.True(Headless.FindObject<ScenePage>().gameObject.activeInHierarchy);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AnotherRoomOpenedFromTheRoomsSceneListReplacesIt()
+    {
+        OpenRoom();
+        var diy = Headless.FindObject<DIYSceneController>();
+        diy.ShowScene();
+        RunUntil(() => diy.SPage.GameObjectItems.Any(t => t.name == "1001" && t.activeSelf));
+        var tile = diy.SPage.GameObjectItems.First(t => t.name == "1001");
+        diy.SPage.Item_Click(tile);
+        RunUntil(() => tile.transform.Find("Delete").gameObject.activeSelf);
+        diy.SPage.Item_Click(tile);
+        RunUntil(() => !SceneManager.GetSceneByName("CF1002").IsValid());
+        Headless.Step(5);
+        var second = SceneManager.GetSceneByName("KT1001");
+        Assert.Equal(second, SceneManager.GetActiveScene());
+        Assert.Same(Headless.FindObjects<UIController>().Single(), UIController.UIObject);
+        Choose("61", "101");
+        Paint("Floor");
+        var floor = second.GetRootGameObjects().Single(g => g.name == "Room").transform.Find("Floor");
+        Assert.Contains("@101", floor.GetComponent<MeshRenderer>().material.mainTexture.name);
         AssertNoExceptions();
     }
 }

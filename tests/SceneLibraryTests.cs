@@ -258,6 +258,10 @@ public class SceneLibraryTests : SignedInTest
         diy.SPage.Item_Click(tile);
         RunUntil(() => SceneManager.GetSceneByName("KT1001").IsValid());
         Assert.Equal(new[] { "KT1001", "CF1002", "KT1001" }, new[] { PSBLoadProduct.ParentName, GlobalClass.ProOpenSceneName, GlobalClass.OpenSceneName });
+        // The new room's own list, once the room left is unloaded.
+        RunUntil(() => !diy);
+        diy = Headless.FindObject<DIYSceneController>();
+        diy.ShowScene();
 
         Tap(diy.transform.Find("Load/DownLoad").GetComponent<Toggle>(), diy.LoadClassChange);
         Assert.Equal(new[] { "1002", "1001" }, Shown(diy.SPage));

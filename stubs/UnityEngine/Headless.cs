@@ -233,8 +233,9 @@ namespace UnityEngine
                 while (root.parentValue != null) root = root.parentValue;
                 var own = root.go.GetComponentsInChildren<Component>(true).FirstOrDefault(ft.IsInstanceOfType);
                 if (own != null) return own;
+                // A scene's references stay within that scene, as in Unity.
                 foreach (var b in behaviours)
-                    if (!b.destroyed && !b.go.isAsset && ft.IsInstanceOfType(b)) return b;
+                    if (!b.destroyed && !b.go.isAsset && b.go.scene == owner.go.scene && ft.IsInstanceOfType(b)) return b;
             }
             if (ft == typeof(GameObject) || ft == typeof(Object) || typeof(Component).IsAssignableFrom(ft))
             {
