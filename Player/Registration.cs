@@ -1,4 +1,5 @@
 // The host's part: registers with the engine stand-in the scenes and the Resources prefabs that the app loads by name, with their root scripts.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +15,13 @@ public static class Registration
     public static void RegisterAll()
     {
         Headless.RegisterScene("Load", typeof(LoadController));
-        Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
+        Headless.RegisterScene("Login", () =>
+        {
+            // The registration form's country starts at the one the country picker lists first.
+            var login = new GameObject("LoginController", typeof(LoginController)).GetComponent<LoginController>();
+            login.RegistWindows.transform.Find("CoutryCode/Text").GetComponent<Text>().text = "中国 +86";
+            new GameObject("AppUpdate", typeof(AppUpdate));
+        });
         // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
         Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
@@ -26,7 +33,24 @@ public static class Registration
             page.IcoList = new[] { Icon("TypePicture"), Icon("TypePanorama") };
         });
         Headless.RegisterScene("Paving", typeof(PavingAtController));
-        Headless.RegisterScene("Manage", typeof(ManageMenu));
+        Headless.RegisterScene("Manage", () =>
+        {
+            // The menu: a first-level entry opens its page, or slides in its group (the second level) of entries that open theirs.
+            var menu = new GameObject("ManageMenu", typeof(ManageMenu)).GetComponent<ManageMenu>();
+            Headless.LaidOut(menu.Xilie1Object, menu.Xilie2Object);
+            new GameObject("Parent", typeof(Text)).transform.SetParent(menu.Xilie2Object, false);
+            menu.Xilie2Object.gameObject.SetActive(false);
+            foreach (var entry in new[] { "Plan", "JSQManage", "DIYMode", "FeedBack", "DemandManage", "UserManage", "OrderManage" })
+                MenuEntry(menu.Xilie1Object, entry, menu.MenuChange);
+            foreach (var group in new[] { new[] { "UserManage", "UserInformation" },
+                new[] { "OrderManage", "allOrder", "0Order", "1Order", "2Order", "3Order", "4Order", "5Order", "6Order", "7Order", "8Order" } })
+            {
+                var box = new GameObject(group[0]);
+                box.transform.SetParent(menu.Xilie2Object, false);
+                box.SetActive(false);
+                foreach (var entry in group.Skip(1)) MenuEntry(box.transform.Find("List"), entry, menu.ChildMenuChange);
+            }
+        });
 
         Headless.RegisterPrefab("MessageBoxCanvas", typeof(UguiMessageBox));
         Headless.RegisterPrefab("WaitingBoxCanvas", typeof(UguiWaitingBox));
@@ -43,7 +67,7 @@ public static class Registration
         Headless.RegisterPrefab("DownBase");
         Headless.RegisterPrefab("QJCanvas", typeof(SceneQJ));
         // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.
-        Headless.RegisterPrefab("Manage/Plan");
+        Headless.RegisterPrefab("Manage/Plan", p => p.transform.Find("PlanPanel/Mask").gameObject.AddComponent<PlanPage>());
         Headless.RegisterPrefab("Manage/JSQPanel", typeof(JSQController));
         Headless.RegisterPrefab("Manage/OrderManage", typeof(ManageOrderAdmin));
         Headless.RegisterPrefab("Manage/OrderBase");
@@ -156,13 +180,31 @@ public static class Registration
         Headless.RegisterPrefab("ShowImageListCanvas", typeof(uguiShowImageList));
         Headless.RegisterPrefab("PrintProductCanvas", typeof(PrintProductController));
         Headless.RegisterPrefab("PrintListCanvas", typeof(PrintListController));
-        Headless.RegisterPrefab("SceneVR", typeof(SceneVRCtontroller), typeof(VRShowController));
+        // The viewer: the slider spans the skybox camera's field of view; the headset view hides that camera and the viewer's UI.
+        Headless.RegisterPrefab("SceneVR", p =>
+        {
+            var vr = p.GetComponent<SceneVRCtontroller>();
+            var rotation = vr.SkyBox.GetComponent<CameraRotation>();
+            vr.FovSlider.minValue = rotation.MinFieldofview;
+            vr.FovSlider.maxValue = rotation.MaxFieldofview;
+            vr.UICanvas = p.transform.Find("UICanvas").gameObject.AddComponent<UICanvesScaler>();
+            p.GetComponent<VRShowController>().MainCamera = vr.SkyBox.gameObject;
+            p.GetComponent<VRShowController>().UI = vr.UICanvas.gameObject;
+        }, typeof(SceneVRCtontroller), typeof(VRShowController));
         Headless.RegisterPrefab("VRButton", typeof(Button));
         Headless.RegisterPrefab("XGTButton", typeof(Button));
         Headless.RegisterPrefab("VideoButton", typeof(Button));
         Headless.RegisterPrefab("VRCanvas");
         Headless.RegisterPrefab("VRCamera", typeof(Camera));
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
+    }
+
+    /// <summary>A menu entry: a toggle under the list that calls the menu's change with itself, as the scene's toggles do.</summary>
+    static void MenuEntry(Transform list, string name, System.Action<Toggle> change)
+    {
+        var toggle = new GameObject(name).AddComponent<Toggle>();
+        toggle.transform.SetParent(list, false);
+        toggle.onValueChanged.AddListener(on => change(toggle));
     }
 
     /// <summary>A template's product slots: materials of the shader that takes a product's texture.</summary>

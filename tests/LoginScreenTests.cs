@@ -27,11 +27,6 @@ public class LoginScreenTests : AppTest
         RunUntil(() => login.RegistWindows.activeSelf);
         Assert.False(login.UserAgreementWindows.activeSelf);
 
-        login.SelectCoutryCode();
-        var picker = Headless.FindObject<CoutryCodeController>();
-        picker.CoutryList.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("中国 +86", login.RegistWindows.transform.Find("CoutryCode/Text").GetComponent<Text>().text);
-
         var codeButton = login.RegistWindows.transform.Find("Verification/GetCodeBtn").GetComponent<Button>();
         Expect("请填写手机号码", () => login.GetVerificationCode_Click(codeButton));
         Field(login.RegistWindows, "PhoneNumInputField").text = "13800000000";
@@ -42,7 +37,8 @@ public class LoginScreenTests : AppTest
         view.CodeInputField.text = server.ImageCode;
         view.Confirm_Click();
         RunUntil(() => !codeButton.interactable);
-        Assert.Equal("13800000000", server.PostsOf("smscode")[0].Fields["phone"]);
+        var sms = server.PostsOf("smscode")[0].Fields;
+        Assert.Equal(new[] { "+86", "13800000000" }, new[] { sms["coutrycode"], sms["phone"] });
         Assert.Equal("60秒", codeButton.transform.Find("Text").GetComponent<Text>().text);
 
         Expect("请输入用户名", login.RegistSumbit_Click);
@@ -53,10 +49,13 @@ public class LoginScreenTests : AppTest
         Field(login.RegistWindows, "SecondPassWordInputField").text = "a1";
         Expect("请输入验证码", login.RegistSumbit_Click);
         Field(login.RegistWindows, "VerificationCodeInputField").text = "123456";
+        // The picker changes the country.
+        login.SelectCoutryCode();
+        Headless.FindObject<CoutryCodeController>().CoutryList.GetChild(3).GetComponent<Button>().onClick.Invoke();
         login.RegistSumbit_Click();
         Assert.Equal("当前不允许注册用户，请联系软件管理员", WaitForMessage());
         var post = server.PostsOf("m_reg").Single();
-        Assert.Equal("+86", post.Fields["coutrycode"]);
+        Assert.Equal("+886", post.Fields["coutrycode"]);
         Assert.Equal(server.Verifications.Keys.Single(), post.Fields["VerificationId"]);
 
         PressOk();
@@ -70,8 +69,6 @@ public class LoginScreenTests : AppTest
     {
         StartServer();
         var login = StartApp();
-        login.SelectCoutryCode();
-        Headless.FindObject<CoutryCodeController>().CoutryList.GetChild(0).GetComponent<Button>().onClick.Invoke();
         foreach (var f in new[] { "UserNameInputField", "PassWordInputField", "SecondPassWordInputField", "PhoneNumInputField", "VerificationCodeInputField" })
             Field(login.RegistWindows, f).text = "1";
         Expect("请先获取验证码", login.RegistSumbit_Click);

@@ -27,12 +27,12 @@ public class ManageTests : SignedInTest
         if (loginway == "1") PressOk();
     }
 
-    /// <summary>Chooses a menu entry as its toggle does and gives the page's script.</summary>
+    /// <summary>Chooses a menu entry by its toggle (again, if it was chosen) and gives the page's script.</summary>
     T Open<T>(string entry) where T : Component
     {
-        var tog = menu.Xilie2Object.Find("Entries/List/" + entry).GetComponent<Toggle>();
+        var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
+        tog.isOn = false;
         tog.isOn = true;
-        menu.ChildMenuChange(tog);
         Headless.Step(2);
         return Headless.FindObject<T>();
     }
@@ -66,6 +66,22 @@ public class ManageTests : SignedInTest
         Manage("0");
         Assert.Equal(0, menu.Xilie2Object.Find("UserManage/List").childCount);
         Assert.False(menu.Xilie1Object.Find("DemandManage").gameObject.activeSelf);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FirstLevelEntriesOpenTheirPageOrTheirGroupsFirstPage()
+    {
+        StartServer();
+        Manage();
+        menu.Xilie1Object.Find("Plan").GetComponent<Toggle>().isOn = true;
+        RunUntil(() => Headless.FindObject<PlanPage>() != null);
+        Assert.Equal(new[] { "Plan" }, Names(menu.ContentPanel));
+        menu.Xilie1Object.Find("OrderManage").GetComponent<Toggle>().isOn = true;
+        RunUntil(() => Headless.FindObject<ManageOrderAdmin>() != null && UguiWaitingBox.WaitingBox == null);
+        Assert.False(menu.Xilie1Object.gameObject.activeSelf);
+        Assert.True(menu.Xilie2Object.Find("OrderManage").gameObject.activeSelf);
+        Assert.Equal(new[] { "OrderManage" }, Names(menu.ContentPanel));
         AssertNoExceptions();
     }
 

@@ -222,9 +222,9 @@ public class PlanTests : RoomTest
             if (MessageBox() != null) PressOk();
         }
         var menu = Headless.FindObject<ManageMenu>();
-        var tog = menu.Xilie2Object.Find("Entries/List/" + entry).GetComponent<Toggle>();
+        var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
+        tog.isOn = false;
         tog.isOn = true;
-        menu.ChildMenuChange(tog);
         Headless.Step(2);
         return Headless.FindObject<T>();
     }

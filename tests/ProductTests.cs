@@ -193,8 +193,6 @@ public class ProductTests : SignedInTest
         product.PPage.ItemClick(Btn("101"));
         var vr = Headless.FindObject<SceneVRCtontroller>();
         Assert.False(product.UICanvas.activeSelf);
-        vr.FovSlider.minValue = 30;
-        vr.FovSlider.maxValue = 90;
         // The default scene's six faces come from the server into the skybox and the cache.
         RunUntil(() => Faces.All(f => vr.SkyBox.material.GetTexture(f) != null));
         Assert.True(File.Exists(GlobalClass.GetApp_Temp() + "/face.png"));
@@ -229,9 +227,9 @@ public class ProductTests : SignedInTest
         // The headset view opens from the viewer and closes back.
         var headset = vr.GetComponent<VRShowController>();
         headset.ShowVR(Btn("VR"));
-        Assert.False(headset.MainCamera.activeSelf || headset.UI.activeSelf);
+        Assert.False(vr.SkyBox.gameObject.activeSelf || vr.UICanvas.gameObject.activeSelf);
         headset.CloseVR(Btn("Close"));
-        Assert.True(headset.MainCamera.activeSelf && headset.UI.activeSelf);
+        Assert.True(vr.SkyBox.gameObject.activeSelf && vr.UICanvas.gameObject.activeSelf);
 
         vr.Back();
         Headless.Step();

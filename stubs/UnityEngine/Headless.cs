@@ -64,6 +64,8 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, params Type[] rootScripts) { prefabDefs[path] = rootScripts; prefabBuilds.Remove(path); prefabs.Remove(path); }
         /// <summary>A prefab whose content beyond its root scripts the host lays out (children and their values).</summary>
         public static void RegisterPrefab(string path, Action<GameObject> build, params Type[] rootScripts) { RegisterPrefab(path, rootScripts); prefabBuilds[path] = build; }
+        /// <summary>Marks objects whose children the host laid out: Transform.Find gives null for a child missing under them, as Unity does.</summary>
+        public static void LaidOut(params Transform[] objects) { foreach (var t in objects) t.childrenLaidOut = true; }
         static readonly Dictionary<string, Action<GameObject>> prefabBuilds = new Dictionary<string, Action<GameObject>>(StringComparer.OrdinalIgnoreCase);
 
         internal static GameObject LoadPrefab(string path)
@@ -346,6 +348,7 @@ namespace UnityEngine
             t.localRotation = from.localRotation;
             t.localScale = from.localScale;
             t.sizeDelta = ((RectTransform)from).sizeDelta;
+            t.childrenLaidOut = from.childrenLaidOut;
             map[from.go] = go;
             map[from] = t;
             foreach (var c in from.go.components)

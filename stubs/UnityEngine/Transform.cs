@@ -8,6 +8,8 @@ namespace UnityEngine
     {
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
+        // The host laid out this object's children (Headless.LaidOut): Find gives null for one that is missing.
+        internal bool childrenLaidOut;
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
@@ -58,7 +60,8 @@ namespace UnityEngine
         }
         public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
 
-        // Finds a child by name or path; what is missing along the path is made blank, as scene content is.
+        // Finds a child by name or path; what is missing along the path is made blank, as scene content is,
+        // except under an object whose children the host laid out, where it is null as in Unity.
         public Transform Find(string n)
         {
             var t = this;
@@ -70,6 +73,7 @@ namespace UnityEngine
                     if (!c.go.destroyed && c.go.name == part) { next = c; break; }
                 if (next == null)
                 {
+                    if (t.childrenLaidOut) return null;
                     var created = new GameObject(part);
                     created.transform.SetParent(t, false);
                     next = created.transform;
