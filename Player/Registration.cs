@@ -14,7 +14,13 @@ public static class Registration
     public static void RegisterAll()
     {
         Headless.RegisterScene("Load", typeof(LoadController));
-        Headless.RegisterScene("Login", typeof(LoginController), typeof(AppUpdate));
+        Headless.RegisterScene("Login", () =>
+        {
+            var login = new GameObject("LoginController", typeof(LoginController)).GetComponent<LoginController>();
+            new GameObject("AppUpdate", typeof(AppUpdate));
+            // The login window's help button: its name is the help page it opens.
+            new GameObject("LoginHelp", typeof(Button)).transform.SetParent(login.LoginWindows.transform, false);
+        });
         // The download queue lives in Main, the hub every module is opened from; it outlives scene loads.
         Headless.RegisterScene("Main", typeof(MainController), typeof(MainMenuController), typeof(LoadLogo), typeof(DownSceneController));
         Headless.RegisterScene("PeiZhuan", typeof(PeiZhuanController));
@@ -116,6 +122,8 @@ public static class Registration
         Headless.RegisterPrefab("QRViewerCanvas", typeof(QRViewer));
         // The default regular template: one tile a repeat, its grout drawn by the tile shader.
         Headless.RegisterPrefab("cg01", p => { var cg = p.GetComponent<CGMode>(); cg.DynamicZF = true; cg.WidthScale = cg.HeightScale = 1; }, typeof(CGMode));
+        // A second regular template: two tiles a repeat, side by side.
+        Headless.RegisterPrefab("cg02", p => { var cg = p.GetComponent<CGMode>(); cg.DynamicZF = true; cg.WidthScale = 2; cg.HeightScale = 1; }, typeof(CGMode));
         // The medallions' parts start with the bundle's default textures; ph02 is the two-border kind.
         Headless.RegisterPrefab("ph01", p =>
         {

@@ -154,6 +154,15 @@ public class LoadProduct:MonoBehaviour {
         ZDYHP.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
         ZDYHP.GetComponent<Toggle>().isOn=false;
         ZDYHP.GetComponent<ToggleValueChange>().ValueChange+=CreatZDYHP;
+        // The corner border entry likewise, after it.
+        GameObject ZJBDX=Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
+        ZJBDX.name="ZJBDX";
+        ZJBDX.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text="转角波打线";
+        ZJBDX.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
+        ZJBDX.GetComponent<RectTransform>().SetParent(XiLie0List);
+        ZJBDX.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
+        ZJBDX.GetComponent<Toggle>().isOn=false;
+        ZJBDX.GetComponent<ToggleValueChange>().ValueChange+=CreatZJBDX;
         // A preset ProductId shows just that product. Otherwise the "new" list is the starting
         // view, and XilieName is set first so that list's abort check passes.
         if (ProductId!=string.Empty)

@@ -174,21 +174,12 @@ public class LoginScreenTests : AppTest
     }
 
     [Fact]
-    public void HelpOpensThePageFromTheHelpFolder()
+    public void HelpBeforeTheFirstSyncFindsNoPage()
     {
         StartServer();
         var login = StartApp();
-        var button = new GameObject("LoginHelp").AddComponent<Button>();
-        login.Help_Click(button);
+        login.Help_Click(login.LoginWindows.GetComponentInChildren<Button>());
         Assert.Equal("缺少帮助文件", WaitForMessage());
-        PressOk();
-
-        File.WriteAllText(Path.Combine(GlobalClass.GetHelp_Path(), "LoginHelp.html"), "<html></html>");
-        login.Help_Click(button);
-        Headless.Step();
-        var page = Headless.FindObject<UniWebView>();
-        Assert.Equal("file://" + GlobalClass.GetHelp_Path() + "/LoginHelp.html", page.Url);
-        HelpController.HelpShow("ManageHelp");
-        Assert.Equal("缺少帮助文件", WaitForMessage());
+        Assert.Null(Headless.FindObject<UniWebView>());
     }
 }

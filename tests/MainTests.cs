@@ -20,7 +20,7 @@ public class MainTests : SignedInTest
         Assert.Equal("数据载入中...", UguiWaitingBox.WaitingBox.Message.text);
         RunUntil(() => UguiWaitingBox.WaitingBox == null);
 
-        Assert.Equal(6, GlobalClass.ProductMenuNodes.Count);
+        Assert.Equal(7, GlobalClass.ProductMenuNodes.Count);
         Assert.Equal(new[] { "101", "102", "103", "104", "105", "9001" }, GlobalClass.Products.Keys.OrderBy(k => k));
         Assert.Equal("u" + User, GlobalClass.Products["9001"].ParentId);
         Assert.Equal(GlobalClass.persistentDataPath + "/Files/user/" + User + "/9001.png", GlobalClass.Products["9001"].MinPath);

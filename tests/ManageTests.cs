@@ -251,6 +251,7 @@ public class ManageTests : SignedInTest
         var manage = Open<DemandManage>("DemandManage");
         var list = manage.DList;
         Func<string[], bool> shows = rows => list.RefreshBtn.activeSelf && Names(list.DList).SequenceEqual(rows);
+        // Only the user's own demands of this brand: 805 is another designer's, 806 another brand's.
         RunUntil(() => shows(new[] { "801", "802", "803" }));
         Assert.Equal("共2页", list.PageSumText.text);
         Assert.NotNull(list.DList.Find("801/SceneImage").GetComponent<Image>().sprite);
@@ -293,10 +294,7 @@ public class ManageTests : SignedInTest
         PressOk();
         Assert.False(Directory.Exists(FilesPath + "/Temp"));
 
-        File.WriteAllText(GlobalClass.GetHelp_Path() + "/ManageHelp.html", "<html></html>");
-        menu.Help_Click();
-        Headless.Step();
-        Assert.Equal("file://" + GlobalClass.GetHelp_Path() + "/ManageHelp.html", Headless.FindObject<UniWebView>().Url);
+        OpenAndCloseHelp(menu.Help_Click, "ManageHelp");
 
         Assert.NotNull(GlobalClass.Products);
         menu.CloseApplication();
@@ -304,6 +302,8 @@ public class ManageTests : SignedInTest
         RunUntil(() => ActiveScene() == "Login");
         Assert.Null(GlobalClass.Products);
         Assert.Null(GlobalClass.ProductMenuNodes);
+        var login = Headless.FindObject<LoginController>();
+        OpenAndCloseHelp(() => login.Help_Click(login.LoginWindows.GetComponentInChildren<Button>()), "LoginHelp");
         AssertNoExceptions();
     }
 }

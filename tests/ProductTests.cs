@@ -26,7 +26,7 @@ public class ProductTests : SignedInTest
         SyncToMain().Menu_Click(Btn("Product"));
         RunUntil(() => ActiveScene() == "Product");
         var product = Headless.FindObject<Product>();
-        RunUntil(() => product.Xilie1List.childCount == 3 && product.FristMenuList.childCount == 2);
+        RunUntil(() => product.Xilie1List.childCount == 4 && product.FristMenuList.childCount == 2);
         return product;
     }
 
@@ -35,7 +35,7 @@ public class ProductTests : SignedInTest
     {
         StartServer();
         var product = OpenProduct();
-        Assert.Equal(new[] { "61", "62", "new" }, Names(product.Xilie1List));
+        Assert.Equal(new[] { "61", "62", "new", "uzhang" }, Names(product.Xilie1List));
 
         // The image menu opens the series: the level under 6 and its second level, with the products of both levels.
         product.FristMenuList.GetChild(0).GetComponent<Button>().onClick.Invoke();
@@ -51,7 +51,7 @@ public class ProductTests : SignedInTest
         // The breadcrumb follows the child menu and goes back to the top.
         var nav = product.Navigation;
         Assert.Equal(new[] { "6" }, Names(nav.NavigationList));
-        Assert.Equal(new[] { "61", "62", "new" }, Names(nav.ChildMenuList));
+        Assert.Equal(new[] { "61", "62", "new", "uzhang" }, Names(nav.ChildMenuList));
         nav.ChildMenuList.GetChild(0).GetComponent<Button>().onClick.Invoke();
         nav.ChildMenuList.GetChild(0).GetComponent<Button>().onClick.Invoke();
         Assert.Equal(new[] { "6", "61", "611" }, Names(nav.NavigationList));
@@ -61,7 +61,7 @@ public class ProductTests : SignedInTest
         nav.NavigationList.GetChild(0).GetComponent<Button>().onClick.Invoke();
         Headless.Step();
         Assert.Equal(new[] { "6" }, Names(nav.NavigationList));
-        Assert.Equal(new[] { "101", "102", "103", "104" }, Shown(product.PPage));
+        Assert.Equal(new[] { "101", "102", "103", "104", "9001" }, Shown(product.PPage));
 
         // 新品 lists the products marked new, without the other faces.
         nav.ChildMenuList.GetChild(2).GetComponent<Button>().onClick.Invoke();
@@ -160,7 +160,7 @@ public class ProductTests : SignedInTest
         Assert.True(view.gameObject.activeSelf);
         view.Close();
 
-        Assert.Equal(new[] { "101", "102", "103", "104" }, Shown(product.PPage));
+        Assert.Equal(new[] { "101", "102", "103", "104", "9001" }, Shown(product.PPage));
         var item = product.PPage.GameObjectItems[3];
         Assert.True(item.transform.Find("Collection").gameObject.activeSelf);
         product.PPage.Collection_Click(item);
@@ -281,9 +281,9 @@ public class ProductTests : SignedInTest
         SelectProducCompent.Show(new Hashtable { { "102", "102" }, { "103", "103" } }, ids => chosen = ids);
         Headless.Step(2);
         var picker = SelectProducCompent.Init;
-        Assert.Equal(new[] { "61", "62", "new" }, Names(picker.TreeViewMenu.List));
+        Assert.Equal(new[] { "61", "62", "new", "uzhang" }, Names(picker.TreeViewMenu.List));
         ClickRow(picker, "61");
-        Assert.Equal(new[] { "61", "611", "612", "62", "new" }, Names(picker.TreeViewMenu.List));
+        Assert.Equal(new[] { "61", "611", "612", "62", "new", "uzhang" }, Names(picker.TreeViewMenu.List));
         ClickRow(picker, "611");
         Assert.Equal(new[] { "101" }, Listed(picker.PList));
         picker.PList.GameObjectItems[0].GetComponent<Toggle>().isOn = true;

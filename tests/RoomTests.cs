@@ -49,7 +49,7 @@ public class RoomTests : RoomTest
         OpenRoom();
         var lp = LoadProduct.LoadProductObject;
         RunUntil(() => Names(lp.XiLie0List).Contains("ZDYHP"));
-        Assert.Equal(new[] { "61", "62", "new", "ZDYHP" }, Names(lp.XiLie0List));
+        Assert.Equal(new[] { "61", "62", "new", GlobalClass.UserProductPid, "ZDYHP", "ZJBDX" }, Names(lp.XiLie0List));
         Click(lp.XiLie0List, "61");
         RunUntil(() => lp.ProductList.childCount == 3);
         Assert.Equal(new[] { "101", "102", "103" }, Names(lp.ProductList));
@@ -83,12 +83,11 @@ public class RoomTests : RoomTest
         RunUntil(() => TextureController.UserTexture.SelectTexture != null);
         Assert.Equal("组合铺贴@mine", TextureController.UserTexture.SelectTextureName);
         Assert.Equal(8, TextureController.UserTexture.width);
-        lp.RefreshZJBDX();
+        Click(lp.XiLie0List, "ZJBDX");
         RunUntil(() => Names(lp.ProductList).Contains("corner.png"));
         // The user's own product, listed in its category, deleted by a long press.
         Assert.True(GlobalClass.Products.ContainsKey("9001"));
-        lp.XilieName = GlobalClass.UserProductPid;
-        lp.RefreshUserProduct();
+        Click(lp.XiLie0List, GlobalClass.UserProductPid);
         RunUntil(() => Names(lp.ProductList).Contains("9001"));
         var item = lp.ProductList.Find("9001");
         item.GetComponent<ToggleValueChange>().OnPointerDown(null);
@@ -161,13 +160,15 @@ public class RoomTests : RoomTest
     {
         var ui = OpenRoom();
         Choose("61", "103");
-        ConventionController.UserConvention.SetConvention("cg01");
-        Headless.Step(5);
+        OpenPanel(ui, ui.Convention);
+        RunUntil(() => ui.ConventionList.childCount == 2);
+        Assert.Equal(new[] { "cg01", "cg02" }, Names(ui.ConventionList).OrderBy(n => n));
+        Entry(ui.ConventionList, "cg02").isOn = true;
         var cv = ConventionController.UserConvention;
-        Assert.Equal("cg01", cv.CvMode.name);
+        RunUntil(() => cv.CvMode != null && cv.CvMode.name == "cg02");
         Assert.Same(TextureController.UserTexture.SelectTexture, cv.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().material.mainTexture);
         var tex = cv.CreatConventionTexture();
-        Assert.StartsWith("常规铺贴@cg01@103", tex.name);
+        Assert.StartsWith("常规铺贴@cg02@103", tex.name);
         // Cut: three strips across, previewed with grout and applied.
         ui.BottomButtonValueChange(ui.BottomList.Find("CutButton").GetComponent<Toggle>().Also(t => t.isOn = true));
         var cut = CutController.UserCut;
@@ -212,9 +213,7 @@ public class RoomTests : RoomTest
         Assert.NotNull(Headless.FindObject<uguiShowProduct>());
         ui.ShowJSQ();
         Assert.True(ui.JsqUI.activeSelf);
-        File.WriteAllText(GlobalClass.GetHelp_Path() + "/DIYHelp.html", "<html></html>");
-        ui.Help_Click();
-        Assert.EndsWith("/DIYHelp.html", Headless.FindObject<UniWebView>().Url);
+        OpenAndCloseHelp(ui.Help_Click, "DIYHelp");
         ui.BackSceneKu();
         RunUntil(() => Headless.FindObject<ScenePage>() != null && Headless.FindObject<ScenePage>().gameObject.activeInHierarchy);
         AssertNoExceptions();

@@ -49,6 +49,19 @@ public abstract class SignedInTest : AppTest
         RunUntil(() => { System.Threading.Thread.Sleep(5); return ActiveScene() == "Main"; });
     }
 
+    /// <summary>Opens a synced help page by its button, and closes it by the page's close link.</summary>
+    protected static void OpenAndCloseHelp(Action button, string key)
+    {
+        string page = GlobalClass.GetHelp_Path() + "/" + key + ".html";
+        button();
+        Headless.Step();
+        var view = Headless.FindObject<UniWebView>();
+        Xunit.Assert.Equal("file://" + page, view.Url);
+        view.Load(System.Text.RegularExpressions.Regex.Match(File.ReadAllText(page), "href=\"(uniwebview://[^\"]*)\"").Groups[1].Value);
+        Headless.Step();
+        Xunit.Assert.Null(Headless.FindObject<UniWebView>());
+    }
+
     /// <summary>Signs in, syncs and runs until Main has loaded its catalogues.</summary>
     protected MainController SyncToMain()
     {

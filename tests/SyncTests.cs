@@ -20,7 +20,8 @@ public class SyncTests : SignedInTest
         Assert.Equal(new[] { "65", User, "androidphone" }, new[] { form["brandid"], form["username"], form["type"] });
         var listed = Listed(FilesPath + "/65/zips.xml");
         int files = Directory.GetFiles(server.DataDir + "/65", "*", SearchOption.AllDirectories).Length
-            + Directory.GetFiles(server.DataDir + "/user/" + User, "*", SearchOption.AllDirectories).Length;
+            + Directory.GetFiles(server.DataDir + "/user/" + User, "*", SearchOption.AllDirectories).Length
+            + Directory.GetFiles(server.DataDir + "/help").Length;
         Assert.Equal(files, listed.Count);
         foreach (XmlNode node in listed)
             Assert.True(File.Exists(FilesPath + "/" + node.Attributes["title"].Value), node.Attributes["title"].Value);

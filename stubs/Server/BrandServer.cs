@@ -40,7 +40,7 @@ public sealed class BrandServerState
     /// <summary>The users' own products deleted through delproduct (user name/product id).</summary>
     public ConcurrentDictionary<string, bool> DeletedProducts { get; } = new ConcurrentDictionary<string, bool>();
 
-    /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml; the brand's files in &lt;brand&gt;/, each user's own in user/&lt;name&gt;/, room scenes in scene/; all served under /files/).</summary>
+    /// <summary>The data folder (xieyi.txt, version.xml, scenes.xml; the brand's files in &lt;brand&gt;/, each user's own in user/&lt;name&gt;/, room scenes in scene/, help pages in help/; all served under /files/).</summary>
     public string DataDir { get; }
 
     /// <summary>When set, version_ncheck answers this version instead of the one in data/version.xml.</summary>
@@ -105,10 +105,10 @@ public sealed class BrandServerState
         }
     }
 
-    /// <summary>Removes a demand of data/demands.xml from this instance; false if it is unknown or gone already.</summary>
-    internal bool DeleteDemand(string id)
+    /// <summary>Removes a demand of the designer (name) in data/demands.xml from this instance; false if it is unknown, another's or gone already.</summary>
+    internal bool DeleteDemand(string id, string name)
     {
-        lock (gate) return BrandServer.ReadDemands(DataDir).Any(d => d.GetAttribute("id") == id) && deletedDemands.Add(id);
+        lock (gate) return BrandServer.ReadDemands(DataDir).Any(d => d.GetAttribute("id") == id && d.GetAttribute("name") == name) && deletedDemands.Add(id);
     }
 
     internal bool DemandDeleted(string id) { lock (gate) return deletedDemands.Contains(id); }
@@ -233,10 +233,10 @@ public static class BrandServer
                 await Text(context, "1");
                 break;
             case "getplan":
-                await Xml(context, DemandNote(state, baseUrl));
+                await Xml(context, DemandNote(state, fields, baseUrl));
                 break;
             case "delplan":
-                await Text(context, state.DeleteDemand(Field(fields, "id")) ? "1" : "-1");
+                await Text(context, state.DeleteDemand(Field(fields, "id"), Field(fields, "name")) ? "1" : "-1");
                 break;
             case "addorder":
                 // The order window's plan and customer: a new order, status "0".
@@ -369,13 +369,13 @@ public static class BrandServer
 
     /// <summary>
     /// &lt;note size="…"&gt; with &lt;xml title="…" url="…" version="…"/&gt; for every file of the brand's folder and of the
-    /// user's own folder (title: the path under Files/), then the brand's scenes with their current use counts.
+    /// user's own folder and of the help pages (title: the path under Files/), then the brand's scenes with their current use counts.
     /// </summary>
     static string FileList(BrandServerState state, Dictionary<string, string> fields, string baseUrl)
     {
         var sb = new StringBuilder();
         long size = 0;
-        foreach (string folder in new[] { Field(fields, "brandid"), "user/" + Field(fields, "username") })
+        foreach (string folder in new[] { Field(fields, "brandid"), "user/" + Field(fields, "username"), "help" })
         {
             string dir = Path.Combine(state.DataDir, folder);
             if (folder.EndsWith("/") || folder == "" || folder.Contains("..") || !Directory.Exists(dir))
@@ -405,12 +405,12 @@ public static class BrandServer
         return doc.SelectNodes("note/plan").Cast<XmlElement>().ToList();
     }
 
-    /// <summary>&lt;note&gt;&lt;plan id style thumb caseid location content status detail/&gt;…&lt;/note&gt;: the demands not deleted, with no whitespace.</summary>
-    static string DemandNote(BrandServerState state, string baseUrl)
+    /// <summary>&lt;note&gt;&lt;plan id name brandid style thumb caseid location content status detail/&gt;…&lt;/note&gt;: the designer's (name) demands of the brand, not deleted, with no whitespace.</summary>
+    static string DemandNote(BrandServerState state, Dictionary<string, string> fields, string baseUrl)
     {
         var sb = new StringBuilder("<note>");
         foreach (var demand in ReadDemands(state.DataDir))
-            if (!state.DemandDeleted(demand.GetAttribute("id")))
+            if (demand.GetAttribute("name") == Field(fields, "name") && demand.GetAttribute("brandid") == Field(fields, "brandid") && !state.DemandDeleted(demand.GetAttribute("id")))
                 sb.Append(demand.OuterXml.Replace("{base}", baseUrl));
         return sb.Append("</note>").ToString();
     }
