@@ -144,25 +144,19 @@ public class LoadProduct:MonoBehaviour {
                 yield return null;
             }            
         }
-        // The combination entry is not in the menu data. It is always appended after the
-        // data-driven toggles.
-        GameObject ZDYHP=Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
-        ZDYHP.name="ZDYHP";
-        ZDYHP.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text="组合";
-        ZDYHP.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
-        ZDYHP.GetComponent<RectTransform>().SetParent(XiLie0List);
-        ZDYHP.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
-        ZDYHP.GetComponent<Toggle>().isOn=false;
-        ZDYHP.GetComponent<ToggleValueChange>().ValueChange+=CreatZDYHP;
-        // The corner border entry likewise, after it.
-        GameObject ZJBDX=Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
-        ZJBDX.name="ZJBDX";
-        ZJBDX.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text="转角波打线";
-        ZJBDX.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
-        ZJBDX.GetComponent<RectTransform>().SetParent(XiLie0List);
-        ZJBDX.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
-        ZJBDX.GetComponent<Toggle>().isOn=false;
-        ZJBDX.GetComponent<ToggleValueChange>().ValueChange+=CreatZJBDX;
+        // The combination and corner border entries are not in the menu data. They are always
+        // appended after the data-driven toggles.
+        foreach (var entry in new[] { ("ZDYHP", "组合", (ToggleValueChange.ToggleValueChangeEventHandler)CreatZDYHP), ("ZJBDX", "转角波打线", CreatZJBDX) })
+        {
+            GameObject Entry=Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
+            Entry.name=entry.Item1;
+            Entry.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=entry.Item2;
+            Entry.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
+            Entry.GetComponent<RectTransform>().SetParent(XiLie0List);
+            Entry.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
+            Entry.GetComponent<Toggle>().isOn=false;
+            Entry.GetComponent<ToggleValueChange>().ValueChange+=entry.Item3;
+        }
         // A preset ProductId shows just that product. Otherwise the "new" list is the starting
         // view, and XilieName is set first so that list's abort check passes.
         if (ProductId!=string.Empty)
