@@ -115,16 +115,17 @@ public static class Registration
                 // The order window is hidden until a plan is saved.
                 if (script is OrderController order)
                     order.OrderWindow.SetActive(false);
-                // The creative tile's size sliders (mm).
                 if (script is UIController ui)
+                {
+                    // The creative tile's size sliders (mm).
                     foreach (var slider in new[] { "WidthSlider", "HeightSlider" })
                     {
                         ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().minValue = 1;
                         ui.SetCreatWindows.transform.Find("ProductSet/" + slider).GetComponent<Slider>().maxValue = 3000;
                     }
-                // The calculator (as the Manage page's JSQPanel), hidden until ShowJSQ.
-                if (script is UIController roomUI)
-                    roomUI.JsqUI.AddComponent<JSQController>().gameObject.SetActive(false);
+                    // The calculator (as the Manage page's JSQPanel), hidden until ShowJSQ.
+                    ui.JsqUI.AddComponent<JSQController>().gameObject.SetActive(false);
+                }
                 // The grout colours the grout panel offers.
                 if (script is ZFController zf)
                     zf.ZFColor = new[] { Color.white, new Color(0.75f, 0.75f, 0.75f), new Color(0.5f, 0.5f, 0.5f),
