@@ -207,11 +207,14 @@ public static class Registration
         Headless.RegisterPrefab("SelectProductCanvas", typeof(SelectProducCompent));
     }
 
-    /// <summary>A menu entry: a toggle under the list that calls the menu's change with itself, as the scene's toggles do.</summary>
+    /// <summary>A menu entry: a toggle in the list's group that calls the menu's change with itself, as the scene's toggles do.</summary>
     static void MenuEntry(Transform list, string name, System.Action<Toggle> change)
     {
         var toggle = new GameObject(name).AddComponent<Toggle>();
         toggle.transform.SetParent(list, false);
+        // A level's entries share one group that lets them be switched off (BackXilie1, MenuChange): choosing one switches the last off.
+        toggle.group = list.GetComponent<ToggleGroup>();
+        toggle.group.allowSwitchOff = true;
         toggle.onValueChanged.AddListener(on => change(toggle));
     }
 

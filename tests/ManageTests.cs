@@ -27,11 +27,10 @@ public class ManageTests : SignedInTest
         if (loginway == "1") PressOk();
     }
 
-    /// <summary>Chooses a menu entry by its toggle (again, if it was chosen) and gives the page's script.</summary>
+    /// <summary>Chooses a menu entry by switching its toggle on, as a click does, and gives the page's script.</summary>
     T Open<T>(string entry) where T : Component
     {
         var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
-        tog.isOn = false;
         tog.isOn = true;
         Headless.Step(2);
         return Headless.FindObject<T>();
@@ -82,6 +81,25 @@ public class ManageTests : SignedInTest
         Assert.False(menu.Xilie1Object.gameObject.activeSelf);
         Assert.True(menu.Xilie2Object.Find("OrderManage").gameObject.activeSelf);
         Assert.Equal(new[] { "OrderManage" }, Names(menu.ContentPanel));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void EntriesChosenBeforeCanBeChosenAgainOnEachLevel()
+    {
+        var server = StartServer();
+        Manage();
+        Open<PlanPage>("Plan");
+        Open<JSQController>("JSQManage");
+        Assert.NotNull(Open<PlanPage>("Plan"));
+        Assert.Equal(new[] { "Plan" }, Names(menu.ContentPanel));
+        Assert.False(menu.Xilie1Object.Find("JSQManage").GetComponent<Toggle>().isOn);
+        foreach (var status in new[] { "3", "all", "3" })
+        {
+            Open<ManageOrderAdmin>(status + "Order");
+            RunUntil(() => UguiWaitingBox.WaitingBox == null);
+        }
+        Assert.Equal(new[] { "3", "all", "3" }, server.PostsOf("getorder").Select(p => p.Fields["status"]));
         AssertNoExceptions();
     }
 

@@ -242,7 +242,6 @@ public class PlanTests : RoomTest
         }
         var menu = Headless.FindObject<ManageMenu>();
         var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
-        tog.isOn = false;
         tog.isOn = true;
         Headless.Step(2);
         return Headless.FindObject<T>();
