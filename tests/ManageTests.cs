@@ -27,15 +27,6 @@ public class ManageTests : SignedInTest
         if (loginway == "1") PressOk();
     }
 
-    /// <summary>Chooses a menu entry by switching its toggle on, as a click does, and gives the page's script.</summary>
-    T Open<T>(string entry) where T : Component
-    {
-        var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
-        tog.isOn = true;
-        Headless.Step(2);
-        return Headless.FindObject<T>();
-    }
-
     static Toggle Tog(string name) { var t = new GameObject(name).AddComponent<Toggle>(); t.isOn = true; return t; }
     static string[] Names(Transform list) { return list.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray(); }
     static string Label(Component item, string path) { return item.transform.Find(path).GetComponent<Text>().text; }
@@ -52,12 +43,12 @@ public class ManageTests : SignedInTest
     {
         StartServer();
         Manage();
-        var jsq = Open<JSQController>("JSQManage");
+        var jsq = ChooseManageEntry<JSQController>("JSQManage");
         Assert.Same(menu.ContentPanel, jsq.transform.parent);
-        Open<FeedBack>("FeedBack");
+        ChooseManageEntry<FeedBack>("FeedBack");
         Assert.False(jsq);
         Assert.Equal(new[] { "FeedBack" }, Names(menu.ContentPanel));
-        Open<FeedBack>("UserInformation");
+        ChooseManageEntry<FeedBack>("UserInformation");
         Assert.Equal("功能正在开发中...", WaitForMessage());
         Assert.Empty(Names(menu.ContentPanel));
 
@@ -89,14 +80,14 @@ public class ManageTests : SignedInTest
     {
         var server = StartServer();
         Manage();
-        Open<PlanPage>("Plan");
-        Open<JSQController>("JSQManage");
-        Assert.NotNull(Open<PlanPage>("Plan"));
+        ChooseManageEntry<PlanPage>("Plan");
+        ChooseManageEntry<JSQController>("JSQManage");
+        Assert.NotNull(ChooseManageEntry<PlanPage>("Plan"));
         Assert.Equal(new[] { "Plan" }, Names(menu.ContentPanel));
         Assert.False(menu.Xilie1Object.Find("JSQManage").GetComponent<Toggle>().isOn);
         foreach (var status in new[] { "3", "all", "3" })
         {
-            Open<ManageOrderAdmin>(status + "Order");
+            ChooseManageEntry<ManageOrderAdmin>(status + "Order");
             RunUntil(() => UguiWaitingBox.WaitingBox == null);
         }
         Assert.Equal(new[] { "3", "all", "3" }, server.PostsOf("getorder").Select(p => p.Fields["status"]));
@@ -110,15 +101,15 @@ public class ManageTests : SignedInTest
         Manage(permissions: "010102");
         foreach (var entry in new[] { "Plan", "DIYMode" })
         {
-            Open<PlanPage>(entry);
+            ChooseManageEntry<PlanPage>(entry);
             Assert.Equal("您的账号没有该功能权限，是否获取权限？", WaitForMessage());
             PressOk();
             Assert.Equal(ServerUrl + "/front/?m=api&a=updatepermissions&username=" + User, Application.OpenedURLs.Last());
             Assert.Empty(Names(menu.ContentPanel));
         }
         UserDataHelper.Permissions = "111102";
-        Assert.NotNull(Open<PlanPage>("Plan"));
-        Assert.NotNull(Open<ModeManagement>("DIYMode"));
+        Assert.NotNull(ChooseManageEntry<PlanPage>("Plan"));
+        Assert.NotNull(ChooseManageEntry<ModeManagement>("DIYMode"));
         AssertNoExceptions();
     }
 
@@ -140,7 +131,7 @@ public class ManageTests : SignedInTest
         UserDataHelper.Brand = "66";
         SavePlan("other", "KT1001");
         UserDataHelper.Brand = "65";
-        var page = Open<PlanPage>("Plan");
+        var page = ChooseManageEntry<PlanPage>("Plan");
         RunUntil(() => Names(page.List).Length == 3);
         Assert.Equal(new[] { "KT1001c", "CF1002b", "KT1001a" }, Names(page.List));
         Assert.Equal("型号：CF1002", Label(page.GameObjectItems[1].transform, "SceneNumber"));
@@ -169,7 +160,7 @@ public class ManageTests : SignedInTest
     {
         StartServer();
         Manage();
-        var jsq = Open<JSQController>("JSQManage");
+        var jsq = ChooseManageEntry<JSQController>("JSQManage");
         Expect("请输入房间长度", jsq.FloorSumbit);
         jsq.floorHeight.text = "4";
         jsq.floorWidth.text = "3";
@@ -215,7 +206,7 @@ public class ManageTests : SignedInTest
             server.AddOrder(new BrandOrder(name, "65", state, CustomerName: "客户" + state));
         foreach (var (status, ids) in new[] { ("all", new[] { "1", "2", "3" }), ("3", new[] { "2", "3" }), ("5", new string[0]) })
         {
-            var admin = Open<ManageOrderAdmin>(status + "Order");
+            var admin = ChooseManageEntry<ManageOrderAdmin>(status + "Order");
             RunUntil(() => server.PostsOf("getorder").Any(p => p.Fields["status"] == status) && UguiWaitingBox.WaitingBox == null);
             Headless.Step();
             Assert.Equal(ids, Names(admin.OrderList));
@@ -233,7 +224,7 @@ public class ManageTests : SignedInTest
             File.WriteAllBytes(GlobalClass.GetConventionImage_Path() + "/" + name + ".jpg", Png);
         File.WriteAllBytes(GlobalClass.GetZjbdxImage_Path() + "/bdx01.jpg", Png);
         UserDataHelper.InsertMode("cg01", "Convention");
-        var mode = Open<ModeManagement>("DIYMode");
+        var mode = ChooseManageEntry<ModeManagement>("DIYMode");
         var square = mode.SquareObject.GetComponent<SquarePage>();
         RunUntil(() => Names(square.List).Length == 2);
         Assert.Equal(new[] { "cg02", "cg03" }, Names(square.List));
@@ -269,7 +260,7 @@ public class ManageTests : SignedInTest
     {
         var server = StartServer();
         Manage();
-        var feedback = Open<FeedBack>("FeedBack");
+        var feedback = ChooseManageEntry<FeedBack>("FeedBack");
         Expect("请输入主题", feedback.Sumbit_Click);
         feedback.TitleInputField.text = "颜色";
         Expect("请输入内容", feedback.Sumbit_Click);
@@ -287,7 +278,7 @@ public class ManageTests : SignedInTest
     {
         var server = StartServer();
         Manage(sync: true);
-        var manage = Open<DemandManage>("DemandManage");
+        var manage = ChooseManageEntry<DemandManage>("DemandManage");
         var list = manage.DList;
         Func<string[], bool> shows = rows => list.RefreshBtn.activeSelf && Names(list.DList).SequenceEqual(rows);
         // Only the user's own demands of this brand: 805 is another designer's, 806 another brand's.

@@ -240,11 +240,7 @@ public class PlanTests : RoomTest
             Headless.Step(3);
             if (MessageBox() != null) PressOk();
         }
-        var menu = Headless.FindObject<ManageMenu>();
-        var tog = menu.GetComponentsInChildren<Toggle>(true).First(t => t.name == entry);
-        tog.isOn = true;
-        Headless.Step(2);
-        return Headless.FindObject<T>();
+        return ChooseManageEntry<T>(entry);
     }
 
     [Fact]

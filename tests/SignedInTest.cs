@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -33,6 +34,15 @@ public abstract class SignedInTest : AppTest
         login.StartCoroutine("GetSceneClickCount");
         RunUntil(() => UguiWaitingBox.WaitingBox == null);
         return login;
+    }
+
+    /// <summary>Chooses a Manage menu entry by switching its toggle on, as a click does, and gives the page's script.</summary>
+    protected static T ChooseManageEntry<T>(string entry) where T : Component
+    {
+        var tog = Headless.FindObject<ManageMenu>().GetComponentsInChildren<UnityEngine.UI.Toggle>(true).First(t => t.name == entry);
+        tog.isOn = true;
+        Headless.Step(2);
+        return Headless.FindObject<T>();
     }
 
     /// <summary>The download that the Ok of the sign-in's "sync" box starts.</summary>
