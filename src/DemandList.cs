@@ -175,8 +175,8 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             pageSum++;
         }
-        //创建设计对象
-        CreatDemand(pageIndex);
+        //创建设计对象，页数变少时退到最后一页
+        CreatDemand(Mathf.Max(1, Mathf.Min(pageIndex, pageSum)));
     }
 
     /// <summary>
@@ -262,21 +262,18 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             LoadTexture = new WWW(temp.Scene_Image);
             // Thumbnails download one after another, so rows appear progressively.
             yield return LoadTexture;
+            //判断此时加载的图片是否属于本页
+            if (PageNumber != pageIndex)
+            {
+                //不属于本页，停止加载
+                break;
+            }
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
-                //判断此时加载的图片是否属于本页
-                if (PageNumber == pageIndex)
-                {
-                    // Scales to a fixed width of 130 while keeping the aspect ratio. For example,
-                    // 400x300 gives 300*130/400 = 97.5, which floors to 97.
-                    int th = Mathf.FloorToInt((LoadTexture.texture.height * 130f / LoadTexture.texture.width));
-                    ObjcetList[i].transform.Find("SceneImage").GetComponent<Image>().sprite = GlobalClass.CreatSprite(LoadTexture.texture, 130, th);
-                }
-                else
-                {
-                    //不属于本页，停止加载
-                    break;
-                }
+                // Scales to a fixed width of 130 while keeping the aspect ratio. For example,
+                // 400x300 gives 300*130/400 = 97.5, which floors to 97.
+                int th = Mathf.FloorToInt((LoadTexture.texture.height * 130f / LoadTexture.texture.width));
+                ObjcetList[i].transform.Find("SceneImage").GetComponent<Image>().sprite = GlobalClass.CreatSprite(LoadTexture.texture, 130, th);
             }
             // A row whose image failed to load is still shown, just without a picture.
             ObjcetList[i].SetActive(true);
@@ -622,9 +619,7 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             }
             if (!string.IsNullOrEmpty(p2))
             {
-                // When a name is present, this assignment replaces the model text rather than
-                // appending to it.
-                introduce = "产品名称：" + p2 + "        ";
+                introduce += "产品名称：" + p2 + "        ";
             }
             if (!string.IsNullOrEmpty(p3))
             {

@@ -34,6 +34,10 @@ public class DemandManage : MonoBehaviour
             // The scene-number label already on the detail panel is reused as the caption.
             uguiShowProduct.Show(ApplyTextureByGuiSprit(loadtexture.texture), DList.DemandWindows.Find("DemandPanel/Panel/SceneNumber").GetComponent<Text>().text);
         }
+        else
+        {
+            UguiMessageBox.Show("提示", "图片加载失败");
+        }
         Resources.UnloadUnusedAssets();
     }
 

@@ -99,6 +99,10 @@ public class JSQController : MonoBehaviour {
                                     float Total = long.Parse(floorSumText.text) * fzP;
                                     floorTotal.text = Total.ToString("0.0");
                                 }
+                                else
+                                {
+                                    floorTotal.text = string.Empty;
+                                }
                             }
                             else
                             {
@@ -228,6 +232,10 @@ public class JSQController : MonoBehaviour {
                                             float wPrice = float.Parse(wallzhuanPrice.text);
                                             float Total = wPrice * long.Parse(wallSumText.text);
                                             wallTotal.text = Total.ToString("0.0");
+                                        }
+                                        else
+                                        {
+                                            wallTotal.text = string.Empty;
                                         }
                                     }
                                     else

@@ -201,7 +201,11 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
                 // duplicate names hit the first match.
                 if (temp.Mode_Name == Btn.transform.parent.name)
                 {
-                    UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type);
+                    if (!UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+                    {
+                        UguiMessageBox.Show("提示", "添加失败，请重试");
+                        break;
+                    }
                     Items.RemoveAt(i);
                     pageSum = Items.Count / pageCount;
                     if (Items.Count % pageCount > 0)

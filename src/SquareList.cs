@@ -190,7 +190,11 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 ModeItem temp = (ModeItem)Items[i];
                 if (temp.Mode_Name == Btn.transform.parent.name)
                 {
-                    UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type);
+                    if (!UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+                    {
+                        UguiMessageBox.Show("提示", "添加失败，请重试");
+                        break;
+                    }
                     Items.RemoveAt(i);
                     pageSum = Items.Count / pageCount;
                     if (Items.Count % pageCount > 0)

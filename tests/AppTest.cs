@@ -52,6 +52,13 @@ public abstract class AppTest : IDisposable
         return BrandServer.State(server);
     }
 
+    /// <summary>Stops the server stand-in, as a dropped connection would.</summary>
+    protected void StopServer()
+    {
+        server.StopAsync().Wait();
+        server = null;
+    }
+
     /// <summary>A Server file naming an address where nothing answers.</summary>
     protected void ServerDown()
     {

@@ -314,6 +314,27 @@ public class ManageTests : SignedInTest
     }
 
     [Fact]
+    public void AnEarlierPagesFailedThumbnailsDoNotFillTheNextPage()
+    {
+        StartServer();
+        Manage(sync: true);
+        var list = ChooseManageEntry<DemandManage>("DemandManage").DList;
+        RunUntil(() => list.MessageText.text == "加载中...");
+        StopServer();
+        // A slow network: the page turns before the first thumbnail has failed.
+        float frame = Headless.FrameTime;
+        Headless.FrameTime = 0.35f;
+        try
+        {
+            list.NextPage();
+            Headless.Step(10);
+        }
+        finally { Headless.FrameTime = frame; }
+        Assert.Equal(new[] { "804" }, Names(list.DList));
+        Assert.Equal("2", list.PageIndexText.text);
+    }
+
+    [Fact]
     public void ClearCacheHelpAndLogOut()
     {
         StartServer();
