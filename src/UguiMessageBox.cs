@@ -18,6 +18,8 @@ public class UguiMessageBox : MonoBehaviour
     public GameObject ButtonListOne;
     // 显示
     public static bool IsShow = false;
+    // 已点击按钮，正在关闭
+    private bool Closing = false;
 
     /// <summary>
     /// IsShow is static: only one message box can exist at a time, and further Show calls are
@@ -47,7 +49,9 @@ public class UguiMessageBox : MonoBehaviour
     public void CanelButton_Click()
     {
         // The box slides out before it is destroyed; IsShow is cleared and the callback fires only
-        // after the animation completes.
+        // after the animation completes. Only the first click counts.
+        if (Closing) return;
+        Closing = true;
         ContentBox.DOLocalMoveY(500, 0.2f, true).OnComplete(() =>
         {
             Destroy(this.transform.gameObject);
@@ -60,6 +64,8 @@ public class UguiMessageBox : MonoBehaviour
     }
     public void OkButton_Click()
     {
+        if (Closing) return;
+        Closing = true;
         ContentBox.DOLocalMoveY(500, 0.2f, true).OnComplete(() =>
         {
             Destroy(this.transform.gameObject);
@@ -69,6 +75,12 @@ public class UguiMessageBox : MonoBehaviour
                 MessageBoxButtonClick(UguiMessageButton.Ok);
             }
         });
+    }
+    // 未点击按钮就被销毁（如切换场景）时，允许再次显示
+    private void OnDestroy()
+    {
+        if (!Closing)
+            IsShow = false;
     }
     /// <summary>
     /// 提示框
