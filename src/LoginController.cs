@@ -84,6 +84,8 @@ public class LoginController : MonoBehaviour
     Thread DownThread;
     //停止下载线程（线程在下一个文件前结束）
     volatile bool StopDown = false;
+    //有文件下载失败，同步未完成
+    volatile bool DownFailed = false;
 
     public AppTypeEnum App_Type;
 
@@ -1372,6 +1374,12 @@ public class LoginController : MonoBehaviour
             hash.Clear();
         }
 
+        //有文件下载失败时保留旧的文件清单，下次同步时重新下载这些文件
+        if (DownFailed)
+        {
+            DownProgress++;
+            return;
+        }
         if (File.Exists(FilePath + "/" + UserDataHelper.Brand + "/zips.xml"))
         {
             File.Delete(FilePath + "/" + UserDataHelper.Brand + "/zips.xml");
@@ -1434,6 +1442,13 @@ public class LoginController : MonoBehaviour
             {
                 Screen.sleepTimeout = SleepTimeout.SystemSetting;
                 Application.runInBackground = false;
+                if (DownFailed)
+                {
+                    //同步未完成：IsDown 仍为 -1，下次登录时重新同步
+                    IsDownStart = false;
+                    UguiMessageBox.Show("提示", "部分文件下载失败，下次登录时将重新同步", UguiMessageButtonStyle.Ok, Ubtn => SceneManager.LoadScene("Main"));
+                    return;
+                }
                 PlayerPrefs.SetInt("IsDown", 1);
                 SceneManager.LoadScene("Main");
             }
@@ -1470,10 +1485,10 @@ public class LoginController : MonoBehaviour
             {
                 Directory.CreateDirectory(saveFilePath);
             }
-            Stream stream = httpRequest.GetResponse().GetResponseStream();
+            using Stream stream = httpRequest.GetResponse().GetResponseStream();
 
             int size = stream.Read(bytes, 0, bufferSize);
-            FileStream tempSaveFile = new FileStream(tempFilePath, FileMode.Create);
+            using FileStream tempSaveFile = new FileStream(tempFilePath, FileMode.Create);
             while (size > 0)
             {
                 tempSaveFile.Write(bytes, 0, size);
@@ -1504,6 +1519,7 @@ public class LoginController : MonoBehaviour
 
         catch (Exception e)
         {
+            DownFailed = true;
             Debug.Log(uri + "**" + saveFile);
             Debug.Log(e.Message);
         }

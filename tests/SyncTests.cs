@@ -66,6 +66,35 @@ public class SyncTests : SignedInTest
     }
 
     [Fact]
+    public void AFileThatFailsToDownloadLeavesTheSyncToBeDoneAgain()
+    {
+        var server = StartServer();
+        SyncToMain();
+        server.FileVersions["65/xml/video.xml"] = "2";
+        Restart();
+        var login = SignIn();
+        File.WriteAllText(FilesPath + "/65/xml/video.xml", "old");
+        // The disk refuses the new copy: a folder stands where its temporary file goes.
+        Directory.CreateDirectory(FilesPath + "/65/xml/video.xml.tmp");
+        StartDownFile(login);
+        RunUntil(() => { System.Threading.Thread.Sleep(5); return MessageBox() != null; });
+        Assert.Equal("部分文件下载失败，下次登录时将重新同步", ShownMessage());
+        Assert.Equal(-1, UnityEngine.PlayerPrefs.GetInt("IsDown"));
+        Assert.Equal("old", File.ReadAllText(FilesPath + "/65/xml/video.xml"));
+        PressOk();
+        WaitForMain();
+
+        // The next sync fetches it.
+        Restart();
+        Directory.Delete(FilesPath + "/65/xml/video.xml.tmp");
+        StartDownFile(SignIn());
+        WaitForMain();
+        Assert.Contains("<note>", File.ReadAllText(FilesPath + "/65/xml/video.xml"));
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("IsDown"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void WithTheServerDownTheListFailsAndOffersARetry()
     {
         ServerDown();
