@@ -372,7 +372,8 @@ public class LoginController : MonoBehaviour
                             }
 
 
-                            PlayerPrefs.SetString(UserName, Password);
+                            //离线登录只保存密码的摘要（以用户名加盐）
+                            PlayerPrefs.SetString(UserName, GlobalClass.MD5Encrypt(UserName + Password));
 
                             UserDataHelper.ExpirationTime = DateTime.Parse(Results[5]);
                             UserDataHelper.User_Name = UserName;
@@ -519,7 +520,7 @@ public class LoginController : MonoBehaviour
             Debug.Log(NetworkObject.error);
             if (PlayerPrefs.HasKey(UserName))
             {
-                if (PlayerPrefs.GetString(UserName) == Password)
+                if (PlayerPrefs.GetString(UserName) == GlobalClass.MD5Encrypt(UserName + Password))
                 {
                     string Brand = DataHelper.GetBrand(UserName);
                     if (Brand != string.Empty)

@@ -64,11 +64,11 @@ public class LoginTests : AppTest
         AssertNoExceptions();
     }
 
-    // A local record as a successful sign-in leaves it: the password in PlayerPrefs and the user's brand row.
+    // A local record as a successful sign-in leaves it: the salted digest of the password in PlayerPrefs and the user's brand row.
     static void LocalRecord(string user, string password, DateTime expiry, string permissions)
     {
         DataHelper.CreateAllSceneDataBase();
-        PlayerPrefs.SetString(user, password);
+        PlayerPrefs.SetString(user, GlobalClass.MD5Encrypt(user + password));
         DataHelper.SetBrandAndIsInvitecode(user, "65", permissions, expiry.ToString("yyyy-MM-dd"), "4");
     }
 
