@@ -357,7 +357,10 @@ public class DataHelper {
         SqliteCommand cmd = new SqliteCommand(sql, SqlConn);
         cmd.Parameters.Add(new SqliteParameter("@user_name", UserName));
         SqliteDataReader sdr = cmd.ExecuteReader();
-        if (sdr.Read())
+        bool Exists = sdr.Read();
+        sdr.Close();
+        cmd.Dispose();
+        if (Exists)
         {
             SqlConn.Close();
             return true;
@@ -634,12 +637,14 @@ public class DataHelper {
     /// <returns></returns>
     public bool ExistsUser_Name(string User_Name)
     {
-        // The reader is left open on the shared connection until the connection closes.
         string sql = "select id from userbrand where user_name=@user_name";
         SqliteCommand cmd = new SqliteCommand(sql, SqlConn);
         cmd.Parameters.Add(new SqliteParameter("@user_name", User_Name));
         SqliteDataReader sdr = cmd.ExecuteReader();
-        if (sdr.Read())
+        bool Exists = sdr.Read();
+        sdr.Close();
+        cmd.Dispose();
+        if (Exists)
         {
             return true;
         }
@@ -659,7 +664,10 @@ public class DataHelper {
         SqliteCommand cmd = new SqliteCommand(sql, SqlConn);
         cmd.Parameters.Add(new SqliteParameter("@id", SceneId));
         SqliteDataReader sdr = cmd.ExecuteReader();
-        if (sdr.Read())
+        bool Exists = sdr.Read();
+        sdr.Close();
+        cmd.Dispose();
+        if (Exists)
         {
             return true;
         }

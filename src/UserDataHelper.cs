@@ -104,6 +104,8 @@ public class UserDataHelper {
                 dt.Rows.Add(dataRow);
             }
 
+            sqlcmd.Dispose();
+            dataReader.Close();
             SqlConn.Close();
             return dt;
         }
@@ -129,7 +131,10 @@ public class UserDataHelper {
         cmd.Parameters.Add(new SqliteParameter("@plan_name", PlanName));
         cmd.Parameters.Add(new SqliteParameter("@user_brand", Brand));
         SqliteDataReader sdr = cmd.ExecuteReader();
-        if (sdr.Read())
+        bool Exists = sdr.Read();
+        sdr.Close();
+        cmd.Dispose();
+        if (Exists)
         {
             SqlConn.Close();
             return true;
