@@ -61,9 +61,11 @@ public class BlueToothManage
     // 设置回调对象
     public void SetCallBackGOName(string GameObjectName)
     {
-        // No platform check here, unlike the search and print methods; jc is null on non-Android
-        // platforms.
-        jo = jc.CallStatic<AndroidJavaObject>("getPrinterInstance", GameObjectName);
+        // As in the constructor, only on Android: jc is null on other platforms.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            jo = jc.CallStatic<AndroidJavaObject>("getPrinterInstance", GameObjectName);
+        }
     }
 
     /// <summary>

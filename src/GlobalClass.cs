@@ -654,8 +654,8 @@ public class GlobalClass : MonoBehaviour {
 	/// <param name="ParameterName">参数名</param>
 	/// <returns></returns>
 	public static string GetUrlParameter(string Url,string ParameterName){
-		System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"(?:^|/?|&)" + ParameterName + "=([^&]*)(?:&|$)");
-		System.Text.RegularExpressions.Match Match = reg.Match(Url.ToLower());
+		System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"(?:^|\?|&)" + ParameterName + "=([^&]*)(?:&|$)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+		System.Text.RegularExpressions.Match Match = reg.Match(Url);
 		if (Match.Success)
 		{
 			return Match.Groups[1].Value;
