@@ -209,10 +209,10 @@ public class Advertising : MonoBehaviour
         dragPosition = UIScale.PointToScreenPoint(dragPosition);
 
         DragItem = ImageList.GetChild(i).GetComponent<RectTransform>();
-        // A leftward delta places the next image just right of the dragged one, wrapping from the
-        // last child to child 0. With 3 images, dragging item 2 puts item 0 at item 2's x plus the
-        // panel width.
-        if (dragPosition.x < 0)
+        // A leftward (or purely vertical) delta places the next image just right of the dragged
+        // one, wrapping from the last child to child 0. With 3 images, dragging item 2 puts item 0
+        // at item 2's x plus the panel width.
+        if (dragPosition.x <= 0)
         {
             DragDirection = 1;
             if (i == ImageList.childCount - 1)
@@ -318,6 +318,9 @@ public class Advertising : MonoBehaviour
     private void ChangeIndex()
     {
         Debug.Log("COUNT:" + ImageList.childCount);
+        // With fewer than two dots there is no other image to change to.
+        if (FocusList.childCount < 2)
+            return;
         int ii = Index + 1;
         if (Index == ImageList.childCount - 1)
         {

@@ -77,6 +77,8 @@ public class SceneAndPavingTests : SignedInTest
         paving.Xilie1List.Find("6721").GetComponent<Toggle>().isOn = true;
         Assert.Equal(new[] { "501" }, Shown(paving.PPage));
 
+        // The carousel's timer runs out while it is still empty.
+        Headless.Step((int)(5 / Headless.FrameTime) + 20);
         paving.Item_Click(Tile(paving.PPage, "501"));
         var adv = paving.Adv;
         Assert.True(paving.ImagePanel.activeSelf);
@@ -110,6 +112,14 @@ public class SceneAndPavingTests : SignedInTest
         Assert.Equal(0, adv.Index);
         Headless.Step((int)(5 / Headless.FrameTime) + 20);
         Assert.Equal(1, adv.Index);
+        // A drag that starts straight down pages on, as a leftward one does.
+        item = adv.ImageList.GetChild(1).GetComponent<AdvertisingItem>();
+        item.OnBeginDrag(new PointerEventData(null) { delta = new Vector2(0, -20) });
+        item.OnDrag(new PointerEventData(null) { delta = new Vector2(0, -20) });
+        item.OnEndDrag(new PointerEventData(null));
+        Headless.Step(20);
+        Assert.Equal(0, adv.Index);
+        Assert.Equal(Vector2.zero, ((RectTransform)adv.ImageList.GetChild(0)).anchoredPosition);
         AssertNoExceptions();
     }
 
