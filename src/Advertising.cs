@@ -163,6 +163,7 @@ public class Advertising : MonoBehaviour
         {
             Debug.Log(LoadTexture.error);
         }
+        LoadTexture.Dispose();
         LoadTexture = null;
         Resources.UnloadUnusedAssets();
     }
