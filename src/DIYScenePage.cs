@@ -174,7 +174,7 @@ public class DIYScenePage : PageListBase
 						yield return SceneManager.LoadSceneAsync(Name,LoadSceneMode.Additive);
 					}
 					else{
-						// The waiting box shown above is not closed on this path.
+						// The message box closes the waiting box shown above.
 						UguiMessageBox.Show("提示","该文件已经更新，是否需要更新？",UguiMessageButtonStyle.OkAndCanel,delegate(UguiMessageButton Ubtn) {
 							if(Ubtn==UguiMessageButton.Ok){
 								File.Delete(GlobalClass.GetApp_FilePath() + "/" + table.Rows [0] ["scene_path"].ToString ());
@@ -238,10 +238,8 @@ public class DIYScenePage : PageListBase
 					// Every shifted slot is marked as downloaded.
 					GameObjectItems [i].transform.Find ("Delete").gameObject.SetActive (true);
 					GameObjectItems [i].transform.Find ("Waiting").gameObject.SetActive (false);
-					// These two lines assign each object its own active state. The 360 label and
-					// area visibility are not copied from the next slot.
-					GameObjectItems [i].transform.Find ("360Label").gameObject.SetActive (GameObjectItems [i].transform.Find ("360Label").gameObject.activeSelf);
-					GameObjectItems [i].transform.Find ("Area").gameObject.SetActive (GameObjectItems [i].transform.Find ("Area").gameObject.activeSelf);
+					GameObjectItems [i].transform.Find ("360Label").gameObject.SetActive (GameObjectItems [i + 1].transform.Find ("360Label").gameObject.activeSelf);
+					GameObjectItems [i].transform.Find ("Area").gameObject.SetActive (GameObjectItems [i + 1].transform.Find ("Area").gameObject.activeSelf);
 					GameObjectItems [i].transform.Find ("Area/Text").GetComponent<Text> ().text = GameObjectItems [i + 1].transform.Find ("Area/Text").GetComponent<Text> ().text;
 					GameObjectItems [i].transform.Find ("SceneNumber").GetComponent<Text> ().text = GameObjectItems [i + 1].transform.Find ("SceneNumber").GetComponent<Text> ().text;
 					GameObjectItems [i].transform.Find ("SceneImage").GetComponent<RawImage> ().texture = GameObjectItems [i + 1].transform.Find ("SceneImage").GetComponent<RawImage> ().texture;

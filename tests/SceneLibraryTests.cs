@@ -268,6 +268,8 @@ public class SceneLibraryTests : SignedInTest
         diy.SPage.Delete_Click(Tile(diy.SPage, "1002"));
         PressOk();
         Assert.Equal(new[] { "1001" }, Shown(diy.SPage));
+        // The tile moved up shows its own badges.
+        Assert.False(On(Tile(diy.SPage, "1001"), "360Label"));
         Assert.False(File.Exists(SceneFile("1002")));
         AssertNoExceptionsInTheSceneList();
     }
