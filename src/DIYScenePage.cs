@@ -279,6 +279,7 @@ public class DIYScenePage : PageListBase
 		if (string.IsNullOrEmpty(LoadTexture.error)) {
 			GameObjectItems[pageItems-1].transform.Find ("SceneImage").GetComponent<RawImage> ().texture =LoadTexture.texture;
 		}
+		LoadTexture.Dispose();
 	}
 	/// <summary>
 	/// 显示大图
@@ -319,5 +320,6 @@ public class DIYScenePage : PageListBase
 		} else {
 			UguiMessageBox.Show ("提示", "文件获取失败,请检查网络连接");
 		} 
+		NetworkObject.Dispose ();
 	}
 }

@@ -78,6 +78,7 @@ public class PavingAtPage : PageListBase
             {
                 Debug.Log(LoadTexture.error);
             }
+            LoadTexture.Dispose();
             GameObjectItems[i].name = temp.Id;
             GameObjectItems[i].transform.Find("Button/Text").GetComponent<Text>().text = temp.Title;
             GameObjectItems[i].SetActive(true);

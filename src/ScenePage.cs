@@ -413,6 +413,7 @@ public class ScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.Find("SceneImage").GetComponent<RawImage>().texture = LoadTexture.texture;
         }
+        LoadTexture.Dispose();
 
     }
     //显示大效果图
@@ -472,5 +473,6 @@ public class ScenePage : PageListBase
         {
             UguiMessageBox.Show("提示", "文件获取失败,请检查网络连接");
         }
+        NetworkObject.Dispose();
     }
 }
