@@ -65,7 +65,8 @@ public static class Registration
         Headless.RegisterPrefab("QRBindingHardwareCanvas", typeof(QRBindingHardwareView));
         Headless.RegisterPrefab("Peizhuan/TypeBase", typeof(Toggle), typeof(ToggleValueChange));
         Headless.RegisterPrefab("Peizhuan/DIYTypeBase", typeof(Toggle), typeof(ToggleValueChange));
-        Headless.RegisterPrefab("DownListCanvas");
+        // The download list's rows are the queue's, added by the code.
+        Headless.RegisterPrefab("DownListCanvas", p => Headless.LaidOut(p.transform.Find("UI/Window/ScrollView/Viewport/Content")));
         Headless.RegisterPrefab("DownBase");
         Headless.RegisterPrefab("QJCanvas", typeof(SceneQJ));
         // The Manage scene's pages (ManageMenu loads Manage/<menu entry>) and the rows they load.

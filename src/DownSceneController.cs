@@ -116,14 +116,13 @@ public class DownSceneController : MonoBehaviour
     /// </summary>
     public void StopDownLoad(Button Btn)
     {
-        // The first row of the list is the item being downloaded, because StartDown always takes
-        // HTList[0] and its row.
-        if (List.GetChild(0) != null)
+        // DownUI is the row of the item being downloaded, HTList[0], if the list has one.
+        if (DownUI != null)
         {
-            List.GetChild(0).Find("State").gameObject.SetActive(true);
-            List.GetChild(0).Find("Edit/DeleteBtn").gameObject.SetActive(true);
-            List.GetChild(0).Find("State").GetComponent<Text>().text = "等待中...";
-            List.GetChild(0).Find("Slider").gameObject.SetActive(false);
+            DownUI.transform.Find("State").gameObject.SetActive(true);
+            DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(true);
+            DownUI.transform.Find("State").GetComponent<Text>().text = "等待中...";
+            DownUI.transform.Find("Slider").gameObject.SetActive(false);
         }
         if (DownSceneUI != null)
         {
@@ -216,8 +215,7 @@ public class DownSceneController : MonoBehaviour
             NewDownUI.transform.Find("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
         }
         DownCanvasUI = NewDownUI;
-        // Rows are added in queue order, so child index i matches HTList[i], which StartDown and
-        // StopDownLoad depend on.
+        // Rows are added in queue order, so child index i matches HTList[i].
         for (int i = 0; i < HTList.Count; i++)
         {
             DownScene Temp = (DownScene)HTList[i];
@@ -338,10 +336,12 @@ public class DownSceneController : MonoBehaviour
             // moved to the end. The loop stops there.
             if (Temp.State != -1)
             {
-                if (List != null)
+                // The open list's row for HTList[0], if it has one: a scene queued after the list
+                // was opened has none.
+                DownUI = null;
+                if (List != null && List.Find(Temp.Id) != null)
                 {
-                    // Assumes the open list's first row belongs to HTList[0].
-                    DownUI = List.GetChild(0).gameObject;
+                    DownUI = List.Find(Temp.Id).gameObject;
                     DownUI.transform.Find("State").gameObject.SetActive(false);
                     DownUI.transform.Find("Slider").gameObject.SetActive(true);
                     DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(false);

@@ -156,6 +156,26 @@ public class SceneLibraryTests : SignedInTest
     }
 
     [Fact]
+    public void ASceneQueuedAfterTheListWindowOpenedDownloadsAndStopsWithoutARow()
+    {
+        var page = OpenLibrary();
+        page.Item_Click(Tile(page, "1001"));
+        Headless.FindObject<PeiZhuanController>().ShowDownList();
+        var content = Root(Headless.FindObject<ButtonClick>().transform).Find("UI/Window/ScrollView/Viewport/Content");
+        // Queued after the window opened, 1003 has no row in it: it downloads, and Stop stops it.
+        page.Item_Click(Tile(page, "1003"));
+        RunUntil(() => File.Exists(SceneFile("1001")));
+        Assert.Equal(new[] { "1003:1" }, Queue());
+        Assert.Equal(0, content.childCount);
+        Root(content).Find("UI/Window/Bottom/StopBtn").GetComponent<Button>().onClick.Invoke();
+        Headless.Step(5);
+        Assert.Equal(new[] { "1003:0" }, Queue());
+        Assert.Equal(0, content.childCount);
+        Assert.True(On(Tile(page, "1003"), "Waiting"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void AFailedDownloadIsMarkedAndQueuedAgain()
     {
         var page = OpenLibrary();
