@@ -346,6 +346,7 @@ public class DownSceneController : MonoBehaviour
                     DownUI.transform.Find("Slider").gameObject.SetActive(true);
                     DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(false);
                 }
+                DownSceneUI = null;
                 if (SceneList != null && SceneList.Find(Temp.Id) != null)
                 {
                     DownSceneUI = SceneList.transform.Find(Temp.Id).GetComponent<RectTransform>();
