@@ -364,6 +364,8 @@ public class DownSceneController : MonoBehaviour
                 string SceneUrl = Table.Rows[0]["scene_url"].ToString();
                 string SceneVersion = Table.Rows[0]["scene_version"].ToString();
                 string ScenePath = GlobalClass.GetApp_FilePath() + "/" + Table.Rows[0]["scene_path"].ToString();
+                if (NetWorkObject != null)
+                    NetWorkObject.Dispose();
                 NetWorkObject = UnityWebRequest.Get(SceneUrl);
      
                 // Waits for the request to finish, fail or be aborted by StopDownLoad.
