@@ -501,7 +501,10 @@ public class DownSceneController : MonoBehaviour
         if (ExiteId(Id) == -2)
         {
             AddElement(Id, SceneNumber);
-            HTList.Add(new DownScene(Id, SceneNumber, 0));
+            // The new scene waits ahead of the failed ones at the end, which stop StartDown.
+            int At = HTList.Count;
+            while (At > 0 && ((DownScene)HTList[At - 1]).State == -1) At--;
+            HTList.Insert(At, new DownScene(Id, SceneNumber, 0));
             // Starts a download only when none is running and the device is on Wi-Fi.
             if (IsStartDown == false && Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
             {
