@@ -116,14 +116,13 @@ public class DownSceneController : MonoBehaviour
     /// </summary>
     public void StopDownLoad(Button Btn)
     {
-        // The first row of the list is the item being downloaded, because StartDown always takes
-        // HTList[0] and its row.
-        if (List.GetChild(0) != null)
+        // DownUI is the row of the item being downloaded, HTList[0], if the list has one.
+        if (DownUI != null)
         {
-            List.GetChild(0).Find("State").gameObject.SetActive(true);
-            List.GetChild(0).Find("Edit/DeleteBtn").gameObject.SetActive(true);
-            List.GetChild(0).Find("State").GetComponent<Text>().text = "等待中...";
-            List.GetChild(0).Find("Slider").gameObject.SetActive(false);
+            DownUI.transform.Find("State").gameObject.SetActive(true);
+            DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(true);
+            DownUI.transform.Find("State").GetComponent<Text>().text = "等待中...";
+            DownUI.transform.Find("Slider").gameObject.SetActive(false);
         }
         if (DownSceneUI != null)
         {
@@ -216,8 +215,7 @@ public class DownSceneController : MonoBehaviour
             NewDownUI.transform.Find("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
         }
         DownCanvasUI = NewDownUI;
-        // Rows are added in queue order, so child index i matches HTList[i], which StartDown and
-        // StopDownLoad depend on.
+        // Rows are added in queue order, so child index i matches HTList[i].
         for (int i = 0; i < HTList.Count; i++)
         {
             DownScene Temp = (DownScene)HTList[i];
@@ -338,14 +336,17 @@ public class DownSceneController : MonoBehaviour
             // moved to the end. The loop stops there.
             if (Temp.State != -1)
             {
-                if (List != null)
+                // The open list's row for HTList[0], if it has one: a scene queued after the list
+                // was opened has none.
+                DownUI = null;
+                if (List != null && List.Find(Temp.Id) != null)
                 {
-                    // Assumes the open list's first row belongs to HTList[0].
-                    DownUI = List.GetChild(0).gameObject;
+                    DownUI = List.Find(Temp.Id).gameObject;
                     DownUI.transform.Find("State").gameObject.SetActive(false);
                     DownUI.transform.Find("Slider").gameObject.SetActive(true);
                     DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(false);
                 }
+                DownSceneUI = null;
                 if (SceneList != null && SceneList.Find(Temp.Id) != null)
                 {
                     DownSceneUI = SceneList.transform.Find(Temp.Id).GetComponent<RectTransform>();
@@ -363,6 +364,8 @@ public class DownSceneController : MonoBehaviour
                 string SceneUrl = Table.Rows[0]["scene_url"].ToString();
                 string SceneVersion = Table.Rows[0]["scene_version"].ToString();
                 string ScenePath = GlobalClass.GetApp_FilePath() + "/" + Table.Rows[0]["scene_path"].ToString();
+                if (NetWorkObject != null)
+                    NetWorkObject.Dispose();
                 NetWorkObject = UnityWebRequest.Get(SceneUrl);
      
                 // Waits for the request to finish, fail or be aborted by StopDownLoad.
@@ -498,7 +501,10 @@ public class DownSceneController : MonoBehaviour
         if (ExiteId(Id) == -2)
         {
             AddElement(Id, SceneNumber);
-            HTList.Add(new DownScene(Id, SceneNumber, 0));
+            // The new scene waits ahead of the failed ones at the end, which stop StartDown.
+            int At = HTList.Count;
+            while (At > 0 && ((DownScene)HTList[At - 1]).State == -1) At--;
+            HTList.Insert(At, new DownScene(Id, SceneNumber, 0));
             // Starts a download only when none is running and the device is on Wi-Fi.
             if (IsStartDown == false && Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
             {
