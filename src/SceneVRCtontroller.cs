@@ -119,7 +119,9 @@ public class SceneVRCtontroller : MonoBehaviour {
     #region 加载产品信息
     private void SetData(string pid) {
         // Unknown ids are ignored and the previous product's buttons and data stay on screen.
+        // Otherwise the previous product's loads stop, so its buttons and faces do not follow.
         if(GlobalClass.Products.ContainsKey(pid)) {
+            StopAllCoroutines();
             GlobalClass.ClearList(ButtonList);
             StartCoroutine(ILoadData(pid));
         }
@@ -143,8 +145,8 @@ public class SceneVRCtontroller : MonoBehaviour {
                     vrbase.transform.Find("Text").GetComponent<Text>().text = sdata.Title;
                     vrbase.transform.Find("Rect/Image").GetComponent<Image>().sprite = ImageTool.LoadSpritByPath(sdata.ImagePath, true);
                     // The lambda reads vrbase.name at click time, and that name is the scene id
-                    // set above.
-                    vrbase.GetComponent<Button>().onClick.AddListener(() => { StartCoroutine(ILoadVRImage(vrbase.name)); });
+                    // set above. A scene still loading stops, so its faces do not follow.
+                    vrbase.GetComponent<Button>().onClick.AddListener(() => { StopCoroutine("ILoadVRImage"); StartCoroutine("ILoadVRImage", vrbase.name); });
                     vrbase.transform.SetParent(ButtonList, false);
                     // Yields after each button so a long list spreads its image loads across
                     // frames.
@@ -183,7 +185,7 @@ public class SceneVRCtontroller : MonoBehaviour {
         // DefaultVR takes priority; otherwise the first button is clicked, which is a scene,
         // effect or video button in that order.
         if(!string.IsNullOrEmpty(data.DefaultVR)) {
-            yield return StartCoroutine(ILoadVRImage(data.DefaultVR));
+            yield return StartCoroutine("ILoadVRImage", data.DefaultVR);
         }
         else {
             if(ButtonList.childCount > 0) {
@@ -206,6 +208,7 @@ public class SceneVRCtontroller : MonoBehaviour {
             ClearSkybox();
             SkyBox.GetComponent<CameraRotation>().SetFov(80);
             SkyBox.gameObject.SetActive(true);
+            FovSlider.gameObject.SetActive(true);
             RightPanel.SetActive(false);
             SceneAtData data = GlobalClass.Scenes[Id];
             for (int i=0;i<data.VRImages.Length;i++) {
@@ -237,6 +240,7 @@ public class SceneVRCtontroller : MonoBehaviour {
                         Tex = NetWorkObject.textureNonReadable;
                     }
                 }
+                NetWorkObject.Dispose();
                 if(Tex != null) {
                     // Repeat wrap mode is applied to every face texture before it is set on the
                     // skybox material.

@@ -223,6 +223,9 @@ public class ProductTests : SignedInTest
         vr.VPlayer._videoSeekSlider.value = 0.5f;
         vr.VPlayer.OnVideoSeekSlider();
         Assert.Equal(30000, player.Control.GetCurrentTimeMs());
+        // A scene again brings back its field of view slider.
+        vr.ButtonList.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Assert.True(vr.SkyBox.gameObject.activeSelf && vr.FovSlider.gameObject.activeSelf);
 
         // The headset view opens from the viewer and closes back.
         var headset = vr.GetComponent<VRShowController>();
@@ -251,6 +254,12 @@ public class ProductTests : SignedInTest
         RunUntil(() => vr.InformationText.text.Contains("型号：KT8002"));
         Assert.False(vr.NextBtn.interactable);
         Assert.True(vr.ProBtn.interactable);
+        // Paged on before the first product had loaded: only the second product's scenes are listed.
+        RunUntil(() => vr.SkyBox.material.GetTexture("_FrontTex") != null);
+        Assert.Equal(new[] { "201", "202" }, Names(vr.ButtonList));
+        // A scene without faces chosen while the first still loads stays without faces.
+        vr.ButtonList.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.False(Headless.RunUntil(() => { System.Threading.Thread.Sleep(5); return Faces.Any(f => vr.SkyBox.material.GetTexture(f) != null); }, 100));
         AssertNoExceptions();
     }
 
