@@ -20,8 +20,9 @@ public class ImageItem : MonoBehaviour {
             }
             else
             {
-                // Turning off drops the sprite and hides the image, so it can be loaded again
-                // later.
+                // Turning off stops a load still running, drops the sprite and hides the image, so
+                // it can be loaded again later.
+                StopCoroutine("LoadFile");
                 ImageBase.GetComponent<Image>().sprite = null;
                 ImageBase.gameObject.SetActive(false);
             }
@@ -42,6 +43,7 @@ public class ImageItem : MonoBehaviour {
 
             ImageBase.GetComponent<Image>().sprite = GlobalClass.CreatSprite(Load.texture, Mathf.FloorToInt(Size.x), Mathf.FloorToInt(Size.y));
             ImageBase.gameObject.SetActive(true);
+            Load.Dispose();
             Load = null;
         }
         else
@@ -49,6 +51,7 @@ public class ImageItem : MonoBehaviour {
             // On error the image is still shown, without a new sprite, and the error is logged.
             ImageBase.gameObject.SetActive(true);
             Debug.Log(Load.error);
+            Load.Dispose();
         }
         
     }

@@ -70,6 +70,12 @@ public class RoomTests : RoomTest
         RunUntil(() => TextureController.UserTexture.SelectTexture != null);
         Assert.Equal("105", TextureController.UserTexture.SelectTextureName);
         Choose("61", "101");
+        // A thumbnail scrolled out of view before its image has loaded stays without it.
+        Entry(lp.XiLie0List, "62").isOn = true;
+        RunUntil(() => lp.ProductList.GetComponentsInChildren<ImageItem>().Any(i => i.IsLoadImage));
+        var item = lp.ProductList.GetComponentsInChildren<ImageItem>().First(i => i.IsLoadImage);
+        lp.ProductList.anchoredPosition += new Vector2(0, 1000);
+        Assert.False(Headless.RunUntil(() => { System.Threading.Thread.Sleep(5); return item.ImageBase.sprite != null; }, 100));
         AssertNoExceptions();
     }
 
