@@ -18,8 +18,7 @@ public class SelectProducCompent : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-        // Only the first instance registers itself, and CloseAddProductWindows destroys the object
-        // held in Init.
+        // Only the first instance registers itself; CloseAddProductWindows destroys its own window.
         if (Init == null)
         {
             Init = this;
@@ -234,7 +233,7 @@ public class SelectProducCompent : MonoBehaviour {
             PList.GameObjectItems[i].GetComponent<Toggle>().isOn = false;
         }
         PList.SelectProduts.Clear();
-        Destroy(Init.gameObject);
+        Destroy(gameObject);
     }
 
 }

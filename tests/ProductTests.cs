@@ -325,6 +325,12 @@ public class ProductTests : SignedInTest
         picker.PList.GameObjectItems[1].GetComponent<Toggle>().isOn = true;
         Assert.Equal("最多可以选择1个产品", ShownMessage());
         Assert.False(picker.PList.GameObjectItems[1].GetComponent<Toggle>().isOn);
+        // A second picker opened over it closes itself, and the first stays open.
+        SelectProducCompent.Show(1, ids => chosen = ids);
+        Headless.Step(2);
+        Headless.FindObjects<SelectProducCompent>().Single(p => p != picker).CloseAddProductWindows();
+        Headless.Step();
+        Assert.Equal(new[] { picker }, Headless.FindObjects<SelectProducCompent>());
         AssertNoExceptions();
     }
 
