@@ -126,7 +126,6 @@ public class MyTreeView : MonoBehaviour
         if (MenuText == null && nodes != null)
         {
             RootId = pid;
-            InitializeItems(nodes);
             foreach (XmlNode node in nodes)
             {
                 string id = node.Attributes["tid"].Value;
@@ -136,6 +135,8 @@ public class MyTreeView : MonoBehaviour
                     MenuData.Add(id, parentId);
                 }
             }
+            // After MenuData, so a start listener's ItemClick finds the ancestors.
+            InitializeItems(nodes);
         }
     }
     /// <summary>
