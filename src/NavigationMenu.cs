@@ -215,6 +215,8 @@ public class NavigationMenu : MonoBehaviour
                 Destroy(NavigationList.GetChild(i).gameObject);
             }
             else {
+                // The breadcrumb now last takes the right-end style.
+                NavigationList.GetChild(i).GetComponent<NavigationBase>().SetType(NavigationBase.NavigationType.Right);
                 break;
             }
         }
@@ -421,10 +423,11 @@ public class NavigationMenu : MonoBehaviour
             {
                 SelectMenuText = Menu.Attributes["title"].Value;
                 // 如果具有子节点，则开始刷新子菜单
+                // Its breadcrumb comes first, so LoadChildMenu keeps the path up to it.
                 if (IsHaveChild(MenuId))
                 {
-                    LoadChildMenu(MenuId);
                     AddNavigation(MenuId, Menu.Attributes["title"].Value, false);
+                    LoadChildMenu(MenuId);
                 }
                 else
                 {
