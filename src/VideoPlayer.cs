@@ -35,6 +35,7 @@ using UnityEngine.UI;
         public void Play(string FilePath)
         { 
             VideoPath = FilePath;
+            VideoTime = string.Empty;
             _mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL,VideoPath,true);
             _mediaPlayer.m_AutoOpen = true;
             _mediaPlayer.m_AutoStart = false;
@@ -162,8 +163,8 @@ using UnityEngine.UI;
                 if (_mediaPlayer.Info != null && _mediaPlayer.Info.GetDurationMs() > 0f)
                 {
 
-                    // The total length is formatted once, on the first frame that has a positive
-                    // duration.
+                    // The total length is formatted once for each video played, on the first frame
+                    // that has a positive duration.
                     if (VideoTime == string.Empty)
                     {
                         VideoTime = Helper.GetTimeString(_mediaPlayer.Info.GetDurationMs() / 1000f, false);
