@@ -372,8 +372,9 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
 
     public void SelectPage(InputField TextBox)
     {
-        // int.Parse throws on empty or non-numeric text.
-        int Index = int.Parse(TextBox.text);
+        // Empty or non-numeric text gives 0, which is out of range.
+        int Index;
+        int.TryParse(TextBox.text, out Index);
 
         if (Index == pageIndex)
         {
