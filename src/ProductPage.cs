@@ -112,6 +112,7 @@ public class ProductPage : PageListBase
             {
                 GameObjectItems[i].transform.Find("ProductImage").GetComponent<Image>().sprite = GlobalClass.CreatSprite(LoadTexture.texture,168,168);
             }
+            LoadTexture.Dispose();
             // In offline login ("0") the favourite button is hidden because the server calls are
             // unavailable.
             if (UserDataHelper.Loginway == "0")

@@ -656,6 +656,7 @@ public class ProductScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.Find("SceneImage").GetComponent<RawImage>().texture = LoadTexture.texture;
         }
+        LoadTexture.Dispose();
     }
 
     /// <summary>
