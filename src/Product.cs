@@ -290,8 +290,11 @@ public class Product : MonoBehaviour
                 {
                     Xilie1List.GetChild(i).GetComponent<Toggle>().isOn = true;
                     // Loads every product under the first-level node. A later second-level
-                    // selection loads the narrower set.
-                    StartCoroutine(GetProduct(Xilie1List.GetChild(i).name));
+                    // selection loads the narrower set; a leaf's toggle has loaded its own.
+                    if (IsHaveChild(Xilie1List.GetChild(i).name))
+                    {
+                        StartCoroutine(GetProduct(Xilie1List.GetChild(i).name));
+                    }
                     break;
                 }
 
