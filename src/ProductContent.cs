@@ -304,7 +304,7 @@ public class ProductContent : MonoBehaviour
     /// </summary>
     public void SaveQRImage()
     {
-        if (ContentData.Id != string.Empty)
+        if (!string.IsNullOrEmpty(ContentData.Id))
         {
             string ProductName = ContentData.Title;
             CreateImageView.Creat(QRTool.CreatQRTextureForString(ProductShareUrl, 0), "样品商城--" + ProductName, (texture) =>
