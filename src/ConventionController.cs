@@ -44,6 +44,10 @@ public class ConventionController : MonoBehaviour {
     /// </summary>
     public GameObject CvMode;
     /// <summary>
+    /// The template load still running, stopped when another template is chosen before it ends
+    /// </summary>
+    private Coroutine LoadingMode;
+    /// <summary>
     /// 常规铺贴
     /// </summary>
     public static ConventionController UserConvention;
@@ -88,8 +92,13 @@ public class ConventionController : MonoBehaviour {
             }
         }
         // Loading runs as a coroutine, so CvMode stays null until the bundle arrives; calls such
-        // as UpdateZF made before then find no template.
-        StartCoroutine(LoadAssetMode(name, GlobalClass.GetAssetBunlde_Path()+"/"+name));
+        // as UpdateZF made before then find no template. A load still running for an earlier
+        // choice is stopped, so only the template chosen last is made.
+        if (LoadingMode != null)
+        {
+            StopCoroutine(LoadingMode);
+        }
+        LoadingMode = StartCoroutine(LoadAssetMode(name, GlobalClass.GetAssetBunlde_Path()+"/"+name));
     }
     IEnumerator LoadAssetMode(string realName, string path)
     {
@@ -154,6 +163,7 @@ public class ConventionController : MonoBehaviour {
         {
             UguiMessageBox.Show("提示","缺少文件，加载失败");
         }
+        LoadAsset.Dispose();
     }
     public void setModeTexture()
     {

@@ -168,9 +168,13 @@ public class RoomTests : RoomTest
         OpenPanel(ui, ui.Convention);
         RunUntil(() => ui.ConventionList.childCount == 2);
         Assert.Equal(new[] { "cg01", "cg02" }, Names(ui.ConventionList).OrderBy(n => n));
+        // cg01 chosen and, before its bundle arrives, cg02: only cg02 is made.
+        Entry(ui.ConventionList, "cg01").isOn = true;
         Entry(ui.ConventionList, "cg02").isOn = true;
         var cv = ConventionController.UserConvention;
         RunUntil(() => cv.CvMode != null && cv.CvMode.name == "cg02");
+        Headless.Step(5);
+        Assert.Equal(new[] { "cg02" }, Names(PublicModeClass.UserMode.ConventionCamera));
         Assert.Same(TextureController.UserTexture.SelectTexture, cv.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().material.mainTexture);
         var tex = cv.CreatConventionTexture();
         Assert.StartsWith("常规铺贴@cg02@103", tex.name);

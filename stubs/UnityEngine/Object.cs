@@ -175,6 +175,7 @@ namespace UnityEngine
             return Headless.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) { Headless.StopCoroutines(this, methodName); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { Headless.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Headless.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Headless.AddInvoke(this, methodName, time, repeatRate); }
