@@ -97,12 +97,18 @@ public class CutController : MonoBehaviour {
         int x = 0, y = 0;
         if (Tog.isOn)
         {
+            // The cut shown before is not used any more once another option is chosen.
+            if (NewTexture != null && NewTexture != OriginalTexture)
+            {
+                Destroy(NewTexture);
+            }
             switch (Tog.name)
             {
                 case "None":
                     UIImage.texture = OriginalTexture;
                     ZFScale = new Vector2(1, 1);
                     NewTexture = OriginalTexture;
+                    sortName = string.Empty;
                     return;
 
                 default:

@@ -189,6 +189,12 @@ public class RoomTests : RoomTest
         ui.CutApply();
         Assert.Equal(new Vector2(3, 1), TextureController.UserTexture.CutZFScale);
         Assert.Equal(3, TextureController.UserTexture.CutSortName.Length);
+        // Cut, then back to None: the uncut texture goes with no order.
+        ui.BottomButtonValueChange(ui.BottomList.Find("CutButton").GetComponent<Toggle>().Also(t => t.isOn = true));
+        cut.TypeChange(new GameObject("V2").AddComponent<Toggle>().Also(t => t.isOn = true));
+        cut.TypeChange(new GameObject("None").AddComponent<Toggle>().Also(t => t.isOn = true));
+        ui.CutApply();
+        Assert.Equal(string.Empty, TextureController.UserTexture.CutSortName);
         AssertNoExceptions();
     }
 
