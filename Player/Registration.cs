@@ -88,11 +88,12 @@ public static class Registration
         // The room: the scene that a scene bundle holds, its prefabs, and the templates its bundles hold.
         Headless.RegisterBundleScene(() =>
         {
-            // The room's model sits beside its surfaces (a plain floor and two walls: the bundle's geometry is engine data) under the room's root.
+            // The room's model sits beside its surfaces (a plain floor, two walls and a feature wall: the bundle's geometry is engine data) under the room's root.
             var room = new GameObject("Room").transform;
             Surface(room, "Floor", "floor", new Vector3(0, 0, 0), new Vector3(90, 0, 0));
             Surface(room, "WallA", "wall", new Vector3(0, 1.4f, 2), Vector3.zero);
             Surface(room, "WallB", "wall", new Vector3(-2, 1.4f, 0), new Vector3(0, -90, 0));
+            Surface(room, "FeatureWall", "beijingqiang", new Vector3(2, 1.4f, 0), new Vector3(0, 90, 0));
             var model = new GameObject("Model");
             model.transform.SetParent(room, false);
             model.AddComponent<ModeStaticClass.ModeClass>();

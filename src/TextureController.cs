@@ -604,10 +604,10 @@ public class TextureController : MonoBehaviour
                                     rawWidth = _target.GetComponent<MeshRenderer>().bounds.size.z * 1000;
                                     rawHeight = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
                                 }
-                                // nw and nh are still 0 here, so this divides by zero and gives an
-                                // infinite float, not an exception.
-                                float qzWidth = rawWidth / (nw * widthscale);
-                                float qzHeight = rawHeight / (nh * heightscale);
+                                // No tile is chosen here (nw and nh are 0), so the wall keeps the
+                                // tile count its grout already has; only the settings and size change.
+                                float qzWidth = _target.GetComponent<MeshRenderer>().material.GetVector("_ZhuanFeng").x;
+                                float qzHeight = _target.GetComponent<MeshRenderer>().material.GetVector("_ZhuanFeng").y;
                                 float zfWidth = qzWidth * ZFScale.x;
                                 float zfHeight = qzHeight * ZFScale.y;
                                 _target.GetComponent<MeshRenderer>().material.SetVector("_ZhuanFeng", new Vector4(zfWidth, zfHeight, rawWidth, rawHeight));

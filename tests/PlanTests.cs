@@ -158,7 +158,7 @@ public class PlanTests : RoomTest
         var dir = SavePlan("5");
         Assert.Equal("方案已经保存到本地，请前往个人中心查看", Headless.FindObject<UguiNoticeBox>().Message.text);
         Assert.False(OrderController.Init.OrderWindow.activeSelf);
-        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
+        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "FeatureWall.jpg", "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
             Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
         Assert.Equal("CF1002", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
         var plan = File.ReadAllText(dir + "/plan.xml");

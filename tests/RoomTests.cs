@@ -151,6 +151,11 @@ public class RoomTests : RoomTest
         zf.Direction_ValueChange(new GameObject("1").AddComponent<Toggle>().Also(t => t.isOn = true));
         zf.Color_ValueChange(new GameObject("1").AddComponent<Toggle>().Also(t => t.isOn = true));
         zf.UIApply();
+        // No product chosen: the feature wall takes the grout settings and keeps its grout's tile count.
+        var tiles = Mat("FeatureWall").GetVector("_ZhuanFeng");
+        Paint("FeatureWall");
+        Assert.Equal(3f, Mat("FeatureWall").GetFloat("_ZFWidth"));
+        Assert.Equal(new Vector2(tiles.x, tiles.y), (Vector2)Mat("FeatureWall").GetVector("_ZhuanFeng"));
         Choose("61", "101");
         Paint("WallA");
         var m = Mat("WallA");
