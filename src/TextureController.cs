@@ -740,7 +740,7 @@ public class TextureController : MonoBehaviour
                         _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(nscale, 1);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
                         {
-                            float nscale2 = 1000f / width;
+                            float nscale2 = 1000f / SelectTexture.width;
                             _target.GetComponent<Renderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(nscale2, 1));
                         }
                         float nnscaley = SelectTexture.height / 100f;
@@ -854,16 +854,15 @@ public class TextureController : MonoBehaviour
         {
             // EncodeToJPG throws for textures that cannot be read, such as the render-texture
             // output. The snapshot then keeps only the name and properties.
-            ps.MainTexture = ((Texture2D)mat.mainTexture).EncodeToJPG(100);
+            // A material with no texture yet keeps no image and an empty name.
+            ps.MainTexture = mat.mainTexture != null ? ((Texture2D)mat.mainTexture).EncodeToJPG(100) : null;
         }
         catch (UnityException e)
         {
             Debug.Log(e.Message);
             ps.MainTexture = null;
         }
-        // mainTexture is read again here without a null check, so a material with no texture
-        // throws even though the JPG step was caught.
-        ps.MainTextureName = mat.mainTexture.name;
+        ps.MainTextureName = mat.mainTexture != null ? mat.mainTexture.name : string.Empty;
         ps.PavingPropertie = this.PavingProperties[mode.name];
         ps.OpenZF = tzf.OpenZF;
         ps.MainTextureScale = mat.mainTextureScale.ToString("0.00000");
