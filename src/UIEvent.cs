@@ -58,16 +58,15 @@ public class UIEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IB
         if (OnLongPress != null)
         {
             // The long-press timer starts only if a handler is attached at press time; releasing
-            // or starting a drag before 0.8 seconds cancels it by clearing IsPress.
+            // or starting a drag before 0.8 seconds cancels it.
             Invoke("TriggerLongPress", 0.8f);
         }
     }
 
     void TriggerLongPress()
     {
-        // Raises OnLongPress without a null check; a handler removed during the delay would throw
-        // here.
-        if (IsPress)
+        // A handler removed during the delay leaves nothing to raise.
+        if (IsPress && OnLongPress != null)
             OnLongPress(this.gameObject);
     }
 
@@ -75,10 +74,12 @@ public class UIEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IB
     public void OnPointerUp(PointerEventData eventData)
     {
         IsPress = false;
+        CancelInvoke("TriggerLongPress");
     }
 
     public void OnBeginDrag(PointerEventData eventData)
     {
         IsPress = false;
+        CancelInvoke("TriggerLongPress");
     }
 }

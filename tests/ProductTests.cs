@@ -118,6 +118,18 @@ public class ProductTests : SignedInTest
         Assert.Equal(url, Decode((Texture2D)panel.Find("QrCodeImage").GetComponent<RawImage>().texture));
         content.ShareProduct();
         Assert.Equal(url, Application.OpenedURLs.Last());
+        // A long press on the QR opens it too: pressed, released and pressed again, it opens once, 0.8 s after the second press.
+        var qr = panel.Find("QrCodeImage").GetComponent<UIEvent>();
+        int opened = Application.OpenedURLs.Count;
+        qr.OnPointerDown(null);
+        Headless.Step(4);
+        qr.OnPointerUp(null);
+        qr.OnPointerDown(null);
+        Headless.Step(14);
+        Assert.Equal(opened, Application.OpenedURLs.Count);
+        Headless.Step(4);
+        qr.OnPointerUp(null);
+        Assert.Equal(new[] { url }, Application.OpenedURLs.Skip(opened));
         content.SaveQRImage();
         Assert.Equal("样品商城--MSK3004", Headless.FindObject<CreateImageView>().Title.text);
         string picture = GlobalClass.persistentDataPath + "/Pictures/MSK3004.jpg";
