@@ -552,6 +552,7 @@ public class PlanController : MonoBehaviour
         Texture2D screent = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false);
         screent.ReadPixels(new Rect(0, 0, Texturewidth, Textureheight), 0, 0, false);
         File.WriteAllBytes(Dirpath + "/SceneImage.jpg", screent.EncodeToJPG(90));
+        Destroy(screent);
         if (LocationShow)
         {
             ModeStaticClass.ModeClass.LocationObject.SetActive(true);
@@ -604,8 +605,8 @@ public class PlanController : MonoBehaviour
         // characters in it still resolve.
         WWW LoadXml = new WWW("file://" + GlobalClass.EscapeURL(dirpath + "/plan.xml"));
         yield return LoadXml;
-        // If plan.xml cannot be read, nothing happens apart from resetting the load flags. The
-        // waiting box is not closed on this path.
+        // If plan.xml cannot be read, the waiting box closes and the user is told the file is
+        // missing.
         if (string.IsNullOrEmpty(LoadXml.error))
         {
             XmlDocument XDT = new XmlDocument();
@@ -685,6 +686,7 @@ public class PlanController : MonoBehaviour
                                         zhuan.SetFloat("_Angle", angle);
                                         zhuan.SetFloat("_OpenZF", openzf);
                                         zhuan.SetTextureScale("_ZhuanFeng", zhuanfengscale);
+                                        zhuan.SetTextureOffset("_ZhuanFeng", zhuanfengoffset);
                                         int ZhuanFengWidth = 0;
                                         int ZhuanFengType = 0;
                                         int ZFTypewidth = 10;
@@ -1443,6 +1445,11 @@ public class PlanController : MonoBehaviour
                 UguiWaitingBox.Close();
                 UguiMessageBox.Show("提示", "由于系统功能更新，您当前的方案已经不可用！");
             }
+        }
+        else
+        {
+            UguiWaitingBox.Close();
+            UguiMessageBox.Show("提示", "缺少文件，加载失败");
         }
         // The flags are cleared on every path, including a failed read, so a later scene start
         // does not repeat the load.

@@ -220,6 +220,12 @@ public class PlanTests : RoomTest
         File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
         PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
         Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", WaitForMessage());
+        PressOk();
+        // A plan whose plan.xml is gone.
+        File.Delete(dir + "/plan.xml");
+        PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
+        Assert.Equal("缺少文件，加载失败", WaitForMessage());
+        Assert.Null(UguiWaitingBox.WaitingBox);
         // Back returns to the plan list the room was opened from.
         Assert.False(page.gameObject.activeInHierarchy);
         UIController.UIObject.BackSceneKu();
