@@ -211,15 +211,15 @@ public class BodaxianData
     /// <returns></returns>
     public string GetXMLString(int Index)
     {
-		// The points are put in place of the "List" placeholder afterwards; a name or texture name
-		// containing "List" would be replaced as well.
-		var str = "<xml type='bodaxian' points='List' texturename='bodaxian" + Index + ".jpg' bodaxianname='" + Name + "' height='" + Height + "' up='"+Up.ToString("0.000")+"' isclose='"+IsClose.ToString()+"' productname='"+LineTexture.name+"'/>";
+		// The points are put in place of the points='List' placeholder afterwards; the name is
+		// escaped, since the user may type quotes or ampersands in it.
+		var str = "<xml type='bodaxian' points='List' texturename='bodaxian" + Index + ".jpg' bodaxianname='" + System.Security.SecurityElement.Escape(Name) + "' height='" + Height + "' up='"+Up.ToString("0.000")+"' isclose='"+IsClose.ToString()+"' productname='"+LineTexture.name+"'/>";
 		var PointStr = Points[0].ToString("0.000");
 		for (int i = 1; i < Points.Count; i++)
         {
 			PointStr += ("*" + Points[i].ToString("0.000"));
 		}
-		str = str.Replace("List", PointStr);
+		str = str.Replace("points='List'", "points='" + PointStr + "'");
 		return str;
 	}
 

@@ -283,11 +283,11 @@ public class PlanController : MonoBehaviour
             // is listed as 常规铺贴 with number cg01 and its whole texture name as the product.
             if (Info[0] == "组合铺贴")
             {
-                xmlcontent += "\n<xml objectname='" + data.Name + "' pavingname='" + Info[0] + "' pavingnum='" + Info[1] + "' productnames='" + Info[2] + "' />";
+                xmlcontent += "\n<xml objectname='" + System.Security.SecurityElement.Escape(data.Name) + "' pavingname='" + Info[0] + "' pavingnum='" + Info[1] + "' productnames='" + Info[2] + "' />";
             }
             else if (Info[0] != string.Empty)
             {
-                xmlcontent += "\n<xml objectname='" + data.Name + "' pavingname='常规铺贴' pavingnum='cg01' productnames='" + TextureName + "' />";
+                xmlcontent += "\n<xml objectname='" + System.Security.SecurityElement.Escape(data.Name) + "' pavingname='常规铺贴' pavingnum='cg01' productnames='" + TextureName + "' />";
             }
         }
         //拼花

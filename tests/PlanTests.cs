@@ -235,6 +235,28 @@ public class PlanTests : RoomTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void AStripNamedWithAQuoteAndAnAmpersandIsOrderedAndRestored()
+    {
+        OpenRoom();
+        ChooseProduct();
+        var bdx = Draw();
+        bdx.NameInputField.text = "A&B's";
+        bdx.SaveBodaxian();
+        Headless.Step(2);
+        UserDataHelper.Role = "3";
+        PlanController.UserPlan.SavePlan_Click();
+        RunUntil(() => OrderController.Init.OrderWindow.activeSelf);
+        Assert.Equal("常规铺贴(cg01)：101\n", OrderController.Init.ProductListText.text);
+        var page = Manage<PlanPage>("Plan");
+        RunUntil(() => page.List.Cast<Transform>().Count(t => t.gameObject.activeSelf) == 1);
+        page.Open_Click(page.GameObjectItems[0]);
+        RunUntil(() => PlanController.UserPlan != null && !PlanController.IsLoadPlan);
+        Headless.Step(5);
+        Assert.Equal(new[] { "A&B's" }, BodaxianController.Init.BodaxianList.Select(b => b.Name));
+        AssertNoExceptions();
+    }
+
     /// <summary>Opens the Manage scene with the user's permissions and gives the page of the entry chosen.</summary>
     static T Manage<T>(string entry) where T : Component
     {
