@@ -1254,7 +1254,7 @@ public class LoadProduct:MonoBehaviour {
         GetNFaceDatas(parentid);
         NFaceList.transform.parent.parent.GetComponent<ScrollViewGrid>().enabled=false;
         NFaceList.transform.parent.parent.GetComponent<ScrollRect>().velocity=Vector2.zero;
-        NFaceList.anchoredPosition=new Vector2(ProductList.anchoredPosition.x,0);
+        NFaceList.anchoredPosition=new Vector2(NFaceList.anchoredPosition.x,0);
         bool IsBreak=false;
         for (int i = 0; i < NFaceDatas.Count; i++)
         {
@@ -1383,6 +1383,11 @@ public class LoadProduct:MonoBehaviour {
                         ProductObject.GetComponent<ToggleValueChange>().LongPress+= DeleteProduct;
                     }
                     ProductObject.name=data.Id;
+                    if (GetNFace(data.Id))
+                    {
+                        ProductObject.transform.Find("MainPanel/NFaceIco").gameObject.SetActive(true);
+                        Destroy(ProductObject.GetComponent<ProductDrag>());
+                    }
                     ProductObject.GetComponent<RectTransform>().Find("MainPanel/ProductName").GetComponent<Text>().text=data.Title;
                     ProductObject.GetComponent<ImageItem>().ImagePath=ImagePath;   
                     ProductObject.GetComponent<RectTransform>().SetParent(ProductList,false);
