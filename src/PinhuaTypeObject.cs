@@ -24,7 +24,7 @@ public class PinhuaTypeObject : MonoBehaviour
     {
         if (!IPointerOverUI.Instance.IsPointerOverUIObject())
         {
-            if (Input.GetMouseButtonUp(0))
+            if (Input.GetMouseButtonDown(0))
             {
                 ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit, 100, 1 << LayerMask.NameToLayer("Pinhua")) && hit.collider.name == this.name)
@@ -35,6 +35,7 @@ public class PinhuaTypeObject : MonoBehaviour
 
             if (Input.GetMouseButtonUp(0) && IsDown)
             {
+                IsDown = false;
                 ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit, 100, 1 << LayerMask.NameToLayer("Pinhua")) && hit.collider.name == this.name)
                 {
