@@ -158,7 +158,7 @@ public class PlanTests : RoomTest
         var dir = SavePlan("5");
         Assert.Equal("方案已经保存到本地，请前往个人中心查看", Headless.FindObject<UguiNoticeBox>().Message.text);
         Assert.False(OrderController.Init.OrderWindow.activeSelf);
-        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
+        Assert.Equal(new[] { "0.png", "Bodaxian0.jpg", "FeatureWall.jpg", "Floor.jpg", "SceneImage.jpg", "WallA.jpg", "WallB.jpg", "bodaxian0.jpg", "paving.xml", "plan.xml" },
             Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
         Assert.Equal("CF1002", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
         var plan = File.ReadAllText(dir + "/plan.xml");
@@ -220,12 +220,40 @@ public class PlanTests : RoomTest
         File.WriteAllText(dir + "/plan.xml", File.ReadAllText(dir + "/plan.xml").Replace("'7.0'", "'6.0'"));
         PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
         Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", WaitForMessage());
+        PressOk();
+        // A plan whose plan.xml is gone.
+        File.Delete(dir + "/plan.xml");
+        PlanController.UserPlan.RestorePlan(Path.GetFileName(dir));
+        Assert.Equal("缺少文件，加载失败", WaitForMessage());
+        Assert.Null(UguiWaitingBox.WaitingBox);
         // Back returns to the plan list the room was opened from.
         Assert.False(page.gameObject.activeInHierarchy);
         UIController.UIObject.BackSceneKu();
         Headless.Step(2);
         Assert.Equal("Manage", ActiveScene());
         Assert.True(page.gameObject.activeInHierarchy && !SceneManager.GetSceneByName("CF1002").IsValid());
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AStripNamedWithAQuoteAndAnAmpersandIsOrderedAndRestored()
+    {
+        OpenRoom();
+        ChooseProduct();
+        var bdx = Draw();
+        bdx.NameInputField.text = "A&B's";
+        bdx.SaveBodaxian();
+        Headless.Step(2);
+        UserDataHelper.Role = "3";
+        PlanController.UserPlan.SavePlan_Click();
+        RunUntil(() => OrderController.Init.OrderWindow.activeSelf);
+        Assert.Equal("常规铺贴(cg01)：101\n", OrderController.Init.ProductListText.text);
+        var page = Manage<PlanPage>("Plan");
+        RunUntil(() => page.List.Cast<Transform>().Count(t => t.gameObject.activeSelf) == 1);
+        page.Open_Click(page.GameObjectItems[0]);
+        RunUntil(() => PlanController.UserPlan != null && !PlanController.IsLoadPlan);
+        Headless.Step(5);
+        Assert.Equal(new[] { "A&B's" }, BodaxianController.Init.BodaxianList.Select(b => b.Name));
         AssertNoExceptions();
     }
 

@@ -157,6 +157,11 @@ public class RoomTests : RoomTest
         zf.Direction_ValueChange(new GameObject("1").AddComponent<Toggle>().Also(t => t.isOn = true));
         zf.Color_ValueChange(new GameObject("1").AddComponent<Toggle>().Also(t => t.isOn = true));
         zf.UIApply();
+        // No product chosen: the feature wall takes the grout settings and keeps its grout's tile count.
+        var tiles = Mat("FeatureWall").GetVector("_ZhuanFeng");
+        Paint("FeatureWall");
+        Assert.Equal(3f, Mat("FeatureWall").GetFloat("_ZFWidth"));
+        Assert.Equal(new Vector2(tiles.x, tiles.y), (Vector2)Mat("FeatureWall").GetVector("_ZhuanFeng"));
         Choose("61", "101");
         Paint("WallA");
         var m = Mat("WallA");
@@ -174,9 +179,13 @@ public class RoomTests : RoomTest
         OpenPanel(ui, ui.Convention);
         RunUntil(() => ui.ConventionList.childCount == 2);
         Assert.Equal(new[] { "cg01", "cg02" }, Names(ui.ConventionList).OrderBy(n => n));
+        // cg01 chosen and, before its bundle arrives, cg02: only cg02 is made.
+        Entry(ui.ConventionList, "cg01").isOn = true;
         Entry(ui.ConventionList, "cg02").isOn = true;
         var cv = ConventionController.UserConvention;
         RunUntil(() => cv.CvMode != null && cv.CvMode.name == "cg02");
+        Headless.Step(5);
+        Assert.Equal(new[] { "cg02" }, Names(PublicModeClass.UserMode.ConventionCamera));
         Assert.Same(TextureController.UserTexture.SelectTexture, cv.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().material.mainTexture);
         var tex = cv.CreatConventionTexture();
         Assert.StartsWith("常规铺贴@cg02@103", tex.name);
@@ -191,6 +200,12 @@ public class RoomTests : RoomTest
         ui.CutApply();
         Assert.Equal(new Vector2(3, 1), TextureController.UserTexture.CutZFScale);
         Assert.Equal(3, TextureController.UserTexture.CutSortName.Length);
+        // Cut, then back to None: the uncut texture goes with no order.
+        ui.BottomButtonValueChange(ui.BottomList.Find("CutButton").GetComponent<Toggle>().Also(t => t.isOn = true));
+        cut.TypeChange(new GameObject("V2").AddComponent<Toggle>().Also(t => t.isOn = true));
+        cut.TypeChange(new GameObject("None").AddComponent<Toggle>().Also(t => t.isOn = true));
+        ui.CutApply();
+        Assert.Equal(string.Empty, TextureController.UserTexture.CutSortName);
         AssertNoExceptions();
     }
 
