@@ -38,6 +38,7 @@ public abstract class AppTest : IDisposable
         Headless.Reset();
         Registration.RegisterAll();
         UguiMessageBox.IsShow = false;
+        PlanController.IsLoadPlan = false;
     }
 
     WebApplication server;
