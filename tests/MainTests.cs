@@ -9,7 +9,6 @@ using Xunit;
 
 public class MainTests : SignedInTest
 {
-    static Button Btn(string name) { return new GameObject(name).AddComponent<Button>(); }
 
     [Fact]
     public void MainLoadsTheCataloguesBehindTheWaitingBox()

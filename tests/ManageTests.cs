@@ -28,7 +28,7 @@ public class ManageTests : SignedInTest
     }
 
     static Toggle Tog(string name) { var t = new GameObject(name).AddComponent<Toggle>(); t.isOn = true; return t; }
-    static string[] Names(Transform list) { return list.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray(); }
+    static new string[] Names(Transform list) { return list.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray(); }
     static string Label(Component item, string path) { return item.transform.Find(path).GetComponent<Text>().text; }
 
     static void Expect(string message, Action action)

@@ -52,7 +52,6 @@ public class PatternTests : RoomTest
         AssertNoExceptions();
     }
 
-    static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
 
     [Fact]
     public void TheDiyPatternSetChoosesTheRoomsLists()

@@ -8,16 +8,7 @@ using ZXing;
 
 public class ProductTests : SignedInTest
 {
-    static Button Btn(string name) { return new GameObject(name).AddComponent<Button>(); }
-    static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
 
-    /// <summary>The products the grid shows, once its thumbnails have loaded.</summary>
-    static string[] Shown(ProductPage page)
-    {
-        Headless.Step(2);
-        RunUntil(() => !page.ColliderGamgObject.activeSelf);
-        return page.GameObjectItems.Where(g => g.activeSelf).Select(g => g.name).ToArray();
-    }
 
     /// <summary>Syncs, opens the Product scene from Main and runs until its menus are built.</summary>
     Product OpenProduct()

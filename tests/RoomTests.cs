@@ -11,7 +11,6 @@ public class RoomTests : RoomTest
 {
     static GameObject Surface(string name) { return ModeClass.GetGameObject(name); }
     static Material Mat(string name) { return Surface(name).GetComponent<MeshRenderer>().material; }
-    static string[] Names(Transform list) { return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).name).ToArray(); }
     static void Click(Transform list, string name) { list.Cast<Transform>().First(t => t.name == name).GetComponent<Toggle>().isOn = true; Headless.Step(10); }
 
     /// <summary>The handler a click's hit on a surface leads to.</summary>

@@ -7,15 +7,6 @@ using Xunit;
 
 public class SceneAndPavingTests : SignedInTest
 {
-    static Button Btn(string name) { return new GameObject(name).AddComponent<Button>(); }
-    static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
-    static string[] Shown(PageListBase page)
-    {
-        Headless.Step(2);
-        RunUntil(() => !page.ColliderGamgObject.activeSelf);
-        return page.GameObjectItems.Where(t => t.activeSelf).Select(t => t.name).ToArray();
-    }
-    static GameObject Tile(PageListBase page, string id) { return page.GameObjectItems.First(t => t.name == id); }
 
     [Fact]
     public void SceneFiltersListTheScenesAndATileOpensTheViewer()

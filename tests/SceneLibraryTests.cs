@@ -23,7 +23,7 @@ public class SceneLibraryTests : SignedInTest
     }
 
     /// <summary>The scene ids of the grid's shown tiles, in order, once the page's fill has run.</summary>
-    static string[] Shown(PageListBase page)
+    static new string[] Shown(PageListBase page)
     {
         Headless.Step(6);
         return page.GameObjectItems.Where(t => t.activeSelf).Select(t => t.name).ToArray();
@@ -35,7 +35,6 @@ public class SceneLibraryTests : SignedInTest
         var mine = new[] { "ScenePage", "DIYScene", "DownSceneController", "PeiZhuanController", "SendMessageToServer", "PageListBase" };
         Assert.DoesNotContain(Headless.Exceptions, e => mine.Any(c => e.StackTrace != null && e.StackTrace.Contains(c)));
     }
-    static GameObject Tile(PageListBase page, string id) { return page.GameObjectItems.First(t => t.name == id); }
     static bool On(GameObject tile, string part) { return tile.transform.Find(part).gameObject.activeSelf; }
     static string SceneFile(string id) { return FilesPath + "/scene/" + id + ".unity3d"; }
 

@@ -51,6 +51,19 @@ public abstract class SignedInTest : AppTest
         typeof(LoginController).GetMethod("StartDownFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, null);
     }
 
+    protected static UnityEngine.UI.Button Btn(string name) { return new GameObject(name).AddComponent<UnityEngine.UI.Button>(); }
+    /// <summary>The names of a list's children, in order.</summary>
+    protected static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
+    protected static GameObject Tile(PageListBase page, string id) { return page.GameObjectItems.First(t => t.name == id); }
+
+    /// <summary>The ids a page's grid shows, once its thumbnails have loaded.</summary>
+    protected static string[] Shown(PageListBase page)
+    {
+        Headless.Step(2);
+        RunUntil(() => !page.ColliderGamgObject.activeSelf);
+        return page.GameObjectItems.Where(t => t.activeSelf).Select(t => t.name).ToArray();
+    }
+
     protected static string ActiveScene() { return SceneManager.GetActiveScene().name; }
 
     /// <summary>Runs until the sync's worker thread has finished and Main has loaded (the thread runs in real time).</summary>
