@@ -87,10 +87,10 @@ public class BodaxianController : MonoBehaviour
 		// nothing.
 		if (DrawWaveLineController.Init == null)
 		{
-			var obj = Camera.main.gameObject;
-			DrawInit = obj.AddComponent<DrawWaveLineController>();
+			var cameraObject = Camera.main.gameObject;
+			DrawInit = cameraObject.AddComponent<DrawWaveLineController>();
 			DrawInit.LineMaterial = LineMasterial;
-			DrawInit.MainCamera = obj.GetComponent<Camera>();
+			DrawInit.MainCamera = cameraObject.GetComponent<Camera>();
 			MainFov = DrawInit.MainCamera.fieldOfView;
 
             if (ModeClass.IsPanoramic)
