@@ -128,9 +128,9 @@ public class BodaxianData
 	/// <summary>
 	/// 波打线转角
 	/// </summary>
-	/// <param name="tempLines"></param>
+	/// <param name="lines"></param>
 	/// <param name="point"></param>
-	private void LineCorner(List<LineData2> tempLines, Vector3 point)
+	private void LineCorner(List<LineData2> lines, Vector3 point)
 	{
 		GameObject tempTrans = new GameObject();
 		// A temporary transform aligned with Up, so the corner intersection can be worked out in
@@ -138,33 +138,33 @@ public class BodaxianData
 		tempTrans.transform.up = Up;
 		Transform TempUp = tempTrans.transform;
 
-		List<LineData2> TempLine = new List<LineData2>();
-		for (int i = 0; i < tempLines.Count; i++)
+		List<LineData2> CornerLines = new List<LineData2>();
+		for (int i = 0; i < lines.Count; i++)
 		{
-			if (tempLines[i].EndPoint == point)
+			if (lines[i].EndPoint == point)
 			{
-				tempLines[i].IsReverse = true;
-				TempLine.Add(tempLines[i]);
+				lines[i].IsReverse = true;
+				CornerLines.Add(lines[i]);
 			}
-			else if (tempLines[i].StartPoint == point)
+			else if (lines[i].StartPoint == point)
 			{
-				tempLines[i].IsReverse = false;
-				TempLine.Add(tempLines[i]);
+				lines[i].IsReverse = false;
+				CornerLines.Add(lines[i]);
 			}
 		}
 		// A corner is only adjusted where exactly two segments meet; open ends and other points
 		// are left as they are.
-		if (TempLine.Count == 2)
+		if (CornerLines.Count == 2)
 		{
-			LineData2 Line1 = TempLine[0];
-			LineData2 Line2 = TempLine[1];
+			LineData2 Line1 = CornerLines[0];
+			LineData2 Line2 = CornerLines[1];
 
 			// Ordered so Line1 ends at the point and Line2 starts at it, so Line1's p3 and Line2's
 			// p0 are the edges that meet.
-			if (!TempLine[0].IsReverse)
+			if (!CornerLines[0].IsReverse)
 			{
-				Line1 = TempLine[1];
-				Line2 = TempLine[0];
+				Line1 = CornerLines[1];
+				Line2 = CornerLines[0];
 			}
 			Vector3 point1 = TempUp.InverseTransformPoint(Line1.GetPointWorldSpace(Line1.p0));
 			Vector3 point2 = TempUp.InverseTransformPoint(Line1.GetPointWorldSpace(Line1.p3));
@@ -232,10 +232,10 @@ public class BodaxianData
 
 		List<Vector3> Points = new List<Vector3>();
 		// Points are split on '*' in the same format that GetXMLString writes them.
-		string[] Temp = Node.Attributes["points"].Value.Split('*');
-		for (int i = 0; i < Temp.Length; i++)
+		string[] PointStrings = Node.Attributes["points"].Value.Split('*');
+		for (int i = 0; i < PointStrings.Length; i++)
 		{
-			Points.Add(GlobalClass.StringToVector3(Temp[i]));
+			Points.Add(GlobalClass.StringToVector3(PointStrings[i]));
 		}
 
         // BodaxianController.Init must exist before loading, because the strip is parented to its
