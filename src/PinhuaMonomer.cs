@@ -75,16 +75,16 @@ public class PinhuaMonomer : MonoBehaviour
     /// <returns></returns>
     public System.Collections.Generic.List<Texture2D> GetTextures(out System.Collections.Generic.List<int> indexs)
     {
-        System.Collections.Generic.List<Texture2D> Tex = new System.Collections.Generic.List<Texture2D>();
+        System.Collections.Generic.List<Texture2D> Textures = new System.Collections.Generic.List<Texture2D>();
         indexs = new System.Collections.Generic.List<int> ();
         for (int i = 0; i < transform.GetComponent<MeshRenderer>().materials.Length; i++)
         {
             if (transform.GetComponent<MeshRenderer>().materials[i].shader.name == "Unlit/Texture")
             {
-                Tex.Add(transform.GetComponent<MeshRenderer>().materials[i].mainTexture as Texture2D);
+                Textures.Add(transform.GetComponent<MeshRenderer>().materials[i].mainTexture as Texture2D);
                 indexs.Add(i);
             }
         }
-        return Tex;
+        return Textures;
     }
 }
