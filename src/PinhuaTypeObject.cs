@@ -15,7 +15,7 @@ public class PinhuaTypeObject : MonoBehaviour
     }
 
     bool IsDown;
-    float TempTime = 0;
+    float LastClickTime = 0;
 
     Ray ray;
     RaycastHit hit;
@@ -43,20 +43,20 @@ public class PinhuaTypeObject : MonoBehaviour
                     {
                         if (Input.touchCount == 1)
                         {
-                            if (Time.time - TempTime <= 0.18f)
+                            if (Time.time - LastClickTime <= 0.18f)
                             {
                                 Double_Click();
                             }
-                            TempTime = Time.time;
+                            LastClickTime = Time.time;
                         }
                     }
                     else
                     {
-                        if (Time.time - TempTime <= 0.18f)
+                        if (Time.time - LastClickTime <= 0.18f)
                         {
                             Double_Click();
                         }
-                        TempTime = Time.time;
+                        LastClickTime = Time.time;
                     }
                 }
             }
