@@ -75,14 +75,14 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             }
         }
         ClearList();
-        ArrayList templist = new ArrayList();
+        ArrayList pagelist = new ArrayList();
         // Page Index covers items (Index-1)*pageCount up to Index*pageCount-1; e.g. page 2 at 6
         // per page is items 6 to 11, cut short at the end of the list.
         for (int i = (Index - 1) * pageCount; i < Index * pageCount; i++)
         {
             if (i < Items.Count)
             {
-                templist.Add(Items[i]);
+                pagelist.Add(Items[i]);
             }
             else
             {
@@ -92,18 +92,18 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         // The string form of StopCoroutine only stops coroutines started with the string form,
         // which is why StartCoroutine below uses the name too.
         StopCoroutine("SetMode");
-        StartCoroutine("SetMode", templist);
+        StartCoroutine("SetMode", pagelist);
     }
-    IEnumerator SetMode(ArrayList templist)
+    IEnumerator SetMode(ArrayList pagelist)
     {
         // Waits one frame before loading the first image.
         yield return 0;
         WWW LoadTexture = null;
         int i = 0;
-        while(i < templist.Count)
+        while(i < pagelist.Count)
         {
-            ModeItem temp = (ModeItem)templist[i];
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.Mode_Ipath));
+            ModeItem mode = (ModeItem)pagelist[i];
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(mode.Mode_Ipath));
             // Images load one after another, each slot appearing only once its texture arrives.
             yield return LoadTexture;
             // A failed load leaves that slot hidden and later items keep their own slot index, so
@@ -111,7 +111,7 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
                 ObjcetList[i].transform.Find("Image").GetComponent<RawImage>().texture = LoadTexture.texture;
-                ObjcetList[i].name = temp.Mode_Name;
+                ObjcetList[i].name = mode.Mode_Name;
                 if(IsAll)
                 {
                     ObjcetList[i].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -146,12 +146,12 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             newx = eventData.position.x;
             // Positive means the pointer moved left; at most 20 pixels either way counts as a tap
             // and turns no page.
-            float tempx = oldx - newx;
-            if (tempx < -20f)
+            float dragx = oldx - newx;
+            if (dragx < -20f)
             {
                 ProPage();
             }
-            else if (tempx > 20f)
+            else if (dragx > 20f)
             {
                 NextPage();
             }
@@ -196,12 +196,12 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         {
             for (int i = 0; i < Items.Count; i++)
             {
-                ModeItem temp = (ModeItem)Items[i];
+                ModeItem mode = (ModeItem)Items[i];
                 // Slots are matched by their GameObject name, which SetMode sets to Mode_Name, so
                 // duplicate names hit the first match.
-                if (temp.Mode_Name == Btn.transform.parent.name)
+                if (mode.Mode_Name == Btn.transform.parent.name)
                 {
-                    if (!UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+                    if (!UserDataHelper.InsertMode(mode.Mode_Name, mode.Mode_Type))
                     {
                         UguiMessageBox.Show("提示", "添加失败，请重试");
                         break;
@@ -248,10 +248,10 @@ public class RectangleList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
                 {
                     for (int i = 0; i < Items.Count; i++)
                     {
-                        ModeItem temp = (ModeItem)Items[i];
-                        if (temp.Mode_Name == Btn.transform.parent.name)
+                        ModeItem mode = (ModeItem)Items[i];
+                        if (mode.Mode_Name == Btn.transform.parent.name)
                         {
-                            if (UserDataHelper.DeleteModeByName(temp.Mode_Name))
+                            if (UserDataHelper.DeleteModeByName(mode.Mode_Name))
                             {
                                 Items.RemoveAt(i);
                                 pageSum = Items.Count / pageCount;

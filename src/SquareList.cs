@@ -72,13 +72,13 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             }
         }
         ClearList();
-        ArrayList templist = new ArrayList();
+        ArrayList pagelist = new ArrayList();
         // e.g. page 3 at 12 per page takes items 24 to 35, or fewer at the end of the list.
         for (int i = (Index - 1) * pageCount; i < Index * pageCount; i++)
         {
             if (i < Items.Count)
             {
-                templist.Add(Items[i]);
+                pagelist.Add(Items[i]);
             }
             else
             {
@@ -87,24 +87,24 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
         // The string form is needed so this stop matches the string-started coroutine.
         StopCoroutine("SetMode");
-        StartCoroutine("SetMode", templist);
+        StartCoroutine("SetMode", pagelist);
     }
-    IEnumerator SetMode(ArrayList templist)
+    IEnumerator SetMode(ArrayList pagelist)
     {
         yield return 0;
         WWW LoadTexture = null;
         int i = 0;
-        while (i < templist.Count)
+        while (i < pagelist.Count)
         {
-            ModeItem temp = (ModeItem)templist[i];
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.Mode_Ipath));
+            ModeItem mode = (ModeItem)pagelist[i];
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(mode.Mode_Ipath));
             yield return LoadTexture;
             // A failed load leaves that slot hidden, so a page can show gaps.
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
                 //直接把图片塞进去显示
                 ObjcetList[i].transform.Find("Image").GetComponent<RawImage>().texture = LoadTexture.texture;
-                ObjcetList[i].name = temp.Mode_Name;
+                ObjcetList[i].name = mode.Mode_Name;
                 if (IsAll)
                 {
                     ObjcetList[i].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -138,12 +138,12 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             newx = eventData.position.x;
             // Positive means a leftward swipe; a drift of 20 pixels or less turns no page.
-            float tempx = oldx - newx;
-            if (tempx < -20f)
+            float dragx = oldx - newx;
+            if (dragx < -20f)
             {
                 ProPage();
             }
-            else if (tempx > 20f)
+            else if (dragx > 20f)
             {
                 NextPage();
             }
@@ -187,10 +187,10 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             for (int i = 0; i < Items.Count; i++)
             {
-                ModeItem temp = (ModeItem)Items[i];
-                if (temp.Mode_Name == Btn.transform.parent.name)
+                ModeItem mode = (ModeItem)Items[i];
+                if (mode.Mode_Name == Btn.transform.parent.name)
                 {
-                    if (!UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+                    if (!UserDataHelper.InsertMode(mode.Mode_Name, mode.Mode_Type))
                     {
                         UguiMessageBox.Show("提示", "添加失败，请重试");
                         break;
@@ -237,10 +237,10 @@ public class SquareList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             {
                 for (int i = 0; i < Items.Count; i++)
                 {
-                    ModeItem temp = (ModeItem)Items[i];
-                    if (temp.Mode_Name == Btn.transform.parent.name)
+                    ModeItem mode = (ModeItem)Items[i];
+                    if (mode.Mode_Name == Btn.transform.parent.name)
                     {
-                        if (UserDataHelper.DeleteModeByName(temp.Mode_Name))
+                        if (UserDataHelper.DeleteModeByName(mode.Mode_Name))
                         {
                             Items.RemoveAt(i);
                             pageSum = Items.Count / pageCount;

@@ -48,10 +48,10 @@ public class SquarePage: PageListBase {
         int i = 0;
         while (i < Items.Count)
         {
-            ModeItem temp = (ModeItem)Items[i];
+            ModeItem mode = (ModeItem)Items[i];
             // Name and button are set before the image loads, so the slot shows at once and the
             // image fills in later; a failed load keeps the slot with no image.
-            GameObjectItems[i].name = temp.Mode_Name;
+            GameObjectItems[i].name = mode.Mode_Name;
             if (IsAll)
             {
                 GameObjectItems[i].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -61,7 +61,7 @@ public class SquarePage: PageListBase {
                 GameObjectItems[i].transform.Find("DeleteBtn").gameObject.SetActive(true);
             }
             GameObjectItems[i].SetActive(true);
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.Mode_Ipath));
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(mode.Mode_Ipath));
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
@@ -79,9 +79,9 @@ public class SquarePage: PageListBase {
         if (UserDataHelper.GetModeSumByType(((ModeItem)Items[0]).Mode_Type) < 50)
         {
             int index = GetIndexInItems(Item);
-            ModeItem temp = (ModeItem)Items[index];
+            ModeItem mode = (ModeItem)Items[index];
             // The slot is removed only if the insert reports success.
-            if (UserDataHelper.InsertMode(temp.Mode_Name, temp.Mode_Type))
+            if (UserDataHelper.InsertMode(mode.Mode_Name, mode.Mode_Type))
             {
                 DeleteItem(Item);
             }
@@ -164,8 +164,8 @@ public class SquarePage: PageListBase {
     /// </summary>
     IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        ModeItem temp = (ModeItem)Items[ItemIndex];
-        GameObjectItems[pageItems - 1].name = temp.Mode_Name;
+        ModeItem mode = (ModeItem)Items[ItemIndex];
+        GameObjectItems[pageItems - 1].name = mode.Mode_Name;
         if (IsAll)
         {
             GameObjectItems[pageItems - 1].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -175,7 +175,7 @@ public class SquarePage: PageListBase {
             GameObjectItems[pageItems - 1].transform.Find("DeleteBtn").gameObject.SetActive(true);
         }
         GameObjectItems[pageItems - 1].SetActive(true);
-        WWW LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.Mode_Ipath));
+        WWW LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(mode.Mode_Ipath));
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
