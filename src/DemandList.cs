@@ -113,7 +113,7 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             // This expects a root "note" element with one child per demand. A missing root or
             // attribute throws here and ends the coroutine.
             XmlNodeList List = doc.SelectSingleNode("note").ChildNodes;
-            ArrayList temp = new ArrayList();
+            ArrayList demands = new ArrayList();
             foreach (XmlNode n in List)
             {
                 string id = n.Attributes["id"].Value;
@@ -139,9 +139,9 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 }
                 string detail = n.Attributes["detail"].Value;
                 DemandInformation df = new DemandInformation(id, thumb, caseid, style, location, content, states, detail);
-                temp.Add(df);
+                demands.Add(df);
             }
-            SetItems(temp);
+            SetItems(demands);
         }
         else
         {
@@ -214,30 +214,30 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         //清空产品项
         ClearList();
         //设置产品对象
-        ArrayList templist = new ArrayList();
+        ArrayList pagelist = new ArrayList();
         // This selects the slice [(Index-1)*pageCount, Index*pageCount). The last page may be
         // shorter, so the loop stops at Items.Count.
         for (int i = ((Index - 1) * pageCount); i < Index * pageCount; i++)
         {
             if (i < Items.Count)
             {
-                templist.Add(Items[i]);
+                pagelist.Add(Items[i]);
             }
             else
             {
                 break;
             }
         }
-        StartCoroutine(SetDemand(templist, pageIndex));
+        StartCoroutine(SetDemand(pagelist, pageIndex));
     }
 
     /// <summary>
     /// 设置需求列表
     /// </summary>
-    /// <param name="templist"></param>
+    /// <param name="pagelist"></param>
     /// <param name="PageNumber"></param>
     /// <returns></returns>
-    IEnumerator SetDemand(ArrayList templist, int PageNumber)
+    IEnumerator SetDemand(ArrayList pagelist, int PageNumber)
     {
         //隐藏刷新按钮
         RefreshBtn.SetActive(false);
@@ -247,19 +247,19 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         // download blocks.
         yield return 0;
         WWW LoadTexture = null;
-        for (int i = 0; i < templist.Count; i++)
+        for (int i = 0; i < pagelist.Count; i++)
         {
-            DemandInformation temp = ((DemandInformation)templist[i]);
-            ObjcetList[i].transform.Find("DemandNumber").GetComponent<Text>().text = temp.Demand_Number;
-            ObjcetList[i].transform.Find("SceneNumber").GetComponent<Text>().text = "场景型号：" + temp.Scene_Number;
-            ObjcetList[i].transform.Find("SceneStyle").GetComponent<Text>().text = "风格：" + temp.Scene_Style;
-            ObjcetList[i].transform.Find("PutInThePosition").GetComponent<Text>().text = temp.PutInThePosition;
-            ObjcetList[i].transform.Find("State").GetComponent<Text>().text = temp.State;
+            DemandInformation demand = ((DemandInformation)pagelist[i]);
+            ObjcetList[i].transform.Find("DemandNumber").GetComponent<Text>().text = demand.Demand_Number;
+            ObjcetList[i].transform.Find("SceneNumber").GetComponent<Text>().text = "场景型号：" + demand.Scene_Number;
+            ObjcetList[i].transform.Find("SceneStyle").GetComponent<Text>().text = "风格：" + demand.Scene_Style;
+            ObjcetList[i].transform.Find("PutInThePosition").GetComponent<Text>().text = demand.PutInThePosition;
+            ObjcetList[i].transform.Find("State").GetComponent<Text>().text = demand.State;
             // The row's name carries the demand number, which DeleteDemand and ShowDemand read
             // back through the button's parent.
-            ObjcetList[i].name = temp.Demand_Number;
+            ObjcetList[i].name = demand.Demand_Number;
             //加载场景图片
-            LoadTexture = new WWW(temp.Scene_Image);
+            LoadTexture = new WWW(demand.Scene_Image);
             // Thumbnails download one after another, so rows appear progressively.
             yield return LoadTexture;
             //判断此时加载的图片是否属于本页
@@ -407,8 +407,8 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         // sends at most one request.
         for (int i = 0; i < Items.Count; i++)
         {
-            DemandInformation temp = ((DemandInformation)Items[i]);
-            if (temp.Demand_Number == Demand_Number)
+            DemandInformation demand = ((DemandInformation)Items[i]);
+            if (demand.Demand_Number == Demand_Number)
             {
                 UguiWaitingBox.Show("删除中...");
                 WWWForm message = new WWWForm();
@@ -489,10 +489,10 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             // page.
             for (int i = ((pageIndex - 1) * pageCount); i < pageIndex * pageCount; i++)
             {
-                DemandInformation temp = (DemandInformation)Items[i];
-                if (temp.Demand_Number == Demand_Number)
+                DemandInformation demand = (DemandInformation)Items[i];
+                if (demand.Demand_Number == Demand_Number)
                 {
-                    StartCoroutine(GetDemandInformation(temp));
+                    StartCoroutine(GetDemandInformation(demand));
                     break;
                 }
             }
@@ -570,11 +570,11 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             string ProductID = pin[0];
             if (GlobalClass.Products.ContainsKey(ProductID))
             {
-                ProductData d = GlobalClass.Products[ProductID];
-                go.transform.Find("ProductNumber").GetComponent<Text>().text = "产品型号：" + d.Title;
-                go.transform.Find("ProductSize").GetComponent<Text>().text = "产品规格：" + d.Size;
+                ProductData product = GlobalClass.Products[ProductID];
+                go.transform.Find("ProductNumber").GetComponent<Text>().text = "产品型号：" + product.Title;
+                go.transform.Find("ProductSize").GetComponent<Text>().text = "产品规格：" + product.Size;
                 // Thumbnails load from a local file, so the path is escaped into a file URL.
-                LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(d.MinPath));
+                LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(product.MinPath));
                 yield return LoadTexture;
                 if (string.IsNullOrEmpty(LoadTexture.error))
                 {
@@ -608,24 +608,24 @@ public class DemandList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         string ProductID = Btn.transform.parent.name;
         if (GlobalClass.Products.ContainsKey(ProductID))
         {
-            ProductData d = GlobalClass.Products[ProductID];
+            ProductData product = GlobalClass.Products[ProductID];
             string introduce = string.Empty;
-            string p1 = d.Title;
-            string p2 = d.Name;
-            string p3 = d.Size;
-            if (!string.IsNullOrEmpty(p1))
+            string title = product.Title;
+            string productName = product.Name;
+            string size = product.Size;
+            if (!string.IsNullOrEmpty(title))
             {
-                introduce = "产品型号：" + p1 + "        ";
+                introduce = "产品型号：" + title + "        ";
             }
-            if (!string.IsNullOrEmpty(p2))
+            if (!string.IsNullOrEmpty(productName))
             {
-                introduce += "产品名称：" + p2 + "        ";
+                introduce += "产品名称：" + productName + "        ";
             }
-            if (!string.IsNullOrEmpty(p3))
+            if (!string.IsNullOrEmpty(size))
             {
-                introduce += "产品尺寸：" + p3;
+                introduce += "产品尺寸：" + size;
             }
-            string filepath = "file://" + GlobalClass.EscapeURL(d.BigPath);
+            string filepath = "file://" + GlobalClass.EscapeURL(product.BigPath);
             uguiShowProduct.Show(filepath, introduce);
         }
     }
