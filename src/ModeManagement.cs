@@ -158,7 +158,7 @@ public class ModeManagement : MonoBehaviour
         {
             //全部
             FileInfo[] OfflineFiles = new DirectoryInfo(Mode_IPath).GetFiles("*.jpg");
-            ArrayList Item = new ArrayList();
+            ArrayList Items = new ArrayList();
             foreach (FileInfo Off_file in OfflineFiles)
             {
                 // The file name without its extension is the key used to match saved records.
@@ -166,33 +166,33 @@ public class ModeManagement : MonoBehaviour
                 // In "all" mode, images the user has already saved are left out.
                 if (!UserDataHelper.ExistsModeByName(Mode_Name))
                 {
-                    Item.Add(new ModeItem(Mode_Name,Off_file.FullName, Mode_Type));
+                    Items.Add(new ModeItem(Mode_Name,Off_file.FullName, Mode_Type));
                 }
             }
             if (type=="Combination"&&IsZjbdx)
             {
                 RectangleObject.GetComponent<RectangleList>().IsAll = true;
-                RectangleObject.GetComponent<RectangleList>().SetItems(Item);
+                RectangleObject.GetComponent<RectangleList>().SetItems(Items);
             }
             else
             {
                
                 SquareObject.GetComponent<SquarePage>().IsAll = true;
-                SquareObject.GetComponent<SquarePage>().SetItems(Item);
+                SquareObject.GetComponent<SquarePage>().SetItems(Items);
             }
         }
         else
         {
-            DataTable ModeName = UserDataHelper.SelectModeByType(Mode_Type);
-            ArrayList Item = new ArrayList();
-            for (int i = 0; i < ModeName.Rows.Count; i++)
+            DataTable SavedModes = UserDataHelper.SelectModeByType(Mode_Type);
+            ArrayList Items = new ArrayList();
+            for (int i = 0; i < SavedModes.Rows.Count; i++)
             {
-                string Mode_Name = ModeName.Rows[i]["mode_name"].ToString();
+                string Mode_Name = SavedModes.Rows[i]["mode_name"].ToString();
                 // A saved record whose image file is gone is deleted here, so the saved list
                 // repairs itself while it is being read.
                 if (File.Exists(Mode_IPath + "/" + Mode_Name + ".jpg"))
                 {
-                    Item.Add(new ModeItem(Mode_Name, Mode_IPath + "/" + Mode_Name + ".jpg", Mode_Type));
+                    Items.Add(new ModeItem(Mode_Name, Mode_IPath + "/" + Mode_Name + ".jpg", Mode_Type));
                 }
                 else
                 {
@@ -202,12 +202,12 @@ public class ModeManagement : MonoBehaviour
             if (type == "Combination" && IsZjbdx)
             {
                 RectangleObject.GetComponent<RectangleList>().IsAll = false;
-                RectangleObject.GetComponent<RectangleList>().SetItems(Item);
+                RectangleObject.GetComponent<RectangleList>().SetItems(Items);
             }
             else
             {
                 SquareObject.GetComponent<SquarePage>().IsAll = false;
-                SquareObject.GetComponent<SquarePage>().SetItems(Item);
+                SquareObject.GetComponent<SquarePage>().SetItems(Items);
             }
         }
     }
