@@ -148,9 +148,9 @@ public class JSQController : MonoBehaviour {
     {
         if (size!=string.Empty)
         {
-            string[] fz = size.Split('*');
-            floorzhuanHeight.text = fz[0];
-            floorzhuanWidth.text = fz[1];
+            string[] zhuanSize = size.Split('*');
+            floorzhuanHeight.text = zhuanSize[0];
+            floorzhuanWidth.text = zhuanSize[1];
         }
     }
     /// <summary>
@@ -221,12 +221,12 @@ public class JSQController : MonoBehaviour {
                                     // so the tile count is always positive.
                                     if (dwSum<Area)
                                     {
-                                        float num = (float)(((decimal)Area - (decimal)dwSum) / (((decimal)wallH / 1000) * ((decimal)wallW / 1000)));
-                                        if (((num % 1)) > 0)
+                                        float Sum = (float)(((decimal)Area - (decimal)dwSum) / (((decimal)wallH / 1000) * ((decimal)wallW / 1000)));
+                                        if (((Sum % 1)) > 0)
                                         {
-                                            num = (float)System.Math.Floor(num) + 1;
+                                            Sum = (float)System.Math.Floor(Sum) + 1;
                                         }
-                                        wallSumText.text = num.ToString("0");
+                                        wallSumText.text = Sum.ToString("0");
                                         if (wallzhuanPrice.text!=string.Empty)
                                         {
                                             float wPrice = float.Parse(wallzhuanPrice.text);
@@ -293,9 +293,9 @@ public class JSQController : MonoBehaviour {
     {
         if (size != string.Empty)
         {
-            string[] fz = size.Split('*');
-            wallzhuanHeight.text = fz[0];
-            wallzhuanWidth.text = fz[1];
+            string[] zhuanSize = size.Split('*');
+            wallzhuanHeight.text = zhuanSize[0];
+            wallzhuanWidth.text = zhuanSize[1];
         }
     }
     /// <summary>
