@@ -39,19 +39,19 @@ public class FeedBack : MonoBehaviour
     /// <summary>
     /// 提交信息
     /// </summary>
-    /// <param name="UserID"></param>
+    /// <param name="UserName"></param>
     /// <param name="Title"></param>
     /// <param name="Content"></param>
     /// <returns></returns>
-    IEnumerator SumbitFeedBack(string UserID, string Title, string Content)
+    IEnumerator SumbitFeedBack(string UserName, string Title, string Content)
     {
         UguiWaitingBox.Show("信息提交中...");
         WWWForm message = new WWWForm();
         message.AddField("a", "feedback");
         message.AddField("title", Title);
         message.AddField("content", Content);
-        message.AddField("name", UserID);
-        Debug.Log(Title + ":" + Content + ":" + UserID);
+        message.AddField("name", UserName);
+        Debug.Log(Title + ":" + Content + ":" + UserName);
         WWW NetWorkObject = new WWW(LoginController.NetworkApi, message);
         yield return NetWorkObject;
         UguiWaitingBox.Close();
