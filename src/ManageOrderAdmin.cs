@@ -49,18 +49,18 @@ public class ManageOrderAdmin : MonoBehaviour
             }
             OrderList.DetachChildren();
             //装载订单
-            foreach (OrderData d in Orders)
+            foreach (OrderData order in Orders)
             {
                 GameObject go = Instantiate(Resources.Load("Manage/OrderBase")) as GameObject;
                 go.transform.SetParent(OrderList, false);
-                go.name = d.OrderId;
-                go.transform.Find("OrderNumber").GetComponent<Text>().text = d.OrderNumber;
-                go.transform.Find("OrderTime").GetComponent<Text>().text = d.OrderTime;
-                go.transform.Find("OrderTotal").GetComponent<Text>().text = d.OrderTotal;
-                go.transform.Find("OrderState").GetComponent<Text>().text = d.OrderState;
-                go.transform.Find("CustomerName").GetComponent<Text>().text = d.CustomerName;
-                go.transform.Find("CustomerPhone").GetComponent<Text>().text = d.CustomerPhone;
-                go.transform.Find("CustomerAddress").GetComponent<Text>().text = d.CustomerAddress;
+                go.name = order.OrderId;
+                go.transform.Find("OrderNumber").GetComponent<Text>().text = order.OrderNumber;
+                go.transform.Find("OrderTime").GetComponent<Text>().text = order.OrderTime;
+                go.transform.Find("OrderTotal").GetComponent<Text>().text = order.OrderTotal;
+                go.transform.Find("OrderState").GetComponent<Text>().text = order.OrderState;
+                go.transform.Find("CustomerName").GetComponent<Text>().text = order.CustomerName;
+                go.transform.Find("CustomerPhone").GetComponent<Text>().text = order.CustomerPhone;
+                go.transform.Find("CustomerAddress").GetComponent<Text>().text = order.CustomerAddress;
             }
         }
         else

@@ -100,8 +100,8 @@ public class OrderController : MonoBehaviour
         if (string.IsNullOrEmpty(NetWorkObject.error))
         {
             // The reply is code*message: 1 is accepted, -1 carries the reason it was not.
-            string[] str = NetWorkObject.text.Split('*');
-            switch (str[0])
+            string[] reply = NetWorkObject.text.Split('*');
+            switch (reply[0])
             {
                 case "1":
                     CustomerName.text = CustomerPhone.text = CustomerAddress.text = OrderNote.text = string.Empty;
@@ -109,7 +109,7 @@ public class OrderController : MonoBehaviour
                     UguiNoticeBox.Show("订单提交成功，请前往管理中心查看");
                     break;
                 case "-1":
-                    UguiMessageBox.Show("提示", str.Length > 1 ? str[1] : "订单提交失败，请重试");
+                    UguiMessageBox.Show("提示", reply.Length > 1 ? reply[1] : "订单提交失败，请重试");
                     break;
             }
         }
