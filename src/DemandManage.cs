@@ -49,9 +49,9 @@ public class DemandManage : MonoBehaviour
     Sprite ApplyTextureByGuiSprit(Texture2D tex)
     {
         //计算缩放比例
-        float oldscale = (float)Screen.height / (float)tex.height;
+        float scale = (float)Screen.height / (float)tex.height;
         //计算宽度
-        int w = Mathf.FloorToInt(tex.width * oldscale);
+        int w = Mathf.FloorToInt(tex.width * scale);
         //计算高度
         int h = Screen.height;
         //缩放

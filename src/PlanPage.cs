@@ -114,14 +114,14 @@ public class PlanPage : PageListBase
         {
             if (MessageButton == UguiMessageButton.Ok)
             {
-                PlanData temp = (PlanData)Items[GetIndexInItems(Item)];
+                PlanData plan = (PlanData)Items[GetIndexInItems(Item)];
                 try
                 {
-                    if (Directory.Exists(temp.Plan_Path))
+                    if (Directory.Exists(plan.Plan_Path))
                     {
-                        Directory.Delete(temp.Plan_Path, true);
+                        Directory.Delete(plan.Plan_Path, true);
                     }
-                    if (UserDataHelper.DeletePlan(temp.Plan_Name))
+                    if (UserDataHelper.DeletePlan(plan.Plan_Name))
                     {
                         DeleteItem(Item);
                     }
