@@ -146,8 +146,8 @@ public class PlanPage : PageListBase
 
     IEnumerator LoadPlanScene(PlanData Plan)
     {
-        DataTable ItemsInformation = DataHelper.SelectSceneBySceneNumber(Plan.Scene_Number);
-        string path = "file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + ItemsInformation.Rows[0]["scene_path"].ToString());
+        DataTable SceneInformation = DataHelper.SelectSceneBySceneNumber(Plan.Scene_Number);
+        string path = "file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + SceneInformation.Rows[0]["scene_path"].ToString());
         UguiWaitingBox.Show("加载场景...");
         yield return null;
         using (WWW LoadFile = new WWW(path))
