@@ -114,14 +114,14 @@ public class PlanPage : PageListBase
         {
             if (MessageButton == UguiMessageButton.Ok)
             {
-                PlanData temp = (PlanData)Items[GetIndexInItems(Item)];
+                PlanData plan = (PlanData)Items[GetIndexInItems(Item)];
                 try
                 {
-                    if (Directory.Exists(temp.Plan_Path))
+                    if (Directory.Exists(plan.Plan_Path))
                     {
-                        Directory.Delete(temp.Plan_Path, true);
+                        Directory.Delete(plan.Plan_Path, true);
                     }
-                    if (UserDataHelper.DeletePlan(temp.Plan_Name))
+                    if (UserDataHelper.DeletePlan(plan.Plan_Name))
                     {
                         DeleteItem(Item);
                     }
@@ -146,8 +146,8 @@ public class PlanPage : PageListBase
 
     IEnumerator LoadPlanScene(PlanData Plan)
     {
-        DataTable ItemsInformation = DataHelper.SelectSceneBySceneNumber(Plan.Scene_Number);
-        string path = "file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + ItemsInformation.Rows[0]["scene_path"].ToString());
+        DataTable SceneInformation = DataHelper.SelectSceneBySceneNumber(Plan.Scene_Number);
+        string path = "file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + SceneInformation.Rows[0]["scene_path"].ToString());
         UguiWaitingBox.Show("加载场景...");
         yield return null;
         using (WWW LoadFile = new WWW(path))
