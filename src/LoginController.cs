@@ -1397,21 +1397,21 @@ public class LoginController : MonoBehaviour
         if (speed > 1024f)
         {
             speed /= 1024;
-            Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "MB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+            Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "MB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
         }
         else
         {
             if (speed <= 100)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='red'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='red'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
             }
             if (speed > 100 && speed < 500)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='#FF8300FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + " / " + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='#FF8300FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + " / " + DownMaxSize + "】，预计还需" + RemainingTime();
             }
             else if (speed >= 500)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
             }
         }
         SecondDownLoadLength = 0;
@@ -1734,7 +1734,7 @@ public class LoginController : MonoBehaviour
     /// 返回预估下载时间
     /// </summary>
     /// <returns></returns>
-    string Time()
+    string RemainingTime()
     {
         string time = string.Empty;
         if (SecondDownLoadLength == 0)
@@ -1764,11 +1764,11 @@ public class LoginController : MonoBehaviour
             return Hour.ToString() + "小时" + minute.ToString() + "分" + second.ToString() + "秒";
         }
         int Day = Mathf.FloorToInt(TotalTime / 86400);
-        int minute1 = Mathf.FloorToInt(TotalTime % 86400 / 3600);
-        int second1 = Mathf.FloorToInt(TotalTime % 86400 % 3600 / 60);
-        int three = Mathf.FloorToInt(TotalTime % 86400 % 3600 % 60);
+        int dayHour = Mathf.FloorToInt(TotalTime % 86400 / 3600);
+        int dayMinute = Mathf.FloorToInt(TotalTime % 86400 % 3600 / 60);
+        int daySecond = Mathf.FloorToInt(TotalTime % 86400 % 3600 % 60);
 
-        return Day.ToString() + "天" + minute1.ToString() + "小时" + second1.ToString() + "分" + three.ToString() + "秒";
+        return Day.ToString() + "天" + dayHour.ToString() + "小时" + dayMinute.ToString() + "分" + daySecond.ToString() + "秒";
     }
 
     public static LoginController Init;
