@@ -1214,7 +1214,7 @@ public class LoginController : MonoBehaviour
     void DownFileThread(System.Object IsConfig)
     {
         IsDownStart = true;
-        Hashtable hash = GetLoaclFiles();
+        Hashtable localFiles = GetLoaclFiles();
 
         XmlDocument doc = new XmlDocument();
         DataHelper data = new DataHelper();
@@ -1245,14 +1245,14 @@ public class LoginController : MonoBehaviour
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
-                if (!hash.Contains(node.Attributes["title"].Value))
+                if (!localFiles.Contains(node.Attributes["title"].Value))
                 {
                     DownBigFile(node.Attributes["url"].Value, savepath);
                 }
                 else
                 {
                     DownLoadedSize += new FileInfo(savepath).Length;
-                    hash.Remove(node.Attributes["title"].Value);
+                    localFiles.Remove(node.Attributes["title"].Value);
                 }
                 DownProgress++;
             }
@@ -1314,7 +1314,7 @@ public class LoginController : MonoBehaviour
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
-                if (!hash.Contains(node.Attributes["title"].Value))
+                if (!localFiles.Contains(node.Attributes["title"].Value))
                 {
                     DownBigFile(node.Attributes["url"].Value, savepath);
                 }
@@ -1328,7 +1328,7 @@ public class LoginController : MonoBehaviour
                     {
                         DownLoadedSize += new FileInfo(savepath).Length;
                     }
-                    hash.Remove(node.Attributes["title"].Value);
+                    localFiles.Remove(node.Attributes["title"].Value);
                 }
                 DownProgress++;
             }
@@ -1363,16 +1363,16 @@ public class LoginController : MonoBehaviour
         data.SqlConn.Close();
 
         //删除无用的文件
-        if (hash.Count > 0)
+        if (localFiles.Count > 0)
         {
-            foreach (DictionaryEntry item in hash)
+            foreach (DictionaryEntry item in localFiles)
             {
                 if (File.Exists(item.Value.ToString()))
                 {
                     File.Delete(item.Value.ToString());
                 }
             }
-            hash.Clear();
+            localFiles.Clear();
         }
 
         //有文件下载失败时保留旧的文件清单，下次同步时重新下载这些文件
@@ -1566,8 +1566,8 @@ public class LoginController : MonoBehaviour
 
     string GetDirectoryPath(string filepath)
     {
-        string[] str = filepath.Split('/');
-        string title = str[str.Length - 1];
+        string[] parts = filepath.Split('/');
+        string title = parts[parts.Length - 1];
         return filepath.Replace("/" + title, string.Empty);
     }
 
