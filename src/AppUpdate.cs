@@ -45,9 +45,9 @@ public class AppUpdate : MonoBehaviour {
             {
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(NetworkObject.text);
-                XmlNode temp = xmldoc.SelectSingleNode("note/xml");
-                serverVersion = temp.Attributes["version"].Value;
-                Url = temp.Attributes["link"].Value;                  
+                XmlNode versionNode = xmldoc.SelectSingleNode("note/xml");
+                serverVersion = versionNode.Attributes["version"].Value;
+                Url = versionNode.Attributes["link"].Value;                  
                 if (NeedUpdate(serverVersion))
                 {
                     // The prompt is shown only when no waiting box or message box is open.
@@ -129,33 +129,33 @@ public class AppUpdate : MonoBehaviour {
     /// </summary>
     bool NeedUpdate(string ServerVersion)
     {
-        string[] b = ServerVersion.Split('.');
-        string[] a = GlobalClass.AppVersion.Split('.');
+        string[] serverParts = ServerVersion.Split('.');
+        string[] appParts = GlobalClass.AppVersion.Split('.');
         int i = 0;
 
-        for (; i < a.Length; i++)
+        for (; i < appParts.Length; i++)
         {
-            if (i > b.Length - 1)
+            if (i > serverParts.Length - 1)
             {
                 return false;
             }
             else
             {
-                if (int.Parse(a[i]) < int.Parse(b[i]))
+                if (int.Parse(appParts[i]) < int.Parse(serverParts[i]))
                 {
                     return true;
                 }
-                else if (int.Parse(a[i]) > int.Parse(b[i]))
+                else if (int.Parse(appParts[i]) > int.Parse(serverParts[i]))
                 {
                     return false;
                 }
             }
         }
-        if (i < b.Length)
+        if (i < serverParts.Length)
         {
             // A server version with extra parts needs an update only if its last part is
             // non-empty, so "1.2." against "1.2" returns false.
-            if(!string.IsNullOrEmpty(b[b.Length - 1]))
+            if(!string.IsNullOrEmpty(serverParts[serverParts.Length - 1]))
             return true;
         }
         return false;
