@@ -149,10 +149,10 @@ public class BlueToothManage
         }
     }
 
-    private Quaternion qpq(Vector3 axis, Quaternion rotaion, float c)
+    private Quaternion RotateAroundAxis(Vector3 axis, Quaternion rotaion, float angle)
     {
-        axis *= Mathf.Sin(Mathf.Deg2Rad * (c / 2));
-        Quaternion rotationQuaternion = new Quaternion(axis.x, axis.y, axis.z, Mathf.Cos(Mathf.Deg2Rad * (c / 2)));
+        axis *= Mathf.Sin(Mathf.Deg2Rad * (angle / 2));
+        Quaternion rotationQuaternion = new Quaternion(axis.x, axis.y, axis.z, Mathf.Cos(Mathf.Deg2Rad * (angle / 2)));
         return rotationQuaternion * rotaion;
     }
 }
