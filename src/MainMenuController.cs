@@ -14,12 +14,12 @@ public class MainMenuController : MonoBehaviour {
         float PositionY = SelectBackGroud.anchoredPosition.y;
         // The highlight overshoots the button by 25 units in the direction of travel, then settles
         // back, and only after that loads the scene named after the button.
-        float Abatement = 25;
-        if (PositionX > Btn_x) Abatement = -Abatement;
+        float Overshoot = 25;
+        if (PositionX > Btn_x) Overshoot = -Overshoot;
 
         try
         {
-            SelectBackGroud.DOAnchorPos(new Vector2(Btn_x + Abatement, PositionY), AminSpeed, true)
+            SelectBackGroud.DOAnchorPos(new Vector2(Btn_x + Overshoot, PositionY), AminSpeed, true)
             .OnComplete(() =>
             {
                 // The settle step is 0.1 seconds shorter than the overshoot, which at the default
