@@ -128,9 +128,9 @@ public class DataHelper {
         // A number matching zero or several rows gives an empty string.
         if (dt.Rows.Count == 1)
         {
-            string str = dt.Rows[0][0].ToString();
+            string styleId = dt.Rows[0][0].ToString();
             //如果场景空间风格不为空
-            if (str != string.Empty)
+            if (styleId != string.Empty)
             {
                 string style_name = string.Empty;
                 // Loads the type list lazily on first use.
@@ -141,7 +141,7 @@ public class DataHelper {
                 // Nodes with parentid "1" are styles; if several match, the last one wins.
                 foreach (System.Xml.XmlNode node in GlobalClass.SceneTypeNodes)
                 {
-                    if (node.Attributes["id"].Value == str && node.Attributes["parentid"].Value == "1")
+                    if (node.Attributes["id"].Value == styleId && node.Attributes["parentid"].Value == "1")
                     {
                         style_name = node.Attributes["name"].Value;
                     }
@@ -314,12 +314,12 @@ public class DataHelper {
         DataTable dt = DataHelper.SelectDataBase(sql, new SqliteParameter("@scene_number", SceneNumber));
         // Slot 0 is the style name, slot 1 the function type name; a slot stays null when nothing
         // matches or the row count is not one.
-        string[] strs = new string[2];
+        string[] names = new string[2];
         if (dt.Rows.Count == 1)
         {
-            string str1 = dt.Rows[0][0].ToString();
+            string styleId = dt.Rows[0][0].ToString();
             //得到功能类型
-            string str2 = dt.Rows[0][1].ToString().Split(',')[0];            
+            string typeId = dt.Rows[0][1].ToString().Split(',')[0];            
             if (GlobalClass.SceneTypeNodes == null)
             {
                 GlobalClass.GetSceneType();
@@ -327,21 +327,21 @@ public class DataHelper {
             foreach (System.Xml.XmlNode node in GlobalClass.SceneTypeNodes)
             {
                 //判断风格
-                if (node.Attributes["id"].Value == str1 && node.Attributes["parentid"].Value == "1")
+                if (node.Attributes["id"].Value == styleId && node.Attributes["parentid"].Value == "1")
                 {
-                    strs[0] = node.Attributes["name"].Value;
+                    names[0] = node.Attributes["name"].Value;
                 }
                 //判断类型
-                if (node.Attributes["id"].Value == str2 && node.Attributes["parentid"].Value == "0")
+                if (node.Attributes["id"].Value == typeId && node.Attributes["parentid"].Value == "0")
                 {
-                    strs[1] = node.Attributes["name"].Value;
+                    names[1] = node.Attributes["name"].Value;
                 }
                 // Stops scanning once both names are found.
-                if (!string.IsNullOrEmpty(strs[0]) && !string.IsNullOrEmpty(strs[1])) break;
+                if (!string.IsNullOrEmpty(names[0]) && !string.IsNullOrEmpty(names[1])) break;
             }
 
         }
-        return strs;
+        return names;
     }
     /// <summary>
     /// 通过用户名，判断用户名是否存在
@@ -539,8 +539,7 @@ public class DataHelper {
         string sql = "select version from dbversion where id=1";
         try
         {
-            string result = SelectDataBase(sql).Rows[0][0].ToString();
-            return result;
+            return SelectDataBase(sql).Rows[0][0].ToString();
         }
         catch
         {
