@@ -4,28 +4,28 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 public class PressData
 {
-    public static byte[] Serialization<T>(T temp)
+    public static byte[] Serialization<T>(T value)
     {
         byte[] buff = null;
         BinaryFormatter bf = new BinaryFormatter();
         MemoryStream ms = new MemoryStream();
-        bf.Serialize(ms, temp);
+        bf.Serialize(ms, value);
         buff = ms.ToArray();
         ms.Close();
         ms.Dispose();
         return buff;
     }
-    public static T DescSerialization<T>(byte[] temp)
+    public static T DescSerialization<T>(byte[] bytes)
     {
       MemoryStream  ms = new MemoryStream();
-        ms = new MemoryStream(temp);
+        ms = new MemoryStream(bytes);
         ms.Position = 0;
-        T TempB;
+        T result;
         BinaryFormatter bf = new BinaryFormatter();
-        TempB = (T)bf.Deserialize(ms);
+        result = (T)bf.Deserialize(ms);
         ms.Close();
         ms.Dispose();
-        return TempB;
+        return result;
     }
 
     public static T ByteToStruct<T>(byte[] data)
@@ -44,10 +44,10 @@ public class PressData
     /// 结构体转Byte
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="msf"></param>
+    /// <param name="value"></param>
     /// <returns></returns>
-    public static byte[] StructToByte<T>(T msf)
+    public static byte[] StructToByte<T>(T value)
     {
-        return Serialization<T>(msf);
+        return Serialization<T>(value);
     }
 }
