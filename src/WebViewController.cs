@@ -15,39 +15,39 @@ public class WebViewController : MonoBehaviour
     {
         // If any setup step throws, the remaining steps are skipped and the object is still
         // returned, so the caller can receive a view with no page loaded.
-        GameObject t = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
+        GameObject WebViewObject = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
         try
         {
-        t.GetComponent<UniWebView>().Frame = Insets;
+        WebViewObject.GetComponent<UniWebView>().Frame = Insets;
 
         if (ReceivedMessage != null)
         {
-            t.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
+            WebViewObject.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
         }
         if (LoadComplete != null)
         {
-            t.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
+            WebViewObject.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
         }
         if (WebViewShouldClose != null)
         {
-            t.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
+            WebViewObject.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
         }
         // A clear background lets the scene behind show through any area the page does not cover.
-        t.GetComponent<UniWebView>().BackgroundColor = Color.clear;
-        t.transform.position = new Vector3(0, 0, 0);
+        WebViewObject.GetComponent<UniWebView>().BackgroundColor = Color.clear;
+        WebViewObject.transform.position = new Vector3(0, 0, 0);
         if (Url.Contains("http"))
         {
-            t.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
         }
         else
         {
-            t.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
         }
         }
         catch
         {
         }
-        return t;
+        return WebViewObject;
     }
 
 
@@ -57,42 +57,42 @@ public class WebViewController : MonoBehaviour
     UniWebView.PageFinishedDelegate LoadComplete,
     UniWebView.ShouldCloseDelegate WebViewShouldClose)
     {
-        GameObject t = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
+        GameObject WebViewObject = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
         try
         {
         // A null RectTransform skips this step, so no reference rectangle is set on the view.
         if (Insets != null)
         {
-            t.GetComponent<UniWebView>().ReferenceRectTransform = Insets;
+            WebViewObject.GetComponent<UniWebView>().ReferenceRectTransform = Insets;
         }
 
         if (ReceivedMessage != null)
         {
-            t.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
+            WebViewObject.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
         }
         if (LoadComplete != null)
         {
-            t.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
+            WebViewObject.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
         }
         if (WebViewShouldClose != null)
         {
-            t.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
+            WebViewObject.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
         }
-        t.GetComponent<UniWebView>().BackgroundColor = Color.clear;
-        t.transform.position = new Vector3(0, 0, 0);
+        WebViewObject.GetComponent<UniWebView>().BackgroundColor = Color.clear;
+        WebViewObject.transform.position = new Vector3(0, 0, 0);
         if (Url.Contains("http"))
         {
-            t.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
         }
         else
         {
-            t.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
         }
         }
         catch
         {
         }
-        return t;
+        return WebViewObject;
     }
     /// <summary>
     /// Loads into an existing view. There is no try here, so a null address or an object without
@@ -115,41 +115,41 @@ public class WebViewController : MonoBehaviour
         UniWebView.PageFinishedDelegate LoadComplete,
         UniWebView.ShouldCloseDelegate WebViewShouldClose)
     {
-        GameObject t = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
+        GameObject WebViewObject = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
         try
         {
-        t.GetComponent<UniWebView>().Frame = Insets;
+        WebViewObject.GetComponent<UniWebView>().Frame = Insets;
 
         if (ReceivedMessage != null)
         {
-            t.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
+            WebViewObject.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
         }
         if (LoadComplete != null)
         {
-            t.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
+            WebViewObject.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
         }
         if (WebViewShouldClose != null)
         {
-            t.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
+            WebViewObject.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
         }
         // The spinner shows the given text while each page loads.
-        t.GetComponent<UniWebView>().SetSpinnerText(SpinnerLabelText);
-        t.GetComponent<UniWebView>().SetShowSpinnerWhileLoading(true);
-        t.GetComponent<UniWebView>().BackgroundColor = Color.clear;
-        t.transform.position = new Vector3(0, 0, 0);
+        WebViewObject.GetComponent<UniWebView>().SetSpinnerText(SpinnerLabelText);
+        WebViewObject.GetComponent<UniWebView>().SetShowSpinnerWhileLoading(true);
+        WebViewObject.GetComponent<UniWebView>().BackgroundColor = Color.clear;
+        WebViewObject.transform.position = new Vector3(0, 0, 0);
         if (Url.Contains("http"))
         {
-            t.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
         }
         else
         {
-            t.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
         }
         }
         catch
         {
         }
-        return t;
+        return WebViewObject;
     }
 
     public static GameObject LoadNetUrl(string Url, RectTransform Insets, string SpinnerLabelText,
@@ -157,43 +157,43 @@ public class WebViewController : MonoBehaviour
     UniWebView.PageFinishedDelegate LoadComplete,
     UniWebView.ShouldCloseDelegate WebViewShouldClose)
     {
-        GameObject t = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
+        GameObject WebViewObject = Instantiate(Resources.Load("UniWebViewObject")) as GameObject;
         try
         {
         if (Insets != null)
         {
-            t.GetComponent<UniWebView>().ReferenceRectTransform = Insets;
+            WebViewObject.GetComponent<UniWebView>().ReferenceRectTransform = Insets;
         }
 
         if (ReceivedMessage != null)
         {
-            t.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
+            WebViewObject.GetComponent<UniWebView>().OnMessageReceived += ReceivedMessage;
         }
         if (LoadComplete != null)
         {
-            t.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
+            WebViewObject.GetComponent<UniWebView>().OnPageFinished += LoadComplete;
         }
         if (WebViewShouldClose != null)
         {
-            t.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
+            WebViewObject.GetComponent<UniWebView>().OnShouldClose += WebViewShouldClose;
         }
-        t.GetComponent<UniWebView>().SetSpinnerText(SpinnerLabelText);
-        t.GetComponent<UniWebView>().SetShowSpinnerWhileLoading(true);
-        t.GetComponent<UniWebView>().BackgroundColor = Color.clear;
-        t.transform.position = new Vector3(0, 0, 0);
+        WebViewObject.GetComponent<UniWebView>().SetSpinnerText(SpinnerLabelText);
+        WebViewObject.GetComponent<UniWebView>().SetShowSpinnerWhileLoading(true);
+        WebViewObject.GetComponent<UniWebView>().BackgroundColor = Color.clear;
+        WebViewObject.transform.position = new Vector3(0, 0, 0);
         if (Url.Contains("http"))
         {
-            t.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load(Url.Replace(" ", "%20"));
         }
         else
         {
-            t.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
+            WebViewObject.GetComponent<UniWebView>().Load("file://" + Url.Replace(" ", "%20"));
         }
         }
         catch
         {
         }
-        return t;
+        return WebViewObject;
     }
 
     /// <summary>
