@@ -55,8 +55,8 @@ public class GlobalClass : MonoBehaviour {
 
 	public static Color StringToColor(string text){
 		int _startIndex = text.IndexOf ("(") + 1;
-		int _endex = text.IndexOf (")");
-		string[] _arrs = text.Substring (_startIndex, _endex - _startIndex).Split (',');
+		int _endIndex = text.IndexOf (")");
+		string[] _arrs = text.Substring (_startIndex, _endIndex - _startIndex).Split (',');
 		return new Color (float.Parse (_arrs [0]), float.Parse (_arrs [1]), float.Parse (_arrs [2]), float.Parse (_arrs [3]));
 	}
 
