@@ -574,10 +574,10 @@ public class GlobalClass : MonoBehaviour {
 		int _height = 0;
 		if(tex.width >= tex.height){
 			_width = w;
-			_height = Mathf.FloorToInt ((float)tex.height * (float)w / tex.width);
+			_height = Mathf.FloorToInt ((float)tex.height * w / tex.width);
 		}else if(tex.width < tex.height){
 			_height = h;
-			_width = Mathf.FloorToInt ((float)tex.width * (float)h / tex.height);
+			_width = Mathf.FloorToInt ((float)tex.width * h / tex.height);
 		}
 
 		Texture2D _newTex2D = ApplyTextureByScale (tex, _width, _height);
@@ -591,7 +591,7 @@ public class GlobalClass : MonoBehaviour {
 
 		for(int i = 0; i < _newTex2D.height; ++i) {
 			for(int j = 0; j < _newTex2D.width; ++j) {
-				Color _pix = tex.GetPixelBilinear((float)j / (float)_newTex2D.width, (float)i / (float)_newTex2D.height);
+				Color _pix = tex.GetPixelBilinear((float)j / _newTex2D.width, (float)i / _newTex2D.height);
 				_newTex2D.SetPixel(j, i, _pix);
 			}
 		}
@@ -605,7 +605,7 @@ public class GlobalClass : MonoBehaviour {
 		_newTex2D.name = tex.name;
 		for(int i = 0; i < _newTex2D.height; ++i) {
 			for(int j = 0; j < _newTex2D.width; ++j) {
-				Color _pix = tex.GetPixelBilinear((float)j / (float)_newTex2D.width, (float)i / (float)_newTex2D.height);
+				Color _pix = tex.GetPixelBilinear((float)j / _newTex2D.width, (float)i / _newTex2D.height);
 				_newTex2D.SetPixel(j, i, _pix);
 			}
 		}
@@ -675,7 +675,7 @@ public class GlobalClass : MonoBehaviour {
 	/// </summary>
 	/// <returns></returns>
 	public static bool IsEnableVR(){
-		float _scale = (float)Screen.width / (float)Screen.height;
+		float _scale = (float)Screen.width / Screen.height;
 		return _scale > 1.5f ? true : false;
 	}
 

@@ -1741,7 +1741,7 @@ public class LoginController : MonoBehaviour
         {
             return "--";
         }
-        float TotalTime = (float)(this.DownLoadMaxSize - this.DownLoadedSize) / (float)SecondDownLoadLength;
+        float TotalTime = (float)(this.DownLoadMaxSize - this.DownLoadedSize) / SecondDownLoadLength;
         if (TotalTime < 0)
         {
             return "--";
