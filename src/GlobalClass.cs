@@ -338,7 +338,7 @@ public class GlobalClass : MonoBehaviour {
 					string _cjfg_id = _data.Attributes["cjfg_id"] != null ? _data.Attributes ["cjfg_id"].Value : string.Empty;
 
 					string _minthumb = _data.Attributes["minthumb"] != null ? GetProduct_Path () + "/" + _data.Attributes ["minthumb"].Value : string.Empty;
-					string _show = _data.Attributes["host"] != null ? _data.Attributes ["host"].Value : string.Empty;
+					string _host = _data.Attributes["host"] != null ? _data.Attributes ["host"].Value : string.Empty;
 
 					string[] _uids = new string[]{
 						_data.Attributes["f"] != null ? _data.Attributes["f"].Value : string.Empty, 
@@ -350,7 +350,7 @@ public class GlobalClass : MonoBehaviour {
 					};
 
 					if(!Scenes.ContainsKey(_id)){
-						Scenes.Add (_id, new SceneAtData(_id, _cids, _title, _type, _minthumb, _cjkj_id, _cjsx_id, _cjfg_id, _show, _uids));
+						Scenes.Add (_id, new SceneAtData(_id, _cids, _title, _type, _minthumb, _cjkj_id, _cjsx_id, _cjfg_id, _host, _uids));
 					}
 				}
 			}
@@ -444,12 +444,12 @@ public class GlobalClass : MonoBehaviour {
 				PavingMenu = _xml.SelectNodes("note/dir");
 			}
 
-			XmlNodeList pavingMenu = _xml.SelectNodes ("note/list");
+			XmlNodeList pavingList = _xml.SelectNodes ("note/list");
 
 			if(Pavings == null){
 				Pavings = new Dictionary<string, PavingData> ();
 
-				foreach(XmlNode _elm in pavingMenu){
+				foreach(XmlNode _elm in pavingList){
 					string _id = _elm.Attributes["tid"]!=null? _elm.Attributes["tid"].Value : string.Empty;
 					string _title = _elm.Attributes["title"] != null ? _elm.Attributes["title"].Value : string.Empty;
 					string _minthumb = _elm.Attributes["minthumb"] != null ? GetProduct_Path() + "/" + _elm.Attributes["minthumb"].Value : string.Empty;
