@@ -617,24 +617,24 @@ public class LoginController : MonoBehaviour
             XmlDocument document = new XmlDocument();
             document.LoadXml(NetworkObject.text);
             XmlNodeList nodes = document.SelectSingleNode("note").ChildNodes;
-            Hashtable hash = new Hashtable();
+            Hashtable clicks = new Hashtable();
             foreach (XmlNode node in nodes)
             {
-                hash.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
+                clicks.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
             }
-            GlobalClass.SceneClicks = hash;
+            GlobalClass.SceneClicks = clicks;
         }
         else
         {
             DataTable SceneUsenumTable = DataHelper.GetSceneClick();
             if (SceneUsenumTable != null)
             {
-                Hashtable hash = new Hashtable();
+                Hashtable clicks = new Hashtable();
                 for (int i = 0; i < SceneUsenumTable.Rows.Count; i++)
                 {
-                    hash.Add(SceneUsenumTable.Rows[i]["id"].ToString(), SceneUsenumTable.Rows[i]["scene_clicksum"].ToString());
+                    clicks.Add(SceneUsenumTable.Rows[i]["id"].ToString(), SceneUsenumTable.Rows[i]["scene_clicksum"].ToString());
                 }
-                GlobalClass.SceneClicks = hash;
+                GlobalClass.SceneClicks = clicks;
             }
         }
     }
@@ -1289,8 +1289,8 @@ public class LoginController : MonoBehaviour
         {
             doc.Load(FilePath + "/" + UserDataHelper.Brand + "/temp/zips.xml");
 
-            Hashtable Loaclhash = null;
-            Loaclhash = GetLoaclFilesVersion();
+            Hashtable localVersions = null;
+            localVersions = GetLoaclFilesVersion();
 
             XmlNodeList nodelist = doc.SelectNodes("note/xml");
 
@@ -1320,7 +1320,7 @@ public class LoginController : MonoBehaviour
                 }
                 else
                 {
-                    if (Loaclhash[node.Attributes["title"].Value] != null && Loaclhash[node.Attributes["title"].Value].ToString() != node.Attributes["version"].Value)
+                    if (localVersions[node.Attributes["title"].Value] != null && localVersions[node.Attributes["title"].Value].ToString() != node.Attributes["version"].Value)
                     {
                         DownBigFile(node.Attributes["url"].Value, savepath);
                     }
