@@ -55,8 +55,8 @@ public class GlobalClass : MonoBehaviour {
 
 	public static Color StringToColor(string text){
 		int _startIndex = text.IndexOf ("(") + 1;
-		int _endex = text.IndexOf (")");
-		string[] _arrs = text.Substring (_startIndex, _endex - _startIndex).Split (',');
+		int _endIndex = text.IndexOf (")");
+		string[] _arrs = text.Substring (_startIndex, _endIndex - _startIndex).Split (',');
 		return new Color (float.Parse (_arrs [0]), float.Parse (_arrs [1]), float.Parse (_arrs [2]), float.Parse (_arrs [3]));
 	}
 
@@ -338,7 +338,7 @@ public class GlobalClass : MonoBehaviour {
 					string _cjfg_id = _data.Attributes["cjfg_id"] != null ? _data.Attributes ["cjfg_id"].Value : string.Empty;
 
 					string _minthumb = _data.Attributes["minthumb"] != null ? GetProduct_Path () + "/" + _data.Attributes ["minthumb"].Value : string.Empty;
-					string _show = _data.Attributes["host"] != null ? _data.Attributes ["host"].Value : string.Empty;
+					string _host = _data.Attributes["host"] != null ? _data.Attributes ["host"].Value : string.Empty;
 
 					string[] _uids = new string[]{
 						_data.Attributes["f"] != null ? _data.Attributes["f"].Value : string.Empty, 
@@ -350,7 +350,7 @@ public class GlobalClass : MonoBehaviour {
 					};
 
 					if(!Scenes.ContainsKey(_id)){
-						Scenes.Add (_id, new SceneAtData(_id, _cids, _title, _type, _minthumb, _cjkj_id, _cjsx_id, _cjfg_id, _show, _uids));
+						Scenes.Add (_id, new SceneAtData(_id, _cids, _title, _type, _minthumb, _cjkj_id, _cjsx_id, _cjfg_id, _host, _uids));
 					}
 				}
 			}
@@ -444,12 +444,12 @@ public class GlobalClass : MonoBehaviour {
 				PavingMenu = _xml.SelectNodes("note/dir");
 			}
 
-			XmlNodeList pavingMenu = _xml.SelectNodes ("note/list");
+			XmlNodeList pavingList = _xml.SelectNodes ("note/list");
 
 			if(Pavings == null){
 				Pavings = new Dictionary<string, PavingData> ();
 
-				foreach(XmlNode _elm in pavingMenu){
+				foreach(XmlNode _elm in pavingList){
 					string _id = _elm.Attributes["tid"]!=null? _elm.Attributes["tid"].Value : string.Empty;
 					string _title = _elm.Attributes["title"] != null ? _elm.Attributes["title"].Value : string.Empty;
 					string _minthumb = _elm.Attributes["minthumb"] != null ? GetProduct_Path() + "/" + _elm.Attributes["minthumb"].Value : string.Empty;
@@ -574,10 +574,10 @@ public class GlobalClass : MonoBehaviour {
 		int _height = 0;
 		if(tex.width >= tex.height){
 			_width = w;
-			_height = Mathf.FloorToInt ((float)tex.height * (float)w / tex.width);
+			_height = Mathf.FloorToInt ((float)tex.height * w / tex.width);
 		}else if(tex.width < tex.height){
 			_height = h;
-			_width = Mathf.FloorToInt ((float)tex.width * (float)h / tex.height);
+			_width = Mathf.FloorToInt ((float)tex.width * h / tex.height);
 		}
 
 		Texture2D _newTex2D = ApplyTextureByScale (tex, _width, _height);
@@ -591,7 +591,7 @@ public class GlobalClass : MonoBehaviour {
 
 		for(int i = 0; i < _newTex2D.height; ++i) {
 			for(int j = 0; j < _newTex2D.width; ++j) {
-				Color _pix = tex.GetPixelBilinear((float)j / (float)_newTex2D.width, (float)i / (float)_newTex2D.height);
+				Color _pix = tex.GetPixelBilinear((float)j / _newTex2D.width, (float)i / _newTex2D.height);
 				_newTex2D.SetPixel(j, i, _pix);
 			}
 		}
@@ -605,7 +605,7 @@ public class GlobalClass : MonoBehaviour {
 		_newTex2D.name = tex.name;
 		for(int i = 0; i < _newTex2D.height; ++i) {
 			for(int j = 0; j < _newTex2D.width; ++j) {
-				Color _pix = tex.GetPixelBilinear((float)j / (float)_newTex2D.width, (float)i / (float)_newTex2D.height);
+				Color _pix = tex.GetPixelBilinear((float)j / _newTex2D.width, (float)i / _newTex2D.height);
 				_newTex2D.SetPixel(j, i, _pix);
 			}
 		}
@@ -675,7 +675,7 @@ public class GlobalClass : MonoBehaviour {
 	/// </summary>
 	/// <returns></returns>
 	public static bool IsEnableVR(){
-		float _scale = (float)Screen.width / (float)Screen.height;
+		float _scale = (float)Screen.width / Screen.height;
 		return _scale > 1.5f ? true : false;
 	}
 

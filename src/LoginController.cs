@@ -617,24 +617,24 @@ public class LoginController : MonoBehaviour
             XmlDocument document = new XmlDocument();
             document.LoadXml(NetworkObject.text);
             XmlNodeList nodes = document.SelectSingleNode("note").ChildNodes;
-            Hashtable hash = new Hashtable();
+            Hashtable clicks = new Hashtable();
             foreach (XmlNode node in nodes)
             {
-                hash.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
+                clicks.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
             }
-            GlobalClass.SceneClicks = hash;
+            GlobalClass.SceneClicks = clicks;
         }
         else
         {
             DataTable SceneUsenumTable = DataHelper.GetSceneClick();
             if (SceneUsenumTable != null)
             {
-                Hashtable hash = new Hashtable();
+                Hashtable clicks = new Hashtable();
                 for (int i = 0; i < SceneUsenumTable.Rows.Count; i++)
                 {
-                    hash.Add(SceneUsenumTable.Rows[i]["id"].ToString(), SceneUsenumTable.Rows[i]["scene_clicksum"].ToString());
+                    clicks.Add(SceneUsenumTable.Rows[i]["id"].ToString(), SceneUsenumTable.Rows[i]["scene_clicksum"].ToString());
                 }
-                GlobalClass.SceneClicks = hash;
+                GlobalClass.SceneClicks = clicks;
             }
         }
     }
@@ -1214,7 +1214,7 @@ public class LoginController : MonoBehaviour
     void DownFileThread(System.Object IsConfig)
     {
         IsDownStart = true;
-        Hashtable hash = GetLoaclFiles();
+        Hashtable localFiles = GetLoaclFiles();
 
         XmlDocument doc = new XmlDocument();
         DataHelper data = new DataHelper();
@@ -1245,14 +1245,14 @@ public class LoginController : MonoBehaviour
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
-                if (!hash.Contains(node.Attributes["title"].Value))
+                if (!localFiles.Contains(node.Attributes["title"].Value))
                 {
                     DownBigFile(node.Attributes["url"].Value, savepath);
                 }
                 else
                 {
                     DownLoadedSize += new FileInfo(savepath).Length;
-                    hash.Remove(node.Attributes["title"].Value);
+                    localFiles.Remove(node.Attributes["title"].Value);
                 }
                 DownProgress++;
             }
@@ -1289,8 +1289,8 @@ public class LoginController : MonoBehaviour
         {
             doc.Load(FilePath + "/" + UserDataHelper.Brand + "/temp/zips.xml");
 
-            Hashtable Loaclhash = null;
-            Loaclhash = GetLoaclFilesVersion();
+            Hashtable localVersions = null;
+            localVersions = GetLoaclFilesVersion();
 
             XmlNodeList nodelist = doc.SelectNodes("note/xml");
 
@@ -1314,13 +1314,13 @@ public class LoginController : MonoBehaviour
                 string Name = node.Attributes["title"].Value;
 
                 string savepath = FilePath + "/" + Name;
-                if (!hash.Contains(node.Attributes["title"].Value))
+                if (!localFiles.Contains(node.Attributes["title"].Value))
                 {
                     DownBigFile(node.Attributes["url"].Value, savepath);
                 }
                 else
                 {
-                    if (Loaclhash[node.Attributes["title"].Value] != null && Loaclhash[node.Attributes["title"].Value].ToString() != node.Attributes["version"].Value)
+                    if (localVersions[node.Attributes["title"].Value] != null && localVersions[node.Attributes["title"].Value].ToString() != node.Attributes["version"].Value)
                     {
                         DownBigFile(node.Attributes["url"].Value, savepath);
                     }
@@ -1328,7 +1328,7 @@ public class LoginController : MonoBehaviour
                     {
                         DownLoadedSize += new FileInfo(savepath).Length;
                     }
-                    hash.Remove(node.Attributes["title"].Value);
+                    localFiles.Remove(node.Attributes["title"].Value);
                 }
                 DownProgress++;
             }
@@ -1363,16 +1363,16 @@ public class LoginController : MonoBehaviour
         data.SqlConn.Close();
 
         //删除无用的文件
-        if (hash.Count > 0)
+        if (localFiles.Count > 0)
         {
-            foreach (DictionaryEntry item in hash)
+            foreach (DictionaryEntry item in localFiles)
             {
                 if (File.Exists(item.Value.ToString()))
                 {
                     File.Delete(item.Value.ToString());
                 }
             }
-            hash.Clear();
+            localFiles.Clear();
         }
 
         //有文件下载失败时保留旧的文件清单，下次同步时重新下载这些文件
@@ -1397,21 +1397,21 @@ public class LoginController : MonoBehaviour
         if (speed > 1024f)
         {
             speed /= 1024;
-            Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "MB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+            Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "MB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
         }
         else
         {
             if (speed <= 100)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='red'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='red'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
             }
             if (speed > 100 && speed < 500)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='#FF8300FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + " / " + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='#FF8300FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + " / " + DownMaxSize + "】，预计还需" + RemainingTime();
             }
             else if (speed >= 500)
             {
-                Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + Time();
+                Message = "展厅助手正在努力下载中，当前网速【<color='#13FF00FF'>" + speed.ToString("0.0") + "KB/s</color>】，下载进度【" + LengthToString(DownLoadedSize) + "/" + DownMaxSize + "】，预计还需" + RemainingTime();
             }
         }
         SecondDownLoadLength = 0;
@@ -1566,8 +1566,8 @@ public class LoginController : MonoBehaviour
 
     string GetDirectoryPath(string filepath)
     {
-        string[] str = filepath.Split('/');
-        string title = str[str.Length - 1];
+        string[] parts = filepath.Split('/');
+        string title = parts[parts.Length - 1];
         return filepath.Replace("/" + title, string.Empty);
     }
 
@@ -1734,14 +1734,14 @@ public class LoginController : MonoBehaviour
     /// 返回预估下载时间
     /// </summary>
     /// <returns></returns>
-    string Time()
+    string RemainingTime()
     {
         string time = string.Empty;
         if (SecondDownLoadLength == 0)
         {
             return "--";
         }
-        float TotalTime = (float)(this.DownLoadMaxSize - this.DownLoadedSize) / (float)SecondDownLoadLength;
+        float TotalTime = (float)(this.DownLoadMaxSize - this.DownLoadedSize) / SecondDownLoadLength;
         if (TotalTime < 0)
         {
             return "--";
@@ -1764,11 +1764,11 @@ public class LoginController : MonoBehaviour
             return Hour.ToString() + "小时" + minute.ToString() + "分" + second.ToString() + "秒";
         }
         int Day = Mathf.FloorToInt(TotalTime / 86400);
-        int minute1 = Mathf.FloorToInt(TotalTime % 86400 / 3600);
-        int second1 = Mathf.FloorToInt(TotalTime % 86400 % 3600 / 60);
-        int three = Mathf.FloorToInt(TotalTime % 86400 % 3600 % 60);
+        int dayHour = Mathf.FloorToInt(TotalTime % 86400 / 3600);
+        int dayMinute = Mathf.FloorToInt(TotalTime % 86400 % 3600 / 60);
+        int daySecond = Mathf.FloorToInt(TotalTime % 86400 % 3600 % 60);
 
-        return Day.ToString() + "天" + minute1.ToString() + "小时" + second1.ToString() + "分" + three.ToString() + "秒";
+        return Day.ToString() + "天" + dayHour.ToString() + "小时" + dayMinute.ToString() + "分" + daySecond.ToString() + "秒";
     }
 
     public static LoginController Init;
