@@ -83,8 +83,8 @@ public class CutController : MonoBehaviour {
         UIImage.texture = OriginalTexture;
         // The divisor scales the longer side to 240 UI units while keeping the aspect ratio; for
         // example 960x480 gives a divisor of 4 and a size of 240x120.
-        float maxHeight = Mathf.Max(OriginalTexture.width / 240f, OriginalTexture.height/ 240f);
-        UIImage.GetComponent<RectTransform>().sizeDelta = new Vector2(OriginalTexture.width/maxHeight,OriginalTexture.height/maxHeight);
+        float divisor = Mathf.Max(OriginalTexture.width / 240f, OriginalTexture.height/ 240f);
+        UIImage.GetComponent<RectTransform>().sizeDelta = new Vector2(OriginalTexture.width/divisor,OriginalTexture.height/divisor);
     }
     /// <summary>
     /// 选项改变执行完所有toggle改变函数后执行
@@ -155,8 +155,8 @@ public class CutController : MonoBehaviour {
         // The result keeps the original's size and format; when the size does not divide evenly,
         // the leftover edge pixels stay uninitialised.
         NewTexture = new Texture2D(OriginalTexture.width, OriginalTexture.height, OriginalTexture.format, false);
-        int parma1 = 0;
-        int parma2 = 0;
+        int stripWidth = 0;
+        int stripHeight = 0;
         sortName = string.Empty;
         List<int> sortList = sort(count);
         switch (type)
@@ -164,29 +164,29 @@ public class CutController : MonoBehaviour {
             case CutType.Horizontal:
                 // Each strip is width/count pixels; for example 1000 px cut in 3 gives 333 px
                 // strips, with 1 px left over at the right edge.
-                parma1 = OriginalTexture.width / count;
-                parma2 = OriginalTexture.height;
+                stripWidth = OriginalTexture.width / count;
+                stripHeight = OriginalTexture.height;
                 Debug.Log(sortList.Count);
                 for (int i = 0; i < sortList.Count; i++)
                 {
                     // sortName joins the shuffled indices, for example "201" for three strips, and
                     // records the order that Apply hands on.
                     sortName += sortList[i];
-                    Color[] newColor = OriginalTexture.GetPixels(sortList[i] * parma1, 0, parma1, parma2);
-                    NewTexture.SetPixels(i * parma1, 0, parma1, parma2, newColor);
+                    Color[] newColor = OriginalTexture.GetPixels(sortList[i] * stripWidth, 0, stripWidth, stripHeight);
+                    NewTexture.SetPixels(i * stripWidth, 0, stripWidth, stripHeight, newColor);
                 }
                 // 应用所有SetPixel调用
                 NewTexture.Apply();
                 break;
             case CutType.Vertical:
-                parma1 = OriginalTexture.width;
-                parma2 = OriginalTexture.height / count;
+                stripWidth = OriginalTexture.width;
+                stripHeight = OriginalTexture.height / count;
 
                 for (int i = 0; i < sortList.Count; i++)
                 {
                     sortName += sortList[i];
-                    Color[] newColor = OriginalTexture.GetPixels(0, sortList[i] * parma2, parma1, parma2);
-                    NewTexture.SetPixels(0, i * parma2, parma1, parma2, newColor);
+                    Color[] newColor = OriginalTexture.GetPixels(0, sortList[i] * stripHeight, stripWidth, stripHeight);
+                    NewTexture.SetPixels(0, i * stripHeight, stripWidth, stripHeight, newColor);
                 }
                 // 应用所有SetPixel调用
                 NewTexture.Apply();
@@ -201,23 +201,23 @@ public class CutController : MonoBehaviour {
     /// </summary>
     private List<int> sort(int count)
     {
-        List<int> list1 = new List<int>();
+        List<int> remaining = new List<int>();
         // Builds the numbers 0 to count-1 and draws each one once at random, giving a random
         // arrangement with no repeats.
         for (int i = 0; i < count; i++)
         {
-            list1.Add(i);
+            remaining.Add(i);
         }
-        List<int> list2 = new List<int>();
-        int listCount = list1.Count;
+        List<int> shuffled = new List<int>();
+        int listCount = remaining.Count;
         for (int i = 0; i < listCount; i++)
         {
-            int index = UnityEngine.Random.Range(0, list1.Count);
-            list2.Add(list1[index]);
-            list1.RemoveAt(index);
+            int index = UnityEngine.Random.Range(0, remaining.Count);
+            shuffled.Add(remaining[index]);
+            remaining.RemoveAt(index);
         }
-        Debug.Log("sort:" + count + "ok:" + list2.Count);
-        return list2;
+        Debug.Log("sort:" + count + "ok:" + shuffled.Count);
+        return shuffled;
     }
     public void DisMemory()
     {
