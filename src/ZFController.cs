@@ -162,17 +162,17 @@ public class ZFController : MonoBehaviour
         // by the defaults.
         if (!PlanController.IsLoadPlan)
         {
-            List<string> Temp = new List<string>();
+            List<string> SurfaceNames = new List<string>();
             // Keys are copied first because the loop writes back into HaveZhuanFeng.
-            Temp.AddRange(ModeClass.HaveZhuanFeng.Keys);
-            foreach (var item in Temp)
+            SurfaceNames.AddRange(ModeClass.HaveZhuanFeng.Keys);
+            foreach (var item in SurfaceNames)
             {
-                Material TempMaterial = ModeClass.GetGameObject(item).GetComponent<MeshRenderer>().material;
-                TempMaterial.SetFloat("_ZFWidth", ZFWidth);
-                TempMaterial.SetFloat("_TypeWidth", TypeWidth);
-                TempMaterial.SetFloat("_ZFType", ZFType);
-                TempMaterial.SetFloat("_TypeDirection", TypeDirection);
-                TempMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
+                Material SurfaceMaterial = ModeClass.GetGameObject(item).GetComponent<MeshRenderer>().material;
+                SurfaceMaterial.SetFloat("_ZFWidth", ZFWidth);
+                SurfaceMaterial.SetFloat("_TypeWidth", TypeWidth);
+                SurfaceMaterial.SetFloat("_ZFType", ZFType);
+                SurfaceMaterial.SetFloat("_TypeDirection", TypeDirection);
+                SurfaceMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
                 ModeClass.HaveZhuanFeng[item] = new ZhuanFeng(ZFWidth, ZFType, TypeWidth, TypeDirection, ColorIndex);
             }
         }
@@ -199,14 +199,14 @@ public class ZFController : MonoBehaviour
         if (isClose)
             return;
 
-        Material TempMaterial = Target.GetComponent<MeshRenderer>().material;
+        Material SurfaceMaterial = Target.GetComponent<MeshRenderer>().material;
         // For a double surface a 1 mm grout is drawn as 2 mm, but the stored ZhuanFeng keeps the 1
         // mm width.
-        TempMaterial.SetFloat("_ZFWidth", Double && ZFWidth == 1 ? ZFWidth * 2 : ZFWidth);
-        TempMaterial.SetFloat("_TypeWidth", TypeWidth);
-        TempMaterial.SetFloat("_ZFType", ZFType);
-        TempMaterial.SetFloat("_TypeDirection", TypeDirection);
-        TempMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
+        SurfaceMaterial.SetFloat("_ZFWidth", Double && ZFWidth == 1 ? ZFWidth * 2 : ZFWidth);
+        SurfaceMaterial.SetFloat("_TypeWidth", TypeWidth);
+        SurfaceMaterial.SetFloat("_ZFType", ZFType);
+        SurfaceMaterial.SetFloat("_TypeDirection", TypeDirection);
+        SurfaceMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
 
         // Only tiles already listed in HaveZhuanFeng get their entry updated; the material is
         // changed either way.
@@ -219,36 +219,36 @@ public class ZFController : MonoBehaviour
 
     public void SetZhuanFeng(GameObject Target, ZhuanFeng ZF)
     {
-        Material TempMaterial = Target.GetComponent<MeshRenderer>().material;
-        TempMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
-        TempMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
-        TempMaterial.SetFloat("_ZFType", ZF.ZFType);
-        TempMaterial.SetFloat("_TypeDirection", ZF.TypeDirection);
-        TempMaterial.SetColor("_ZFColor", ZFColor[ZF.ColorIndex]);
+        Material SurfaceMaterial = Target.GetComponent<MeshRenderer>().material;
+        SurfaceMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
+        SurfaceMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
+        SurfaceMaterial.SetFloat("_ZFType", ZF.ZFType);
+        SurfaceMaterial.SetFloat("_TypeDirection", ZF.TypeDirection);
+        SurfaceMaterial.SetColor("_ZFColor", ZFColor[ZF.ColorIndex]);
     }
 
-    public void SetZhuanFeng(Material TempMaterial, ZhuanFeng ZF)
+    public void SetZhuanFeng(Material SurfaceMaterial, ZhuanFeng ZF)
     {
-        TempMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
-        TempMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
-        TempMaterial.SetFloat("_ZFType", ZF.ZFType);
-        TempMaterial.SetFloat("_TypeDirection", ZF.TypeDirection);
-        TempMaterial.SetColor("_ZFColor", ZFColor[ZF.ColorIndex]);
+        SurfaceMaterial.SetFloat("_ZFWidth", ZF.ZFWidth);
+        SurfaceMaterial.SetFloat("_TypeWidth", ZF.TypeWidth);
+        SurfaceMaterial.SetFloat("_ZFType", ZF.ZFType);
+        SurfaceMaterial.SetFloat("_TypeDirection", ZF.TypeDirection);
+        SurfaceMaterial.SetColor("_ZFColor", ZFColor[ZF.ColorIndex]);
     }
 
     /// <summary>
     /// 设置当前选中对象的转缝属性
     /// </summary>
-    public ZhuanFeng SetZhuanFeng(Material TempMaterial)
+    public ZhuanFeng SetZhuanFeng(Material SurfaceMaterial)
     {
         // When closed, no material is touched and an all-zero ZhuanFeng is returned.
         if (isClose) return new ZhuanFeng(0, 0, 0, 0, 0);
 
-        TempMaterial.SetFloat("_ZFWidth", ZFWidth);
-        TempMaterial.SetFloat("_TypeWidth", TypeWidth);
-        TempMaterial.SetFloat("_ZFType", ZFType);
-        TempMaterial.SetFloat("_TypeDirection", TypeDirection);
-        TempMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
+        SurfaceMaterial.SetFloat("_ZFWidth", ZFWidth);
+        SurfaceMaterial.SetFloat("_TypeWidth", TypeWidth);
+        SurfaceMaterial.SetFloat("_ZFType", ZFType);
+        SurfaceMaterial.SetFloat("_TypeDirection", TypeDirection);
+        SurfaceMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
         return new ZhuanFeng(ZFWidth, ZFType, TypeWidth, TypeDirection, ColorIndex);
     }
 
@@ -257,21 +257,21 @@ public class ZFController : MonoBehaviour
     /// </summary>
     public void SetAllZhuanFeng()
     {
-        List<string> Temp = new List<string>();
-        Temp.AddRange(ModeClass.HaveZhuanFeng.Keys);
+        List<string> SurfaceNames = new List<string>();
+        SurfaceNames.AddRange(ModeClass.HaveZhuanFeng.Keys);
 
-        foreach (var item in Temp)
+        foreach (var item in SurfaceNames)
         {
-            Material TempMaterial = ModeClass.GetGameObject(item).GetComponent<MeshRenderer>().material;
+            Material SurfaceMaterial = ModeClass.GetGameObject(item).GetComponent<MeshRenderer>().material;
 
             // Only tiles whose material has _OpenZF set to 1 are updated.
-            if (TempMaterial.GetFloat("_OpenZF") == 1)
+            if (SurfaceMaterial.GetFloat("_OpenZF") == 1)
             {
-                TempMaterial.SetFloat("_ZFWidth", ZFWidth);
-                TempMaterial.SetFloat("_TypeWidth", TypeWidth);
-                TempMaterial.SetFloat("_ZFType", ZFType);
-                TempMaterial.SetFloat("_TypeDirection", TypeDirection);
-                TempMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
+                SurfaceMaterial.SetFloat("_ZFWidth", ZFWidth);
+                SurfaceMaterial.SetFloat("_TypeWidth", TypeWidth);
+                SurfaceMaterial.SetFloat("_ZFType", ZFType);
+                SurfaceMaterial.SetFloat("_TypeDirection", TypeDirection);
+                SurfaceMaterial.SetColor("_ZFColor", ZFColor[ColorIndex]);
                 ModeClass.HaveZhuanFeng[item] = new ZhuanFeng(ZFWidth, ZFType, TypeWidth, TypeDirection, ColorIndex);
             }
         }
