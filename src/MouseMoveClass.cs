@@ -29,10 +29,10 @@ public class MouseMoveClass : MonoBehaviour
         }
 
         NewmouseX = UnityEngine.Input.mousePosition.x;
-        float tempNum = NewmouseX - OldmouseX;
+        float delta = NewmouseX - OldmouseX;
         OldmouseX = NewmouseX;
         // Scaled to a tenth, e.g. a 50-pixel move per frame yields 5.
-        return (tempNum) * 0.1f;
+        return delta * 0.1f;
     }
     public static void Initialize()
     {
@@ -52,9 +52,9 @@ public class MouseMoveClass : MonoBehaviour
 
 
         NewmouseY = UnityEngine.Input.mousePosition.y;
-        float tempNum = NewmouseY - OldmouseY;
+        float delta = NewmouseY - OldmouseY;
         OldmouseY = NewmouseY;
-        return (tempNum) * 0.1f;
+        return delta * 0.1f;
     }
 
 }
