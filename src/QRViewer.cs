@@ -45,9 +45,9 @@ public class QRViewer : MonoBehaviour
     /// </summary>    
     public static void Show(UnityAction<string> _callback)
     {
-        GameObject Prefab = Instantiate(Resources.Load("QRViewerCanvas")) as GameObject;
-        Prefab.name = "QRViewerCanvas";
-        Prefab.GetComponent<QRViewer>().CallBack = _callback;
+        GameObject Viewer = Instantiate(Resources.Load("QRViewerCanvas")) as GameObject;
+        Viewer.name = "QRViewerCanvas";
+        Viewer.GetComponent<QRViewer>().CallBack = _callback;
     }
 
     /// <summary>
