@@ -141,7 +141,7 @@ public class TextureController : MonoBehaviour
             // Screens taller than 768 pixels get the render texture sized by the convention
             // scales, clamped to 300–2000. Smaller screens use half the tile size, clamped to
             // 200–1000. Example: a 600x600 tile at scale 1 gives max(300, 300) = 300.
-            float p = (float)Screen.height / 768.0f;
+            float p = Screen.height / 768.0f;
             if (p > 1) //如果大于768的标准清晰度
             {
                 int x1 = Mathf.FloorToInt(width * ConventionController.UserConvention.WidthScale * 0.5f);
@@ -179,7 +179,7 @@ public class TextureController : MonoBehaviour
             {
                 if (hit.collider.tag == "pinhua")
                 {
-                    MoveGO = (GameObject)hit.collider.gameObject;
+                    MoveGO = hit.collider.gameObject;
                     if (IsRotate)
                     {
                         // Tile pieces toggle only between a 0 and 90 degree yaw. The x tilt is
@@ -209,7 +209,7 @@ public class TextureController : MonoBehaviour
             }
             if (Physics.Raycast(ray, out hit, 100f, 1 << LayerMask.NameToLayer("House")))
             {
-                MoveGO = (GameObject)hit.collider.gameObject;
+                MoveGO = hit.collider.gameObject;
                 // Bodaxian surfaces get no pan or rotate here. They still become MoveGO, so a
                 // click can give them a texture on release.
                 if (MoveGO.tag != "bodaxian")
@@ -282,13 +282,13 @@ public class TextureController : MonoBehaviour
                                 // under the cursor. The previous one is put back to white before
                                 // the new one is tinted.
                                 this.ResetGOColor(MoveGO);
-                                MoveGO = (GameObject)hit.collider.gameObject;
+                                MoveGO = hit.collider.gameObject;
                             }
                             this.SelectGOColor(MoveGO);
                         }
                         else
                         {
-                            MoveGO = (GameObject)hit.collider.gameObject;
+                            MoveGO = hit.collider.gameObject;
                             this.SelectGOColor(MoveGO);
                         }
                     }
