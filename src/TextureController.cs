@@ -127,36 +127,36 @@ public class TextureController : MonoBehaviour
             // Dynamic grout sizes the square render texture from the whole tile count, using the
             // floored scale, times the tile pixels, clamped to 300–2000. Example: 400x300 tiles at
             // scale 3x2 give max(1200, 600) = 1200.
-            int cw = Mathf.Max(width * Mathf.FloorToInt(ConventionController.UserConvention.WidthScale), height * Mathf.FloorToInt(ConventionController.UserConvention.HeightScale));
-            cw = Mathf.Clamp(cw, 300, 2000);
-            Debug.Log(width + "x" + height + ":" + ConventionController.UserConvention.WidthScale + "x" + ConventionController.UserConvention.HeightScale + ":" + cw);
-            RenderTexture rt = new RenderTexture(cw, cw, 0);
+            int size = Mathf.Max(width * Mathf.FloorToInt(ConventionController.UserConvention.WidthScale), height * Mathf.FloorToInt(ConventionController.UserConvention.HeightScale));
+            size = Mathf.Clamp(size, 300, 2000);
+            Debug.Log(width + "x" + height + ":" + ConventionController.UserConvention.WidthScale + "x" + ConventionController.UserConvention.HeightScale + ":" + size);
+            RenderTexture rt = new RenderTexture(size, size, 0);
             rt.anisoLevel = 16;
             rt.filterMode = FilterMode.Trilinear;
             PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = rt;
         }
         else
         {
-            int cw = 0;
+            int size = 0;
             // Screens taller than 768 pixels get the render texture sized by the convention
             // scales, clamped to 300–2000. Smaller screens use half the tile size, clamped to
             // 200–1000. Example: a 600x600 tile at scale 1 gives max(300, 300) = 300.
-            float p = Screen.height / 768.0f;
-            if (p > 1) //如果大于768的标准清晰度
+            float ratio = Screen.height / 768.0f;
+            if (ratio > 1) //如果大于768的标准清晰度
             {
-                int x1 = Mathf.FloorToInt(width * ConventionController.UserConvention.WidthScale * 0.5f);
-                int x2 = Mathf.FloorToInt(height * ConventionController.UserConvention.HeightScale * 0.5f);
-                cw = Mathf.Max(x1, x2);
-                cw = Mathf.Clamp(cw, 300, 2000);
+                int scaledWidth = Mathf.FloorToInt(width * ConventionController.UserConvention.WidthScale * 0.5f);
+                int scaledHeight = Mathf.FloorToInt(height * ConventionController.UserConvention.HeightScale * 0.5f);
+                size = Mathf.Max(scaledWidth, scaledHeight);
+                size = Mathf.Clamp(size, 300, 2000);
             }
             else
             {
-                int x3 = Mathf.FloorToInt(width * 0.5f);
-                int x4 = Mathf.FloorToInt(height * 0.5f);
-                cw = Mathf.Max(x3, x4);
-                cw = Mathf.Clamp(cw, 200, 1000);
+                int halfWidth = Mathf.FloorToInt(width * 0.5f);
+                int halfHeight = Mathf.FloorToInt(height * 0.5f);
+                size = Mathf.Max(halfWidth, halfHeight);
+                size = Mathf.Clamp(size, 200, 1000);
             }
-            RenderTexture rt = new RenderTexture(cw, cw, 0);
+            RenderTexture rt = new RenderTexture(size, size, 0);
             rt.anisoLevel = 16;
             rt.filterMode = FilterMode.Trilinear;
             PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = rt;
@@ -223,32 +223,32 @@ public class TextureController : MonoBehaviour
                         }
                         else if (IsRotate)
                         {
-                            float a = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
-                            float b = 0;
+                            float angle = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
+                            float newAngle = 0;
                             // Steps the pattern angle through 0, 45, 90 and 135 degrees (about
                             // 0.7854 radians each) and back to 0 on each click. The checks use
                             // exact float equality, so an angle set to any other value falls back
                             // to 0.
-                            if (a == 0)
+                            if (angle == 0)
                             {
-                                b = 0.7854f;
+                                newAngle = 0.7854f;
                             }
                             // These ifs are not chained with else, so each branch tests the
-                            // original a. A single click therefore moves the angle on by only one
+                            // original angle. A single click therefore moves the angle on by only one
                             // step.
-                            if (a == 0.7854f)
+                            if (angle == 0.7854f)
                             {
-                                b = 1.571f;
+                                newAngle = 1.571f;
                             }
-                            if (a == 1.571f)
+                            if (angle == 1.571f)
                             {
-                                b = 2.356f;
+                                newAngle = 2.356f;
                             }
-                            if (a == 2.356f)
+                            if (angle == 2.356f)
                             {
-                                b = 0;
+                                newAngle = 0;
                             }
-                            MoveGO.GetComponent<Renderer>().material.SetFloat("_Angle", b);
+                            MoveGO.GetComponent<Renderer>().material.SetFloat("_Angle", newAngle);
                         }
                     }
                 }
@@ -347,7 +347,7 @@ public class TextureController : MonoBehaviour
                             //小范围内移动时计算纹理处理不会出现错乱 但是大范围就会出现问题，现在的计算方式是根据上一帧射线碰到的位置计算偏移量 分解偏移量到正交面
                             if (PM == ProductModel.Paving)
                             {
-                                float a = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
+                                float angle = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
                                 if (MoveGO.tag == "floor")
                                 {
                                     if (OldMovePosition == Vector3.zero)
@@ -361,18 +361,18 @@ public class TextureController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        Vector3 p = MoveGO.transform.parent.InverseTransformPoint(hit.point);
-                                        Vector3 temp = p - OldMovePosition;
+                                        Vector3 localPoint = MoveGO.transform.parent.InverseTransformPoint(hit.point);
+                                        Vector3 localDelta = localPoint - OldMovePosition;
                                         // Rotates the local drag delta by the pattern's _Angle
                                         // (radians) so the pan follows the rotated tile grid, then
                                         // scales it by mainTextureScale so one world unit moves
                                         // the texture by as many tiles as fit in that unit.
                                         // Example: angle 0, scale (2,2), a drag of 0.1 along x
                                         // shifts the offset by (0.2, 0).
-                                        Vector2 os = new Vector2(temp.x * Mathf.Cos(a) - temp.z * Mathf.Sin(a), temp.x * Mathf.Sin(a) + temp.z * Mathf.Cos(a));
-                                        Vector2 s = MoveGO.GetComponent<Renderer>().material.mainTextureScale;
-                                        os = new Vector2(os.x * s.x, os.y * s.y);
-                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + os;
+                                        Vector2 texOffset = new Vector2(localDelta.x * Mathf.Cos(angle) - localDelta.z * Mathf.Sin(angle), localDelta.x * Mathf.Sin(angle) + localDelta.z * Mathf.Cos(angle));
+                                        Vector2 scale = MoveGO.GetComponent<Renderer>().material.mainTextureScale;
+                                        texOffset = new Vector2(texOffset.x * scale.x, texOffset.y * scale.y);
+                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + texOffset;
                                     }
                                 }
                                 else
@@ -391,21 +391,21 @@ public class TextureController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        Vector2 klc = newpos - OldMoveScreenPosition;
+                                        Vector2 direction = newpos - OldMoveScreenPosition;
                                         // Only the sign of the screen-space motion is kept. The
                                         // rotated world delta gives the size of the step, and the
                                         // mouse direction gives its sign, so the pan follows the
                                         // cursor on walls facing either way.
-                                        klc = new Vector2(Mathf.Sign(klc.x), Mathf.Sign(klc.y));
-                                        Vector3 temp = Quaternion.FromToRotation(Vector3.back, normal) * hit.point;
-                                        Vector2 offset = temp - OldMovePosition;
+                                        direction = new Vector2(Mathf.Sign(direction.x), Mathf.Sign(direction.y));
+                                        Vector3 wallPoint = Quaternion.FromToRotation(Vector3.back, normal) * hit.point;
+                                        Vector2 offset = wallPoint - OldMovePosition;
                                         // The offset is subtracted and builds up over the whole
                                         // drag, because OldMovePosition is moved forward each
                                         // frame below. ClearState sets offsetX and offsetY back to
                                         // zero when the button is released.
-                                        offsetX -= Mathf.Abs(offset.x) * klc.x;
-                                        offsetY -= Mathf.Abs(offset.y) * klc.y;
-                                        Vector2 s = new Vector2(offsetX * Mathf.Cos(a) - offsetY * Mathf.Sin(a), offsetX * Mathf.Sin(a) + offsetY * Mathf.Cos(a));
+                                        offsetX -= Mathf.Abs(offset.x) * direction.x;
+                                        offsetY -= Mathf.Abs(offset.y) * direction.y;
+                                        Vector2 rotated = new Vector2(offsetX * Mathf.Cos(angle) - offsetY * Mathf.Sin(angle), offsetX * Mathf.Sin(angle) + offsetY * Mathf.Cos(angle));
                                         Vector2 mainTextureScale = MoveGO.GetComponent<Renderer>().material.mainTextureScale;
                                         if (MoveGO.tag == "beijingqiang")
                                         {
@@ -424,10 +424,10 @@ public class TextureController : MonoBehaviour
                                             }
                                             mainTextureScale.y = 1 / (hit.collider.GetComponent<MeshRenderer>().bounds.size.y / mainTextureScale.y);
                                         }
-                                        s = new Vector2(s.x * mainTextureScale.x, s.y * mainTextureScale.y);
-                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + s;
+                                        rotated = new Vector2(rotated.x * mainTextureScale.x, rotated.y * mainTextureScale.y);
+                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + rotated;
                                         OldMoveScreenPosition = newpos;
-                                        OldMovePosition = temp;
+                                        OldMovePosition = wallPoint;
                                     }
                                 }
                             }
@@ -472,17 +472,17 @@ public class TextureController : MonoBehaviour
                     }
                     if (MoveGO.tag == "wall" || MoveGO.tag == "floor" || MoveGO.tag == "beijingqiang")
                     {
-                        GameObject on = Instantiate(Resources.Load("Prefabs/ProductModeBase")) as GameObject;
+                        GameObject product = Instantiate(Resources.Load("Prefabs/ProductModeBase")) as GameObject;
                         //已全局变量的方式指定模型的容器
-                        on.transform.SetParent(ModeStaticClass.ModeClass.transform.parent);
+                        product.transform.SetParent(ModeStaticClass.ModeClass.transform.parent);
                         //“转”现在就是新模型
-                        on.transform.Find("Zhuan").GetComponent<MeshRenderer>().material.SetTexture("_MainTex", SelectTexture);
+                        product.transform.Find("Zhuan").GetComponent<MeshRenderer>().material.SetTexture("_MainTex", SelectTexture);
                         // Index makes new product names unique, which the undo lookup by name
                         // relies on.
-                        on.name = "Product" + Index;
+                        product.name = "Product" + Index;
                         Index++;
                         //身后的语句用于应用新模型的位置、旋转、大小属性到正在创建的新模型上
-                        on.GetComponent<DragMode>().SetUp(this.hit);
+                        product.GetComponent<DragMode>().SetUp(this.hit);
                     }
                 }
                 else
@@ -549,11 +549,11 @@ public class TextureController : MonoBehaviour
         Texture2D UseTex = null;
         float widthscale = 1;
         float heightscale = 1;
-        int nw = 0;
-        int nh = 0;
-        float zf = 0;
+        int tileWidth = 0;
+        int tileHeight = 0;
+        float openZF = 0;
         Vector2 ZFScale = Vector2.one;
-        string ssname = string.Empty;
+        string signature = string.Empty;
         // Each target gets a signature entry before use, because the branches below index
         // PavingProperties[_target.name] directly.
         if (!PavingProperties.ContainsKey(_target.name))
@@ -604,7 +604,7 @@ public class TextureController : MonoBehaviour
                                     rawWidth = _target.GetComponent<MeshRenderer>().bounds.size.z * 1000;
                                     rawHeight = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
                                 }
-                                // No tile is chosen here (nw and nh are 0), so the wall keeps the
+                                // No tile is chosen here (tileWidth and tileHeight are 0), so the wall keeps the
                                 // tile count its grout already has; only the settings and size change.
                                 float qzWidth = _target.GetComponent<MeshRenderer>().material.GetVector("_ZhuanFeng").x;
                                 float qzHeight = _target.GetComponent<MeshRenderer>().material.GetVector("_ZhuanFeng").y;
@@ -627,19 +627,19 @@ public class TextureController : MonoBehaviour
                     // The grout scale joins the convention scale with the scale from the current
                     // cut. Both are set back to one when a new texture is chosen.
                     ZFScale = new Vector2(widthscale * CutZFScale.x, heightscale * CutZFScale.y);
-                    nw = width;
-                    nh = height;
+                    tileWidth = width;
+                    tileHeight = height;
                     if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
                     {
                         if (!ConventionController.UserConvention.ModeNoZhuanFeng)
                         {
                             _target.GetComponent<Renderer>().material.SetFloat("_OpenZF", 0);
-                            zf = 0;
+                            openZF = 0;
                         }
                         else
                         {
                             _target.GetComponent<Renderer>().material.SetFloat("_OpenZF", 1);
-                            zf = 1;
+                            openZF = 1;
                         }
                         ZFController.Init.SetZhuanFeng(_target, false);
                     }
@@ -652,27 +652,27 @@ public class TextureController : MonoBehaviour
             else if (PavingType == PavingMethod.Irregular)
             {
                 UseTex = IrregularController.UserIrregular.IrregularTexture;
-                ssname = IrregularController.UserIrregular.IrregularCN;
+                signature = IrregularController.UserIrregular.IrregularCN;
                 if (UseTex != null)
                 {
                     // A zero ModeScale turns grout off even on surfaces that support it.
                     if (IrregularController.UserIrregular.ModeScale == Vector2.zero)
                     {
                         _target.GetComponent<Renderer>().material.SetFloat("_OpenZF", 0);
-                        zf = 0;
+                        openZF = 0;
                     }
                     else if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
                     {
                         _target.GetComponent<Renderer>().material.SetFloat("_OpenZF", 1);
-                        zf = 1;
+                        openZF = 1;
                         ZFScale = IrregularController.UserIrregular.ModeScale;
                         ZFController.Init.SetZhuanFeng(_target, false);
                     }
 
                     widthscale = IrregularController.UserIrregular.SizeScaleValue;
                     heightscale = IrregularController.UserIrregular.SizeScaleValue;
-                    nw = IrregularController.UserIrregular.Width;
-                    nh = IrregularController.UserIrregular.Height;
+                    tileWidth = IrregularController.UserIrregular.Width;
+                    tileHeight = IrregularController.UserIrregular.Height;
                 }
                 else
                 {
@@ -688,26 +688,26 @@ public class TextureController : MonoBehaviour
                 {
                     // Scale is the number of tiles per 1000 mm of surface. Example: 600 mm tiles
                     // at scale 1 give 1000/600, about 1.667 repeats per unit.
-                    float nscale = 1000 / (nw * widthscale);
-                    float nscale2 = 1000 / (nh * heightscale);
+                    float scaleX = 1000 / (tileWidth * widthscale);
+                    float scaleY = 1000 / (tileHeight * heightscale);
                     // The signature joins every input that affects the result. When it matches the
                     // stored one, the surface already looks like this, so no undo entry is added.
-                    ssname = ssname + _target.name + ConventionController.UserConvention.CvMode.name + UseTex.name + new Vector2(nscale, nscale2).ToString() + (zf == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
-                    if (ssname != PavingProperties[_target.name])
+                    signature = signature + _target.name + ConventionController.UserConvention.CvMode.name + UseTex.name + new Vector2(scaleX, scaleY).ToString() + (openZF == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
+                    if (signature != PavingProperties[_target.name])
                     {
                         // The state is captured before and after the change, and only the pair
                         // goes to Redo. Changing material properties between the two captures is
                         // what makes the step undoable.
                         PavingStruct OldPS = RecordModePaving(_target, GetTempZF(_target));
-                        PavingProperties[_target.name] = ssname;
+                        PavingProperties[_target.name] = signature;
                         UseTex.wrapMode = TextureWrapMode.Repeat;
                         _target.GetComponent<Renderer>().material.mainTexture = UseTex;
-                        _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(nscale, nscale2);
+                        _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(scaleX, scaleY);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
                         {
-                            float zfscale1 = nscale * ZFScale.x;
-                            float zfscale2 = nscale2 * ZFScale.y;
-                            _target.GetComponent<Renderer>().material.SetVector("_ZhuanFeng", new Vector4(zfscale1, zfscale2));
+                            float zfScaleX = scaleX * ZFScale.x;
+                            float zfScaleY = scaleY * ZFScale.y;
+                            _target.GetComponent<Renderer>().material.SetVector("_ZhuanFeng", new Vector4(zfScaleX, zfScaleY));
                         }
                         PavingStruct NewPS = RecordModePaving(_target, GetTempZF(_target));
                         Redo.AddRedo(OldPS, NewPS);
@@ -723,28 +723,28 @@ public class TextureController : MonoBehaviour
             case "yaoxian":
                 if (LoadProduct.LoadProductObject.ProductType == "yaoxian")
                 {
-                    ssname = ssname + _target.name + SelectTexture.name + new Vector2(SelectTexture.width, SelectTexture.height).ToString() + (zf == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
-                    if (ssname != PavingProperties[_target.name])
+                    signature = signature + _target.name + SelectTexture.name + new Vector2(SelectTexture.width, SelectTexture.height).ToString() + (openZF == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
+                    if (signature != PavingProperties[_target.name])
                     {
                         PavingStruct OldPS = RecordModePaving(_target, GetTempZF(_target));
-                        PavingProperties[_target.name] = ssname;
+                        PavingProperties[_target.name] = signature;
                         // A trim strip repeats only along its length, with one repeat per 1000
                         // texture pixels. Its height comes from the transform scale instead, at
                         // 100 pixels per unit.
-                        float nscale = 1000f / SelectTexture.width;
+                        float scaleX = 1000f / SelectTexture.width;
                         _target.GetComponent<Renderer>().material.mainTexture = ImageTool.ZoomPinHuaTexture(SelectTexture);
                         if (_target.GetComponent<Renderer>().material.mainTexture.name != string.Empty)
                         {
                             _target.GetComponent<Renderer>().material.mainTexture.name = "腰线@@" + _target.GetComponent<Renderer>().material.mainTexture.name;
                         }
-                        _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(nscale, 1);
+                        _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(scaleX, 1);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
                         {
-                            float nscale2 = 1000f / SelectTexture.width;
-                            _target.GetComponent<Renderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(nscale2, 1));
+                            float zfScaleX = 1000f / SelectTexture.width;
+                            _target.GetComponent<Renderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(zfScaleX, 1));
                         }
-                        float nnscaley = SelectTexture.height / 100f;
-                        _target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, nnscaley, _target.GetComponent<Transform>().localScale.z);
+                        float heightScale = SelectTexture.height / 100f;
+                        _target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, heightScale, _target.GetComponent<Transform>().localScale.z);
                         PavingStruct NewPS = RecordModePaving(_target, GetTempZF(_target));
                         Redo.AddRedo(OldPS, NewPS);
                         UIController.UIObject.ChexiaoBtn.interactable = !Redo.Frist;
@@ -773,14 +773,14 @@ public class TextureController : MonoBehaviour
                     }
                     // Feature-wall scale is the surface size in mm divided by the tile size.
                     // Example: a 3 m wide wall with 600 mm tiles gives 3000/600 = 5 repeats.
-                    float qzWidth = rawWidth / (nw * widthscale);
-                    float qzHeight = rawHeight / (nh * heightscale);
+                    float qzWidth = rawWidth / (tileWidth * widthscale);
+                    float qzHeight = rawHeight / (tileHeight * heightscale);
                     UseTex.wrapMode = TextureWrapMode.Repeat;
-                    ssname = ssname + _target.name + ConventionController.UserConvention.CvMode.name + UseTex.name + new Vector2(qzWidth, qzHeight).ToString() + (zf == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
-                    if (ssname != PavingProperties[_target.name])
+                    signature = signature + _target.name + ConventionController.UserConvention.CvMode.name + UseTex.name + new Vector2(qzWidth, qzHeight).ToString() + (openZF == 1 ? ZFController.Init.GetZFString() : string.Empty) + CutZFScale.ToString() + CutSortName;
+                    if (signature != PavingProperties[_target.name])
                     {
                         PavingStruct OldPS = RecordModePaving(_target, GetTempZF(_target));
-                        PavingProperties[_target.name] = ssname;
+                        PavingProperties[_target.name] = signature;
                         _target.GetComponent<Renderer>().material.mainTexture = UseTex;
                         _target.GetComponent<Renderer>().material.mainTextureScale = new Vector2(qzWidth, qzHeight);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.ContainsKey(_target.name))
@@ -797,11 +797,11 @@ public class TextureController : MonoBehaviour
                 }
                 else if (LoadProduct.LoadProductObject.ProductType == "beijingqiang")
                 {
-                    ssname = ssname + _target.name + SelectTexture.name + SelectTexture.width.ToString() + SelectTexture.height.ToString();
-                    if (ssname != PavingProperties[_target.name])
+                    signature = signature + _target.name + SelectTexture.name + SelectTexture.width.ToString() + SelectTexture.height.ToString();
+                    if (signature != PavingProperties[_target.name])
                     {
                         PavingStruct OldPS = RecordModePaving(_target, GetTempZF(_target));
-                        PavingProperties[_target.name] = ssname;
+                        PavingProperties[_target.name] = signature;
                         _target.GetComponent<Renderer>().material.mainTexture = SelectTexture;
                         if (_target.GetComponent<Renderer>().material.mainTexture.name != string.Empty)
                         {
