@@ -273,8 +273,8 @@ public class UIController : MonoBehaviour {
                 SetValue = true;
                 // The tile texture is read from the "Zhuan" child's material, and its full size
                 // becomes the preview sprite.
-                Texture2D temptexture = DragMode.ModeBase.transform.Find("Zhuan").GetComponent<MeshRenderer>().material.mainTexture as Texture2D;
-                SetCreatWindows.transform.Find("ProductSet/ProductImage").GetComponent<Image>().sprite = Sprite.Create(temptexture, new Rect(0, 0, temptexture.width, temptexture.height), new Vector2(0, 0));
+                Texture2D TileTexture = DragMode.ModeBase.transform.Find("Zhuan").GetComponent<MeshRenderer>().material.mainTexture as Texture2D;
+                SetCreatWindows.transform.Find("ProductSet/ProductImage").GetComponent<Image>().sprite = Sprite.Create(TileTexture, new Rect(0, 0, TileTexture.width, TileTexture.height), new Vector2(0, 0));
 
                 SetCreatWindows.transform.Find("ProductSet/IsZhuanFeng").GetComponent<Toggle>().isOn = DragMode.ModeBase.IsZhuanFeng;
 
@@ -614,10 +614,10 @@ public class UIController : MonoBehaviour {
             {
                 // The window is captured in a local because ShowWindows is reassigned further down
                 // in this method, before the tween's OnComplete runs.
-                RectTransform tempWindows = ShowWindows;
-                tempWindows.DOAnchorPosY(700, AnimSpeed).OnComplete(() =>
+                RectTransform ClosingWindows = ShowWindows;
+                ClosingWindows.DOAnchorPosY(700, AnimSpeed).OnComplete(() =>
                 {
-                    tempWindows.gameObject.SetActive(false);
+                    ClosingWindows.gameObject.SetActive(false);
                 });
             }
         }
@@ -743,12 +743,12 @@ public class UIController : MonoBehaviour {
         // Without an open scene name there is nothing to encode, so nothing is saved.
         if (GlobalClass.OpenSceneName!=null)
         {
-            string ProductName = GlobalClass.OpenSceneName;
-            CreateImageView.Creat(QRTool.CreatQRTextureForString(ProductName, 1), ProductName, (Texture2D texture) =>
+            string SceneName = GlobalClass.OpenSceneName;
+            CreateImageView.Creat(QRTool.CreatQRTextureForString(SceneName, 1), SceneName, (Texture2D texture) =>
             {
                 // The QR image is encoded as JPEG at full quality before saving.
                 byte[] Image = texture.EncodeToJPG(100);
-                if (ImageViewer.SaveImage(Image, ProductName))
+                if (ImageViewer.SaveImage(Image, SceneName))
                 {
                     UguiNoticeBox.Show("二维码保存成功");
                     
@@ -824,11 +824,11 @@ public class UIController : MonoBehaviour {
                                       UguiWaitingBox.Close();
                                       if (string.IsNullOrEmpty(Result.error))
                                       {
-                                          int TemWidth = Result.texture.width;
-                                          int TemHeight = Result.texture.height;
+                                          int TextureWidth = Result.texture.width;
+                                          int TextureHeight = Result.texture.height;
 
                                           TextureController.UserTexture.SelectTextureName = product_id;
-                                          TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(Result.textureNonReadable), TemWidth, TemHeight);
+                                          TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(Result.textureNonReadable), TextureWidth, TextureHeight);
                                           // Irregular paving of a public product opens the
                                           // irregular editor. Every other case only shows a
                                           // notice.
@@ -864,12 +864,12 @@ public class UIController : MonoBehaviour {
                         UguiWaitingBox.Close();
                         if (string.IsNullOrEmpty(LoadTexture.error))
                         {
-                            int TemWidth = LoadTexture.texture.width;
-                            int TemHeight = LoadTexture.texture.height;
+                            int TextureWidth = LoadTexture.texture.width;
+                            int TextureHeight = LoadTexture.texture.height;
 
                             TextureController.UserTexture.SelectTextureName = product_id;
                             SendMessageToServer.SendProductMessage(product_id);
-                            TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(LoadTexture.textureNonReadable), TemWidth, TemHeight);
+                            TextureController.UserTexture.SetSelectTexture(GlobalClass.ApplyTextureByTexture(LoadTexture.textureNonReadable), TextureWidth, TextureHeight);
                             if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Paving)
                             {
                                 if (LoadProduct.LoadProductObject.ProductType == "public")
@@ -930,19 +930,19 @@ public class UIController : MonoBehaviour {
     }
     IEnumerator GetConvention()
     {
-        FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Irregular").GetFiles();
-        foreach (FileInfo temp in Textures)
+        FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Irregular").GetFiles();
+        foreach (FileInfo BundleFile in BundleFiles)
         {
             // Asset bundles are cached by file name in TextureAssetBundles and shared by every
             // list builder, so each file is loaded only once per scene. ClearAssets unloads them
             // when the user leaves.
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 if (string.IsNullOrEmpty(LoadAsset.error))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -1044,16 +1044,16 @@ public class UIController : MonoBehaviour {
     }
     IEnumerator GetIrregular()
     {
-        FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Irregular").GetFiles();
-        foreach (FileInfo temp in Textures)
+        FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Irregular").GetFiles();
+        foreach (FileInfo BundleFile in BundleFiles)
         {
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 if (string.IsNullOrEmpty(LoadAsset.error))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -1200,16 +1200,16 @@ public class UIController : MonoBehaviour {
 	}
 	IEnumerator GetCombination(string type, bool IsClick)
 	{
-		FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-		foreach (FileInfo temp in Textures)
+		FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
+		foreach (FileInfo BundleFile in BundleFiles)
 		{
-			if (!TextureAssetBundles.ContainsKey(temp.Name))
+			if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
 			{
-				WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+				WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
 				yield return LoadAsset;
 				if (string.IsNullOrEmpty(LoadAsset.error))
 				{
-					TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+					TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
 				}
 			}
 		}
@@ -1518,16 +1518,16 @@ public class UIController : MonoBehaviour {
 
     IEnumerator GetPinhua()
     {
-        FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-        foreach (FileInfo temp in Textures)
+        FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
+        foreach (FileInfo BundleFile in BundleFiles)
         {
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 if (string.IsNullOrEmpty(LoadAsset.error))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -1790,11 +1790,11 @@ public class UIController : MonoBehaviour {
         Scene LoadScene = SceneManager.GetSceneByName(GlobalClass.HideSceneName);
         if (LoadScene.IsValid())
         {
-            Scene cs=SceneManager.GetActiveScene();
+            Scene CurrentScene=SceneManager.GetActiveScene();
             // The hidden scene is made active before the current one is unloaded. Unity cannot
             // unload the active scene while it is active.
             SceneManager.SetActiveScene(LoadScene);
-            SceneManager.UnloadSceneAsync(cs);
+            SceneManager.UnloadSceneAsync(CurrentScene);
             // The handler removes itself on its first call, so the hidden scene's root objects are
             // re-enabled only once.
             SceneManager.sceneUnloaded += UnloadSceneComplete;
@@ -1827,11 +1827,11 @@ public class UIController : MonoBehaviour {
     }
     void ClearAssets()
     {
-        foreach (KeyValuePair<string, AssetBundle> temp in TextureAssetBundles)
+        foreach (KeyValuePair<string, AssetBundle> Bundle in TextureAssetBundles)
         {
             // Unload(false) releases the bundles but keeps assets already loaded from them, so
             // textures still in use stay valid.
-            temp.Value.Unload(false);
+            Bundle.Value.Unload(false);
         }
     }
 
