@@ -649,7 +649,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        Texture2D texture = LoadTexture.texture as Texture2D;
+                                        Texture2D texture = LoadTexture.texture;
                                         texture.name = node.Attributes["productname"].Value;
                                         BodaxianController.Init.BodaxianList.Add(BodaxianData.GetBodaxianData(node, texture));
                                     }
@@ -664,7 +664,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                         zhuan.mainTexture.name = node.Attributes["productname"].Value;
                                         Vector2 Scale = GlobalClass.StringToVector2(node.Attributes["tiling"].Value);
                                         Vector2 Offset = GlobalClass.StringToVector2(node.Attributes["offset"].Value);
@@ -808,7 +808,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -820,7 +820,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -832,7 +832,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -1085,7 +1085,7 @@ public class PlanController : MonoBehaviour
                                                         yield return LoadTexture;
                                                         if (string.IsNullOrEmpty(LoadTexture.error))
                                                         {
-                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                             pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture.name = node.Attributes["productname" + i.ToString()].Value;
                                                         }
                                                         else
@@ -1152,7 +1152,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        Texture2D texture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        Texture2D texture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                         texture.name = node.Attributes["productname"].Value;
                                         BodaxianController.Init.BodaxianList.Add(BodaxianData.GetBodaxianData(node, texture));
                                     }
@@ -1165,7 +1165,7 @@ public class PlanController : MonoBehaviour
                                     yield return LoadTexture;
                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                     {
-                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                        zhuan.mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                         zhuan.mainTexture.name = node.Attributes["productname"].Value;
                                         Vector2 scale = GlobalClass.StringToVector2(node.Attributes["tiling"].Value);
                                         Vector2 offset = GlobalClass.StringToVector2(node.Attributes["offset"].Value);
@@ -1221,7 +1221,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -1233,7 +1233,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -1245,7 +1245,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<PinhuaChildPosition>().Huapian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<PinhuaChildPosition>().Huapian.name = node.Attributes["hpproductname"].Value;
                                                     }
                                                 }
@@ -1296,7 +1296,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Zhuanjiao.name = node.Attributes["zjproductname"].Value;
                                                     }
                                                 }
@@ -1308,7 +1308,7 @@ public class PlanController : MonoBehaviour
                                                     yield return LoadTexture;
                                                     if (string.IsNullOrEmpty(LoadTexture.error))
                                                     {
-                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                        pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                         pinhua.GetComponent<Pinhua2ChildPosition>().Bodaxian.name = node.Attributes["bdxproductname"].Value;
                                                     }
                                                 }
@@ -1399,7 +1399,7 @@ public class PlanController : MonoBehaviour
                                                         yield return LoadTexture;
                                                         if (string.IsNullOrEmpty(LoadTexture.error))
                                                         {
-                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture as Texture2D);
+                                                            pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture = GlobalClass.ApplyTextureOfMips(LoadTexture.texture);
                                                             pinhua.GetComponent<MeshRenderer>().materials[i].mainTexture.name = node.Attributes["productname" + i.ToString()].Value;
                                                         }
                                                         else
