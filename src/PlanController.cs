@@ -63,10 +63,10 @@ public class PlanController : MonoBehaviour
         xmlcontent += "\n<xml type='reject' floorReflection='" + RejectController.Init.FloorReflectionDepth.ToString() + "' wallReflection='" + RejectController.Init.WallReflectionDepth.ToString() + "' isEnableShadow='" + RejectController.Init.IsEnableShadow.ToString() + "' />";
         // Surfaces are the siblings of the mode object. Only children on the House layer are
         // treated as tiled surfaces here.
-        Transform Rejcttrans = ModeStaticClass.ModeClass.transform.parent;
-        for (int i = 0; i < Rejcttrans.childCount; i++)
+        Transform Room = ModeStaticClass.ModeClass.transform.parent;
+        for (int i = 0; i < Room.childCount; i++)
         {
-            GameObject ProductObject = Rejcttrans.GetChild(i).gameObject;
+            GameObject ProductObject = Room.GetChild(i).gameObject;
             if (ProductObject.layer == LayerMask.NameToLayer("House"))
             {
                 Material material = ProductObject.GetComponent<MeshRenderer>().material;
@@ -113,7 +113,7 @@ public class PlanController : MonoBehaviour
             // Pattern object names have the form kind*id. The kind before * picks the branch
             // below, and the id names this pattern's files.
             string pinhuaname = pinhua.name.Split('*')[0];
-            string guanIndex = pinhua.name.Split('*')[1];//拼花模型ID
+            string pinhuaId = pinhua.name.Split('*')[1];//拼花模型ID
             switch (pinhuaname)
             {
                 case "ph01":
@@ -125,22 +125,22 @@ public class PlanController : MonoBehaviour
                     // attribute is absent.
                     if (IsUseTextrue(PC.Zhuanjiao.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Zhuanjiao" + guanIndex + ".jpg", PC.Zhuanjiao.EncodeToJPG());
-                        texturexml += " zhuanjiao='Zhuanjiao" + guanIndex + ".jpg' zjproductname='" + PC.Zhuanjiao.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Zhuanjiao" + pinhuaId + ".jpg", PC.Zhuanjiao.EncodeToJPG());
+                        texturexml += " zhuanjiao='Zhuanjiao" + pinhuaId + ".jpg' zjproductname='" + PC.Zhuanjiao.name + "'";
                     }
                     if (IsUseTextrue(PC.Bodaxian.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Bodaxian" + guanIndex + ".jpg", PC.Bodaxian.EncodeToJPG());
-                        texturexml += " bodaxian='Bodaxian" + guanIndex + ".jpg' bdxproductname='" + PC.Bodaxian.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Bodaxian" + pinhuaId + ".jpg", PC.Bodaxian.EncodeToJPG());
+                        texturexml += " bodaxian='Bodaxian" + pinhuaId + ".jpg' bdxproductname='" + PC.Bodaxian.name + "'";
                     }
                     if (IsUseTextrue(PC.Huapian.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Huapian" + guanIndex + ".jpg", PC.Huapian.EncodeToJPG());
-                        texturexml += " huapian='Huapian" + guanIndex + ".jpg' hpproductname='" + PC.Huapian.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Huapian" + pinhuaId + ".jpg", PC.Huapian.EncodeToJPG());
+                        texturexml += " huapian='Huapian" + pinhuaId + ".jpg' hpproductname='" + PC.Huapian.name + "'";
                     }
                     // The preview image is saved as <id>.png. Its file name goes into the image
                     // attribute, so the loader does not fall back to the library image.
-                    string pinhuaimgpath = Dirpath + "/" + guanIndex + ".png";
+                    string pinhuaimgpath = Dirpath + "/" + pinhuaId + ".png";
                     PinhuaData data = PinhuaController.UserController.PinhuaList[i];
                     File.WriteAllBytes(pinhuaimgpath, data.Image.EncodeToPNG());
                     float PinhuaAngle = PC.Angle;
@@ -150,7 +150,7 @@ public class PlanController : MonoBehaviour
                     // The ph01 element carries size as w and h, world position, euler rotation,
                     // angle, the zf string and border width. The 7.0 loader reads back every one
                     // of these attributes except the optional texture ones.
-                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "' image='" + guanIndex + ".png'   type='pinhua' dazhuancut='" + PC.IsDaZhuanCut.ToString() + "' zf='" + PC.ZF.ToString() + "'" + texturexml + " size='" + PinhuaSize.ToString("0.000") + "' position='" + Position.ToString("0.000") + "' rotation='" + Rotation.ToString("0.000") + "' angle='" + PinhuaAngle.ToString("0.000") + "' bodaxianwidth='" + PC.BodaxianWidth.ToString() + "'/>";
+                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "' image='" + pinhuaId + ".png'   type='pinhua' dazhuancut='" + PC.IsDaZhuanCut.ToString() + "' zf='" + PC.ZF.ToString() + "'" + texturexml + " size='" + PinhuaSize.ToString("0.000") + "' position='" + Position.ToString("0.000") + "' rotation='" + Rotation.ToString("0.000") + "' angle='" + PinhuaAngle.ToString("0.000") + "' bodaxianwidth='" + PC.BodaxianWidth.ToString() + "'/>";
                     break;
                 case "ph02":
                     // ph02 is handled like ph01, plus a second border texture, Bodaxian2.
@@ -158,32 +158,32 @@ public class PlanController : MonoBehaviour
                     string texturexml2 = string.Empty;
                     if (IsUseTextrue(P2C.Zhuanjiao.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Zhuanjiao" + guanIndex + ".jpg", P2C.Zhuanjiao.EncodeToJPG());
-                        texturexml2 += " zhuanjiao='Zhuanjiao" + guanIndex + ".jpg'  zjproductname='" + P2C.Zhuanjiao.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Zhuanjiao" + pinhuaId + ".jpg", P2C.Zhuanjiao.EncodeToJPG());
+                        texturexml2 += " zhuanjiao='Zhuanjiao" + pinhuaId + ".jpg'  zjproductname='" + P2C.Zhuanjiao.name + "'";
                     }
                     if (IsUseTextrue(P2C.Bodaxian.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Bodaxian" + guanIndex + ".jpg", P2C.Bodaxian.EncodeToJPG());
-                        texturexml2 += " bodaxian='Bodaxian" + guanIndex + ".jpg'  bdxproductname='" + P2C.Bodaxian.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Bodaxian" + pinhuaId + ".jpg", P2C.Bodaxian.EncodeToJPG());
+                        texturexml2 += " bodaxian='Bodaxian" + pinhuaId + ".jpg'  bdxproductname='" + P2C.Bodaxian.name + "'";
                     }
                     if (IsUseTextrue(P2C.Bodaxian2.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Bodaxian2" + guanIndex + ".jpg", P2C.Bodaxian2.EncodeToJPG());
-                        texturexml2 += " bodaxian2='Bodaxian2" + guanIndex + ".jpg' bdx2productname='" + P2C.Bodaxian2.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Bodaxian2" + pinhuaId + ".jpg", P2C.Bodaxian2.EncodeToJPG());
+                        texturexml2 += " bodaxian2='Bodaxian2" + pinhuaId + ".jpg' bdx2productname='" + P2C.Bodaxian2.name + "'";
                     }
                     if (IsUseTextrue(P2C.Huapian.name))
                     {
-                        File.WriteAllBytes(Dirpath + "/Huapian" + guanIndex + ".jpg", P2C.Huapian.EncodeToJPG());
-                        texturexml2 += " huapian='Huapian" + guanIndex + ".jpg'  hpproductname='" + P2C.Huapian.name + "'";
+                        File.WriteAllBytes(Dirpath + "/Huapian" + pinhuaId + ".jpg", P2C.Huapian.EncodeToJPG());
+                        texturexml2 += " huapian='Huapian" + pinhuaId + ".jpg'  hpproductname='" + P2C.Huapian.name + "'";
                     }
-                    string pinhuaimgpath2 = Dirpath + "/" + guanIndex + ".png";
+                    string pinhuaimgpath2 = Dirpath + "/" + pinhuaId + ".png";
                     PinhuaData data2 = PinhuaController.UserController.PinhuaList[i];
                     File.WriteAllBytes(pinhuaimgpath2, data2.Image.EncodeToPNG());
                     float PinhuaAngle2 = P2C.Angle;
                     Vector2 PinhuaSize2 = new Vector2(P2C.w, P2C.h);
                     Vector3 Position2 = pinhua.transform.position;
                     Vector3 Rotation2 = new Vector3(pinhua.transform.rotation.eulerAngles.x, pinhua.transform.rotation.eulerAngles.y, pinhua.transform.rotation.eulerAngles.z);
-                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "'  image='" + guanIndex + ".png'  type='pinhua' dazhuancut='" + P2C.IsDaZhuanCut.ToString() + "' zf='" + P2C.ZF.ToString() + "'" + texturexml2 + " size='" + PinhuaSize2.ToString("0.000") + "' position='" + Position2.ToString("0.000") + "' rotation='" + Rotation2.ToString("0.000") + "' angle='" + PinhuaAngle2.ToString("0.000") + "' bodaxianwidth='" + P2C.BodaxianWidth.ToString() + "'/>";
+                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "'  image='" + pinhuaId + ".png'  type='pinhua' dazhuancut='" + P2C.IsDaZhuanCut.ToString() + "' zf='" + P2C.ZF.ToString() + "'" + texturexml2 + " size='" + PinhuaSize2.ToString("0.000") + "' position='" + Position2.ToString("0.000") + "' rotation='" + Rotation2.ToString("0.000") + "' angle='" + PinhuaAngle2.ToString("0.000") + "' bodaxianwidth='" + P2C.BodaxianWidth.ToString() + "'/>";
                     break;
                 // Any other kind is a monomer pattern. Only materials using the Unlit/Texture
                 // shader carry a product texture that gets saved.
@@ -196,16 +196,16 @@ public class PlanController : MonoBehaviour
                             // Each saved material texture is named <id>_<material index>.jpg. The
                             // attributes texture-<index> and productname<index> let the loader put
                             // it back on the same material slot.
-                            File.WriteAllBytes(Dirpath + "/" + guanIndex + "_" + a.ToString() + ".jpg", GlobalClass.ApplyTextureByTexture(pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture as Texture2D).EncodeToJPG());
-                            texturexml3 += " texture-" + a.ToString() + "='" + guanIndex + "_" + a.ToString() + ".jpg' productname" + a.ToString() + "='" + pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture.name + "'";
+                            File.WriteAllBytes(Dirpath + "/" + pinhuaId + "_" + a.ToString() + ".jpg", GlobalClass.ApplyTextureByTexture(pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture as Texture2D).EncodeToJPG());
+                            texturexml3 += " texture-" + a.ToString() + "='" + pinhuaId + "_" + a.ToString() + ".jpg' productname" + a.ToString() + "='" + pinhua.GetComponent<MeshRenderer>().materials[a].mainTexture.name + "'";
                         }
                     }
-                    File.WriteAllBytes(Dirpath + "/" + guanIndex + ".png", PinhuaController.UserController.PinhuaList[i].Image.EncodeToPNG());
+                    File.WriteAllBytes(Dirpath + "/" + pinhuaId + ".png", PinhuaController.UserController.PinhuaList[i].Image.EncodeToPNG());
                     // Monomer patterns store one diameter instead of a width and height.
                     float PinhuaSize3 = pinhua.GetComponent<PinhuaMonomer>().Diameter;
                     Vector3 Position3 = pinhua.transform.position;
                     Vector3 Rotation3 = new Vector3(pinhua.transform.rotation.eulerAngles.x, pinhua.transform.rotation.eulerAngles.y, pinhua.transform.rotation.eulerAngles.z);
-                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "' image='" + guanIndex + ".png'  type='pinhua'" + texturexml3 + " size='" + PinhuaSize3.ToString("0.000") + "' position='" + Position3.ToString("0.000") + "' rotation='" + Rotation3.ToString("0.000") + "'/>";
+                    xmlcontent += "\n<xml modename='" + (pinhua.name).ToString() + "' image='" + pinhuaId + ".png'  type='pinhua'" + texturexml3 + " size='" + PinhuaSize3.ToString("0.000") + "' position='" + Position3.ToString("0.000") + "' rotation='" + Rotation3.ToString("0.000") + "'/>";
                     break;
             }
         }
@@ -246,11 +246,11 @@ public class PlanController : MonoBehaviour
     {
         string xmlinit = @"<?xml version=""1.0"" encoding=""UTF-8""?><note>content</note>";
         string xmlcontent = string.Empty;
-        Transform Rejcttrans = ModeStaticClass.ModeClass.transform.parent;
+        Transform Room = ModeStaticClass.ModeClass.transform.parent;
         //产品
-        for (int i = 0; i < Rejcttrans.childCount; i++)
+        for (int i = 0; i < Room.childCount; i++)
         {
-            GameObject ProductObject = Rejcttrans.GetChild(i).gameObject;
+            GameObject ProductObject = Room.GetChild(i).gameObject;
             if (ProductObject.layer == LayerMask.NameToLayer("House"))
             {
                 string TextureName = ProductObject.GetComponent<MeshRenderer>().material.mainTexture.name;
@@ -549,10 +549,10 @@ public class PlanController : MonoBehaviour
         int Textureheight = Screen.height;
         // The screenshot covers the whole screen in RGB24, without mipmaps, and is saved at JPG
         // quality 90.
-        Texture2D screent = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false);
-        screent.ReadPixels(new Rect(0, 0, Texturewidth, Textureheight), 0, 0, false);
-        File.WriteAllBytes(Dirpath + "/SceneImage.jpg", screent.EncodeToJPG(90));
-        Destroy(screent);
+        Texture2D screenshot = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false);
+        screenshot.ReadPixels(new Rect(0, 0, Texturewidth, Textureheight), 0, 0, false);
+        File.WriteAllBytes(Dirpath + "/SceneImage.jpg", screenshot.EncodeToJPG(90));
+        Destroy(screenshot);
         if (LocationShow)
         {
             ModeStaticClass.ModeClass.LocationObject.SetActive(true);
@@ -609,9 +609,9 @@ public class PlanController : MonoBehaviour
         // missing.
         if (string.IsNullOrEmpty(LoadXml.error))
         {
-            XmlDocument XDT = new XmlDocument();
-            XDT.LoadXml(LoadXml.text);
-            XmlNodeList pavnodes = XDT.SelectSingleNode("note").ChildNodes;
+            XmlDocument PlanDocument = new XmlDocument();
+            PlanDocument.LoadXml(LoadXml.text);
+            XmlNodeList pavnodes = PlanDocument.SelectSingleNode("note").ChildNodes;
             // Child 0 is scenenumber and child 1 is version, matching the order written by
             // CreatPlanXml.
             if (pavnodes[1].Name == "version" && pavnodes[1].Attributes["content"].Value == "4.0")
@@ -1051,16 +1051,16 @@ public class PlanController : MonoBehaviour
                                     // Every bundle in Combination is loaded once and cached under
                                     // its file name before the monomer bundle is instantiated.
                                     // Names already in the cache are skipped.
-                                    FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-                                    foreach (FileInfo temp in Textures)
+                                    FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
+                                    foreach (FileInfo BundleFile in BundleFiles)
                                     {
-                                        if (!UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name))
+                                        if (!UIController.UIObject.TextureAssetBundles.ContainsKey(BundleFile.Name))
                                         {
-                                            WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+                                            WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
                                             yield return LoadAsset;
                                             if (string.IsNullOrEmpty(LoadAsset.error))
                                             {
-                                                UIController.UIObject.TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                                                UIController.UIObject.TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                                             }
                                         }
                                     }
@@ -1368,16 +1368,16 @@ public class PlanController : MonoBehaviour
                                 }
                                 else
                                 {
-                                    FileInfo[] Textures = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-                                    foreach (FileInfo temp in Textures)
+                                    FileInfo[] BundleFiles = new DirectoryInfo(GlobalClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
+                                    foreach (FileInfo BundleFile in BundleFiles)
                                     {
-                                        if (!UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name))
+                                        if (!UIController.UIObject.TextureAssetBundles.ContainsKey(BundleFile.Name))
                                         {
-                                            WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(temp.FullName));
+                                            WWW LoadAsset = new WWW("file://" + GlobalClass.EscapeURL(BundleFile.FullName));
                                             yield return LoadAsset;
                                             if (string.IsNullOrEmpty(LoadAsset.error))
                                             {
-                                                UIController.UIObject.TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                                                UIController.UIObject.TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                                             }
                                         }
                                     }
@@ -1463,11 +1463,11 @@ public class PlanController : MonoBehaviour
     private bool IsUseProduct()
     {
         bool IsUse = false;
-        Transform Rejcttrans = ModeStaticClass.ModeClass.transform.parent;
+        Transform Room = ModeStaticClass.ModeClass.transform.parent;
         //产品
-        for (int i = 0; i < Rejcttrans.childCount; i++)
+        for (int i = 0; i < Room.childCount; i++)
         {
-            GameObject ProductObject = Rejcttrans.GetChild(i).gameObject;
+            GameObject ProductObject = Room.GetChild(i).gameObject;
             if (ProductObject.layer == LayerMask.NameToLayer("House"))
             {
                 string TextureName = ProductObject.GetComponent<MeshRenderer>().material.mainTexture.name;
