@@ -71,38 +71,38 @@ public class LoadProduct:MonoBehaviour {
     /// </summary>
     public string GetChildMenu(string id)
     {
-        string str=string.Empty;
+        string leafId=string.Empty;
         foreach(XmlNode node in GlobalClass.ProductMenuNodes)
         {
             if (node.Attributes["parentid"].Value==id)
             {
                 // Only the first matching child is followed, so sibling branches are never
                 // visited.
-                str=GetChildMenu(node.Attributes["tid"].Value);
+                leafId=GetChildMenu(node.Attributes["tid"].Value);
                 break;
             }
         }
-        if (str==string.Empty)
+        if (leafId==string.Empty)
         {
-            str=id;
+            leafId=id;
         }
-        return str;
+        return leafId;
     }
     /// <summary>
     /// Returns an empty string when no menu node has this tid.
     /// </summary>
     string GetTypeByID(string id)
     {
-        string str=string.Empty;
+        string type=string.Empty;
         foreach (XmlNode node in GlobalClass.ProductMenuNodes)
         {
             if (node.Attributes["tid"].Value == id)
             {
-                str=node.Attributes["protype"].Value;
+                type=node.Attributes["protype"].Value;
                 break;
             }
         }
-        return str;
+        return type;
     }
     IEnumerator GetXiLie0()
     {
@@ -124,21 +124,21 @@ public class LoadProduct:MonoBehaviour {
         {
             if (node.Attributes["parentid"].Value==XiLie0Pid)
             {
-                GameObject product= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
-                product.name=node.Attributes["tid"].Value;
-                product.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
-                product.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
-                product.GetComponent<RectTransform>().SetParent(XiLie0List);
-                product.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
-                product.GetComponent<Toggle>().isOn=false;
+                GameObject menuItem= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
+                menuItem.name=node.Attributes["tid"].Value;
+                menuItem.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
+                menuItem.GetComponent<Toggle>().group=XiLie0List.GetComponent<ToggleGroup>();
+                menuItem.GetComponent<RectTransform>().SetParent(XiLie0List);
+                menuItem.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
+                menuItem.GetComponent<Toggle>().isOn=false;
                 // The menu entry with tid "new" lists new products instead of a category, so it
                 // gets its own handler.
-                if (product.name=="new")
+                if (menuItem.name=="new")
                 {
-                    product.GetComponent<ToggleValueChange>().ValueChange+=New_Click;
+                    menuItem.GetComponent<ToggleValueChange>().ValueChange+=New_Click;
                 }else
                 {
-                    product.GetComponent<ToggleValueChange>().ValueChange+=XiLie0_Click;
+                    menuItem.GetComponent<ToggleValueChange>().ValueChange+=XiLie0_Click;
                 }
                 // Adds one toggle per frame so a long menu does not stall a single frame.
                 yield return null;
@@ -356,15 +356,15 @@ public class LoadProduct:MonoBehaviour {
         {
             if (node.Attributes["parentid"].Value==id)
             {
-                GameObject product= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
-                product.name=node.Attributes["tid"].Value;
-                product.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
-                product.GetComponent<Toggle>().group=XiLie1List.GetComponent<ToggleGroup>();
+                GameObject menuItem= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
+                menuItem.name=node.Attributes["tid"].Value;
+                menuItem.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
+                menuItem.GetComponent<Toggle>().group=XiLie1List.GetComponent<ToggleGroup>();
                 // The false argument keeps the prefab's local layout instead of its world
                 // position.
-                product.GetComponent<RectTransform>().SetParent(XiLie1List,false);
-                product.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
-                product.GetComponent<ToggleValueChange>().ValueChange+=XiLie1_Click;
+                menuItem.GetComponent<RectTransform>().SetParent(XiLie1List,false);
+                menuItem.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
+                menuItem.GetComponent<ToggleValueChange>().ValueChange+=XiLie1_Click;
                 yield return null;
             }
         }
@@ -416,13 +416,13 @@ public class LoadProduct:MonoBehaviour {
         {
             if (node.Attributes["parentid"].Value==id)
             {
-                GameObject product= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
-                product.name=node.Attributes["tid"].Value;
-                product.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
-                product.GetComponent<Toggle>().group=XiLie2List.GetComponent<ToggleGroup>();
-                product.GetComponent<RectTransform>().SetParent(XiLie2List,false);
-                product.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
-                product.GetComponent<ToggleValueChange>().ValueChange+=XiLie2_Click;
+                GameObject menuItem= Instantiate(Resources.Load("Prefabs/DIYProductXiLieBase")) as GameObject;
+                menuItem.name=node.Attributes["tid"].Value;
+                menuItem.GetComponent<RectTransform>().Find("Label").GetComponent<Text>().text=node.Attributes["title"].Value;
+                menuItem.GetComponent<Toggle>().group=XiLie2List.GetComponent<ToggleGroup>();
+                menuItem.GetComponent<RectTransform>().SetParent(XiLie2List,false);
+                menuItem.GetComponent<RectTransform>().localScale=new Vector3(1,1,1);
+                menuItem.GetComponent<ToggleValueChange>().ValueChange+=XiLie2_Click;
                 yield return null;
             }
         }
@@ -539,11 +539,11 @@ public class LoadProduct:MonoBehaviour {
             // The old list is cleared only once the folder has files. An empty folder clears the
             // list in the else branch instead.
             ClearList(ProductList);
-            foreach (FileInfo temp in images)
+            foreach (FileInfo image in images)
             {
-                if (temp.Extension==".jpg"||temp.Extension==".png")
+                if (image.Extension==".jpg"||image.Extension==".png")
                 {
-                    LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(temp.FullName));
+                    LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(image.FullName));
                     yield return LoadTexture;
                     if (string.IsNullOrEmpty(LoadTexture.error))
                     {
@@ -552,7 +552,7 @@ public class LoadProduct:MonoBehaviour {
                         if (XilieName=="ZDYHP")
                         {
                             GameObject ProductObject= Instantiate(Resources.Load("Prefabs/ZDYHPProduct")) as GameObject;
-                            ProductObject.name=temp.Name;
+                            ProductObject.name=image.Name;
                             Texture2D tex2d=LoadTexture.texture;
                             // Thumbnails are built at 70 by 70, and the item name keeps the file
                             // name so later clicks and deletes can find the file.
@@ -725,11 +725,11 @@ public class LoadProduct:MonoBehaviour {
         if (images.Length>0)
         {
             ClearList(ProductList);
-            foreach (FileInfo temp in images)
+            foreach (FileInfo image in images)
             {
-                if (temp.Extension==".jpg"||temp.Extension==".png")
+                if (image.Extension==".jpg"||image.Extension==".png")
                 {
-                    LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(temp.FullName));
+                    LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(image.FullName));
                     yield return LoadTexture;
                     if (string.IsNullOrEmpty(LoadTexture.error))
                     {
@@ -737,7 +737,7 @@ public class LoadProduct:MonoBehaviour {
                         if (XilieName=="ZJBDX")
                         {
                             GameObject ProductObject= Instantiate(Resources.Load("Prefabs/ZJBDXProduct")) as GameObject;
-                            ProductObject.name=temp.Name;
+                            ProductObject.name=image.Name;
                             Texture2D tex2d=LoadTexture.texture;
                             // Unlike combinations, these thumbnails use the full image without
                             // resizing. The click handler reads that sprite's texture back as the
@@ -1014,12 +1014,12 @@ public class LoadProduct:MonoBehaviour {
             // The reply has the form code*payload. Code -1 carries a message to show. Code 1
             // carries the new content version, which is written back into the local file. Any
             // other code leaves everything unchanged.
-            string[] str=NetworkObject.text.Split(new char[]{'*'});
+            string[] reply=NetworkObject.text.Split(new char[]{'*'});
             Debug.Log(NetworkObject.text);
-            switch (str[0])
+            switch (reply[0])
             {
                 case "-1":
-                    UguiMessageBox.Show("提示",str[1]);
+                    UguiMessageBox.Show("提示",reply[1]);
                     break;
                 case "1":
                     XmlDocument xml=new XmlDocument();
@@ -1028,11 +1028,11 @@ public class LoadProduct:MonoBehaviour {
                     XmlNode node=xml.SelectSingleNode("note");
                     if (node.Attributes["version"]!=null)
                     {
-                        node.Attributes["version"].Value=str[1];
+                        node.Attributes["version"].Value=reply[1];
                     }else
                     {
                         XmlElement ele=(XmlElement)node;
-                        ele.SetAttribute("version",str[1]);
+                        ele.SetAttribute("version",reply[1]);
                     }
                     // Finds the product node by cid, then removes its image and thumbnail files,
                     // its zips.xml entries and its own node before saving.
@@ -1047,27 +1047,27 @@ public class LoadProduct:MonoBehaviour {
                             try
                             {
                                 string xmlpath=GlobalClass.GetBrand_FilePath()+"/zips.xml";
-                                XmlDocument fulxml=new XmlDocument();
-                                fulxml.Load(xmlpath);
-                                XmlNodeList fulnodes=fulxml.SelectNodes("note/xml");
-                                XmlNode fulnode=fulxml.SelectSingleNode("note");
-                                int has=0;
+                                XmlDocument zipsXml=new XmlDocument();
+                                zipsXml.Load(xmlpath);
+                                XmlNodeList zipsNodes=zipsXml.SelectNodes("note/xml");
+                                XmlNode zipsRoot=zipsXml.SelectSingleNode("note");
+                                int removed=0;
                                 // Walks backward so removing nodes does not shift the ones still
                                 // to be checked. It stops after two removals, one for the image
                                 // and one for the thumbnail.
-                                for (int fl = fulnodes.Count-1; fl >=0; fl--)
+                                for (int fl = zipsNodes.Count-1; fl >=0; fl--)
                                 {
-                                    if (fulnodes[fl].Attributes["title"].Value=="user/"+UserDataHelper.User_Name+"/"+n.Attributes["src"].Value||fulnodes[fl].Attributes["title"].Value=="user/"+UserDataHelper.User_Name+"/"+n.Attributes["puthumb"].Value)
+                                    if (zipsNodes[fl].Attributes["title"].Value=="user/"+UserDataHelper.User_Name+"/"+n.Attributes["src"].Value||zipsNodes[fl].Attributes["title"].Value=="user/"+UserDataHelper.User_Name+"/"+n.Attributes["puthumb"].Value)
                                     {
-                                        fulnode.RemoveChild(fulnodes[fl]);
-                                        has++;
+                                        zipsRoot.RemoveChild(zipsNodes[fl]);
+                                        removed++;
                                     }
-                                    if(has==2)
+                                    if(removed==2)
                                     {
                                         break;
                                     }
                                 }
-                                fulxml.Save(GlobalClass.GetBrand_FilePath()+"/zips.xml");
+                                zipsXml.Save(GlobalClass.GetBrand_FilePath()+"/zips.xml");
                             }catch
                             {
 
