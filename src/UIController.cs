@@ -69,7 +69,7 @@ public class UIController : MonoBehaviour {
     public GameObject SetCreatWindows;
     public Toggle QuanjingBtn;   
     [System.NonSerialized]
-    public Toggle IsSelect;
+    public Toggle SelectedTool;
     public Image Logo;
     public GameObject UIWindow;
     public GameObject ShareBtn;
@@ -215,9 +215,9 @@ public class UIController : MonoBehaviour {
             // Leaving panorama switches that tool back on.
             if (Tog.isOn)
             {
-                if (IsSelect!=null)
+                if (SelectedTool!=null)
                 {
-                    IsSelect.isOn = false;
+                    SelectedTool.isOn = false;
                 }
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = true;
                 Tog.targetGraphic = Tog.transform.Find("Mark").GetComponent<Graphic>();
@@ -226,9 +226,9 @@ public class UIController : MonoBehaviour {
             }
             else
             {
-                if (IsSelect != null)
+                if (SelectedTool != null)
                 {
-                    IsSelect.isOn = true;
+                    SelectedTool.isOn = true;
                 }
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = false;
                 Tog.targetGraphic = Tog.transform.Find("BackGround").GetComponent<Graphic>();
@@ -1736,11 +1736,11 @@ public class UIController : MonoBehaviour {
 		{
             // The right-side tools are mutually exclusive. Switching one on turns the previous one
             // off and turns panorama off.
-            if (IsSelect!=null && IsSelect!=Tog)
+            if (SelectedTool!=null && SelectedTool!=Tog)
             {
-                IsSelect.isOn = false;
+                SelectedTool.isOn = false;
             }
-            IsSelect = Tog;
+            SelectedTool = Tog;
             QuanjingBtn.isOn = false;
 			Tog.transform.Find("Checkmark").gameObject.SetActive(true);
 			Tog.transform.Find("Background").gameObject.SetActive(false);
@@ -1757,11 +1757,11 @@ public class UIController : MonoBehaviour {
         }
 		else
 		{
-            // IsSelect is cleared only when this toggle was the selected one. Panorama is turned
+            // SelectedTool is cleared only when this toggle was the selected one. Panorama is turned
             // back on whenever a tool is switched off.
-            if (IsSelect != null && IsSelect == Tog)
+            if (SelectedTool != null && SelectedTool == Tog)
             {
-                IsSelect = null;
+                SelectedTool = null;
             }
             Tog.transform.Find("Background").gameObject.SetActive(true);
 			Tog.transform.Find("Checkmark").gameObject.SetActive(false);
