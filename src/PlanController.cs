@@ -112,9 +112,9 @@ public class PlanController : MonoBehaviour
             GameObject pinhua = PinhuaController.UserController.PinhuaList[i].PinhuaObject;
             // Pattern object names have the form kind*id. The kind before * picks the branch
             // below, and the id names this pattern's files.
-            string pinhuaname = pinhua.name.Split('*')[0];
+            string pinhuaKind = pinhua.name.Split('*')[0];
             string pinhuaId = pinhua.name.Split('*')[1];//拼花模型ID
-            switch (pinhuaname)
+            switch (pinhuaKind)
             {
                 case "ph01":
                     PinhuaChildPosition PC = pinhua.GetComponent<PinhuaChildPosition>();
