@@ -43,27 +43,27 @@ public class DIYSceneController : MonoBehaviour {
 			// Only nodes whose parentid is 0, 1 or 2 become filter toggles, matching the function,
 			// style and product-category lists below. All other nodes are skipped.
 			if(node.Attributes["parentid"].Value!="0"&&node.Attributes["parentid"].Value!="1"&&node.Attributes["parentid"].Value!="2")continue;
-			GameObject GetType=Instantiate(Resources.Load("Peizhuan/DIYTypeBase")) as GameObject;
+			GameObject TypeToggle=Instantiate(Resources.Load("Peizhuan/DIYTypeBase")) as GameObject;
 			// The toggle's name holds the type id. The change handlers read Tog.name as the filter
 			// value.
-			GetType.name=node.Attributes["id"].Value;
-			GetType.transform.Find("Label").GetComponent<Text>().text=node.Attributes["name"].Value;
-			GetType.GetComponent<Toggle>().isOn=false;
+			TypeToggle.name=node.Attributes["id"].Value;
+			TypeToggle.transform.Find("Label").GetComponent<Text>().text=node.Attributes["name"].Value;
+			TypeToggle.GetComponent<Toggle>().isOn=false;
 			switch(node.Attributes["parentid"].Value){
 			case "0":
-				GetType.GetComponent<Toggle>().group=FunctionList.GetComponent<ToggleGroup>();
-				GetType.GetComponent<ToggleValueChange>().ValueChange+=FunctionSpaceChange;
-				GetType.transform.SetParent(FunctionList,false);
+				TypeToggle.GetComponent<Toggle>().group=FunctionList.GetComponent<ToggleGroup>();
+				TypeToggle.GetComponent<ToggleValueChange>().ValueChange+=FunctionSpaceChange;
+				TypeToggle.transform.SetParent(FunctionList,false);
 				break;
 			case "1":
-				GetType.GetComponent<Toggle>().group=SpaceStyleList.GetComponent<ToggleGroup>();
-				GetType.GetComponent<ToggleValueChange>().ValueChange+=SpaceStyleChange;
-				GetType.transform.SetParent(SpaceStyleList,false);
+				TypeToggle.GetComponent<Toggle>().group=SpaceStyleList.GetComponent<ToggleGroup>();
+				TypeToggle.GetComponent<ToggleValueChange>().ValueChange+=SpaceStyleChange;
+				TypeToggle.transform.SetParent(SpaceStyleList,false);
 				break;
 			case "2":
-				GetType.GetComponent<Toggle>().group=ProductCateList.GetComponent<ToggleGroup>();
-				GetType.GetComponent<ToggleValueChange>().ValueChange+=ProductCateChange;
-				GetType.transform.SetParent(ProductCateList,false);
+				TypeToggle.GetComponent<Toggle>().group=ProductCateList.GetComponent<ToggleGroup>();
+				TypeToggle.GetComponent<ToggleValueChange>().ValueChange+=ProductCateChange;
+				TypeToggle.transform.SetParent(ProductCateList,false);
 				break;
 			}
 		}
@@ -136,41 +136,41 @@ public class DIYSceneController : MonoBehaviour {
 		// The three branches build identical SceneInformation rows and differ only in the
 		// file-existence test on scene_path.
 		ArrayList items = new ArrayList ();
-		DataTable tables = DataHelper.SelectSceneByTypeAndStyle(FunctionSpace,SpaceStyle,ProductCate,Is720,Sort);
+		DataTable table = DataHelper.SelectSceneByTypeAndStyle(FunctionSpace,SpaceStyle,ProductCate,Is720,Sort);
 		switch (LoadClass) {
 		case "AllScene":
-			for (int i = 0; i < tables.Rows.Count; i++) {
-				string Scene_ID = tables.Rows[i]["id"].ToString();
-				string Scene_Number = tables.Rows[i]["scene_number"].ToString();
-				string Scene_Image = tables.Rows[i]["scene_image"].ToString();
-				string Scene_Path = tables.Rows[i]["scene_path"].ToString();
-				string Scene_isTour= tables.Rows[i]["scene_istour"].ToString();
-				string Scene_Area= tables.Rows[i]["scene_area"].ToString();
+			for (int i = 0; i < table.Rows.Count; i++) {
+				string Scene_ID = table.Rows[i]["id"].ToString();
+				string Scene_Number = table.Rows[i]["scene_number"].ToString();
+				string Scene_Image = table.Rows[i]["scene_image"].ToString();
+				string Scene_Path = table.Rows[i]["scene_path"].ToString();
+				string Scene_isTour= table.Rows[i]["scene_istour"].ToString();
+				string Scene_Area= table.Rows[i]["scene_area"].ToString();
 				items.Add (new SceneInformation(Scene_ID,Scene_Number,Scene_Image,Scene_Path,Scene_isTour,Scene_Area));
 			}		
 			break;
 		case "DownLoad":
-			for (int i = 0; i < tables.Rows.Count; i++) {
-				if(File.Exists(GlobalClass.GetApp_FilePath()+"/"+tables.Rows[i]["scene_path"].ToString())){
-				string Scene_ID = tables.Rows[i]["id"].ToString();
-				string Scene_Number = tables.Rows[i]["scene_number"].ToString();
-				string Scene_Image = tables.Rows[i]["scene_image"].ToString();
-				string Scene_Path = tables.Rows[i]["scene_path"].ToString();
-				string Scene_isTour= tables.Rows[i]["scene_istour"].ToString();
-				string Scene_Area= tables.Rows[i]["scene_area"].ToString();
+			for (int i = 0; i < table.Rows.Count; i++) {
+				if(File.Exists(GlobalClass.GetApp_FilePath()+"/"+table.Rows[i]["scene_path"].ToString())){
+				string Scene_ID = table.Rows[i]["id"].ToString();
+				string Scene_Number = table.Rows[i]["scene_number"].ToString();
+				string Scene_Image = table.Rows[i]["scene_image"].ToString();
+				string Scene_Path = table.Rows[i]["scene_path"].ToString();
+				string Scene_isTour= table.Rows[i]["scene_istour"].ToString();
+				string Scene_Area= table.Rows[i]["scene_area"].ToString();
 				items.Add (new SceneInformation(Scene_ID,Scene_Number,Scene_Image,Scene_Path,Scene_isTour,Scene_Area));
 				}
 			}		
 			break;
 		case "NotDownload":
-			for (int i = 0; i < tables.Rows.Count; i++) {
-				if(!File.Exists(GlobalClass.GetApp_FilePath()+"/"+tables.Rows[i]["scene_path"].ToString())){
-				string Scene_ID = tables.Rows[i]["id"].ToString();
-				string Scene_Number = tables.Rows[i]["scene_number"].ToString();
-				string Scene_Image = tables.Rows[i]["scene_image"].ToString();
-				string Scene_Path = tables.Rows[i]["scene_path"].ToString();
-				string Scene_isTour= tables.Rows[i]["scene_istour"].ToString();
-				string Scene_Area= tables.Rows[i]["scene_area"].ToString();
+			for (int i = 0; i < table.Rows.Count; i++) {
+				if(!File.Exists(GlobalClass.GetApp_FilePath()+"/"+table.Rows[i]["scene_path"].ToString())){
+				string Scene_ID = table.Rows[i]["id"].ToString();
+				string Scene_Number = table.Rows[i]["scene_number"].ToString();
+				string Scene_Image = table.Rows[i]["scene_image"].ToString();
+				string Scene_Path = table.Rows[i]["scene_path"].ToString();
+				string Scene_isTour= table.Rows[i]["scene_istour"].ToString();
+				string Scene_Area= table.Rows[i]["scene_area"].ToString();
 				items.Add (new SceneInformation(Scene_ID,Scene_Number,Scene_Image,Scene_Path,Scene_isTour,Scene_Area));
 				}
 			}		
