@@ -74,12 +74,12 @@ public class DIYScenePage : PageListBase
 		yield return null;
 		for (int i=0;i<Items.Count;i++){
 			GameObjectItems[i].transform.Find("DownLoadPanel").gameObject.SetActive(false);
-			SceneInformation temp=(SceneInformation)Items[i];
+			SceneInformation Info=(SceneInformation)Items[i];
 			try{
 				// This loads the image before the UnityException catch. If it throws, the slot
 				// stays inactive and that item is skipped.
-				Texture2D ImageTexture=GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath()+"/"+temp.Scene_Image);
-				if(File.Exists(GlobalClass.GetApp_FilePath()+"/"+temp.Scene_Path)){
+				Texture2D ImageTexture=GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath()+"/"+Info.Scene_Image);
+				if(File.Exists(GlobalClass.GetApp_FilePath()+"/"+Info.Scene_Path)){
 					GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive (false);
 					GameObjectItems[i].transform.Find ("Waiting").gameObject.SetActive (false);
 					GameObjectItems[i].transform.Find("Delete").gameObject.SetActive (true);
@@ -88,12 +88,12 @@ public class DIYScenePage : PageListBase
 					// The return value of ExiteId decides the icon. -2 shows the download button.
 					// 0 or -1 shows the waiting icon. Any other value shows the progress panel and
 					// registers this slot as the active download UI.
-					int Index=DownSceneController.Init.ExiteId(temp.Scene_ID);
-					if(Index==-2){
+					int DownState=DownSceneController.Init.ExiteId(Info.Scene_ID);
+					if(DownState==-2){
 						GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive (true);
 						GameObjectItems[i].transform.Find ("Waiting").gameObject.SetActive (false);
 					}
-					else if(Index==0||Index==-1){
+					else if(DownState==0||DownState==-1){
 						GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive (false);
 						GameObjectItems[i].transform.Find ("Waiting").gameObject.SetActive (true);
 					}
@@ -105,18 +105,18 @@ public class DIYScenePage : PageListBase
 					}
 					GameObjectItems[i].transform.Find("Delete").gameObject.SetActive (false);
 				}
-				if(temp.Istour=="0"){
+				if(Info.Istour=="0"){
 					GameObjectItems[i].transform.Find("360Label").gameObject.SetActive(false);
 				}
 				else{
 					GameObjectItems[i].transform.Find("360Label").gameObject.SetActive(true);
 				}
 				GameObjectItems[i].transform.Find("Area").gameObject.SetActive(true);
-				GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = temp.Area+"m²";
+				GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = Info.Area+"m²";
 				GameObjectItems[i].transform.Find("SceneImage").GetComponent<RawImage> ().texture = ImageTexture;
-				GameObjectItems[i].name=temp.Scene_ID;
+				GameObjectItems[i].name=Info.Scene_ID;
 				GameObjectItems[i].transform.Find("SceneNumber")
-					.GetComponent<Text>().text = "型号："+temp.Scene_Number;
+					.GetComponent<Text>().text = "型号："+Info.Scene_Number;
 				GameObjectItems[i].SetActive(true);
 			}
 			catch(UnityException unityEx){
@@ -196,8 +196,8 @@ public class DIYScenePage : PageListBase
 				string ID=Item.name;
 				int SceneIndex=GetIndexInItems(Item);
 				try{
-					SceneInformation temp=(SceneInformation)Items[SceneIndex];
-					File.Delete(GlobalClass.GetApp_FilePath()+"/"+temp.Scene_Path);
+					SceneInformation Info=(SceneInformation)Items[SceneIndex];
+					File.Delete(GlobalClass.GetApp_FilePath()+"/"+Info.Scene_Path);
 					// In the all-scenes view the item stays and only goes back to the download
 					// state. In the filtered views a deleted file no longer matches, so the item
 					// is removed.
@@ -255,18 +255,18 @@ public class DIYScenePage : PageListBase
 		}
 	}
 	IEnumerator IDeleteUpdateItems(int ItemIndex){
-		SceneInformation temp=(SceneInformation)Items[ItemIndex];
-		GameObjectItems [pageItems - 1].name = temp.Scene_ID;
-		if(temp.Istour=="0"){
+		SceneInformation Info=(SceneInformation)Items[ItemIndex];
+		GameObjectItems [pageItems - 1].name = Info.Scene_ID;
+		if(Info.Istour=="0"){
 			GameObjectItems [pageItems - 1].transform.Find ("360Label").gameObject.SetActive(false);
 		}
 		else{
 			GameObjectItems [pageItems - 1].transform.Find ("360Label").gameObject.SetActive(true);
 		}
 		GameObjectItems [pageItems - 1].transform.Find("SceneNumber")
-			.GetComponent<Text>().text = "型号："+temp.Scene_Number;
+			.GetComponent<Text>().text = "型号："+Info.Scene_Number;
 		GameObjectItems [pageItems - 1].transform.Find("Area").gameObject.SetActive(true);
-		GameObjectItems [pageItems - 1].transform.Find("Area/Text").GetComponent<Text>().text = temp.Area+"m²";
+		GameObjectItems [pageItems - 1].transform.Find("Area/Text").GetComponent<Text>().text = Info.Area+"m²";
 		GameObjectItems [pageItems - 1].transform.Find ("DownLoad").gameObject.SetActive (false);
 		GameObjectItems [pageItems - 1].transform.Find ("Waiting").gameObject.SetActive (false);
 		GameObjectItems [pageItems - 1].transform.Find ("Delete").gameObject.SetActive (true);
@@ -274,7 +274,7 @@ public class DIYScenePage : PageListBase
 		yield return null;
 		// The image is loaded asynchronously after the slot is already visible, so its picture
 		// appears a frame or more later.
-		WWW LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath()+"/"+temp.Scene_Image));
+		WWW LoadTexture=new WWW("file://"+GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath()+"/"+Info.Scene_Image));
 		yield return LoadTexture;
 		if (string.IsNullOrEmpty(LoadTexture.error)) {
 			GameObjectItems[pageItems-1].transform.Find ("SceneImage").GetComponent<RawImage> ().texture =LoadTexture.texture;
