@@ -21,14 +21,14 @@ public class ScenePage : PageListBase
         GridLayoutGroup GridLayoutGroup = List.GetComponent<GridLayoutGroup>();
         // Height left for the grid after the panel's top and bottom offsets and ParentPadding are
         // removed from the scaled screen height.
-        float Cellsize_y = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
+        float AvailableHeight = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
         // Rows that fit with their spacing; for example 700 left over with a cell height of 200
         // and spacing of 20 gives 3 rows, with 40 to spare.
-        int row = Mathf.FloorToInt(Cellsize_y / (GridLayoutGroup.cellSize.y + GridLayoutGroup.spacing.y));
+        int row = Mathf.FloorToInt(AvailableHeight / (GridLayoutGroup.cellSize.y + GridLayoutGroup.spacing.y));
 
         // The last row needs no trailing spacing, so when the leftover is taller than one cell
         // another row still fits.
-        if (((Cellsize_y - (GridLayoutGroup.cellSize.y + GridLayoutGroup.spacing.y) * row) > GridLayoutGroup.cellSize.y))
+        if (((AvailableHeight - (GridLayoutGroup.cellSize.y + GridLayoutGroup.spacing.y) * row) > GridLayoutGroup.cellSize.y))
         {
             row++;
         }
@@ -103,16 +103,16 @@ public class ScenePage : PageListBase
         for (int i = 0; i < Items.Count; i++)
         {
             GameObjectItems[i].transform.Find("DownLoadPanel").gameObject.SetActive(false);
-            SceneInformation temp = (SceneInformation)Items[i];
+            SceneInformation Info = (SceneInformation)Items[i];
             try
             {
 
-                Texture2D TempImage = GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Image);
+                Texture2D TempImage = GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath() + "/" + Info.Scene_Image);
 
 
                 // A scene file already on disk means the tile offers open and delete rather than
                 // download.
-                if (File.Exists(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Path))
+                if (File.Exists(GlobalClass.GetApp_FilePath() + "/" + Info.Scene_Path))
                 {
                     GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive(false);
                     GameObjectItems[i].transform.Find("Waiting").gameObject.SetActive(false);
@@ -122,7 +122,7 @@ public class ScenePage : PageListBase
                 {
                     // -2 means the download controller does not know the id; 0 and -1 mean it is
                     // queued; any other value is taken as the download in progress.
-                    int DownState = DownSceneController.Init.ExiteId(temp.Scene_ID);
+                    int DownState = DownSceneController.Init.ExiteId(Info.Scene_ID);
                     if (DownState == -2)
                     {
                         GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive(true);
@@ -146,7 +146,7 @@ public class ScenePage : PageListBase
                 }
 
 
-                if (temp.Istour == "0")
+                if (Info.Istour == "0")
                 {
                     GameObjectItems[i].transform.Find("360Label").gameObject.SetActive(false);
                 }
@@ -156,9 +156,9 @@ public class ScenePage : PageListBase
                 }
 
                 // Tiles for scenes with no recorded clicks hide the view counter and show no zero.
-                if (GlobalClass.SceneClicks.Contains(temp.Scene_ID))
+                if (GlobalClass.SceneClicks.Contains(Info.Scene_ID))
                 {
-                    GameObjectItems[i].transform.Find("ClickCount/Text").GetComponent<Text>().text = GlobalClass.SceneClicks[temp.Scene_ID].ToString();
+                    GameObjectItems[i].transform.Find("ClickCount/Text").GetComponent<Text>().text = GlobalClass.SceneClicks[Info.Scene_ID].ToString();
                     GameObjectItems[i].transform.Find("ClickCount").gameObject.SetActive(true);
                 }
                 else
@@ -167,14 +167,14 @@ public class ScenePage : PageListBase
                 }
 
                 GameObjectItems[i].transform.Find("Area").gameObject.SetActive(true);
-                GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = temp.Area + "m²";
+                GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = Info.Area + "m²";
 
                 GameObjectItems[i].transform.Find("SceneImage").GetComponent<RawImage>().texture = TempImage;
                 // The name is set to the scene id because Item_Click, LoadSceneFile and
                 // ShowBigImage all read the id from it.
-                GameObjectItems[i].name = temp.Scene_ID;
-                GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + temp.Scene_Number;
-                GameObjectItems[i].transform.Find("SceneText").GetComponent<Text>().text = "风格：" + DataHelper.GetSceneStyle(temp.Scene_Number);
+                GameObjectItems[i].name = Info.Scene_ID;
+                GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + Info.Scene_Number;
+                GameObjectItems[i].transform.Find("SceneText").GetComponent<Text>().text = "风格：" + DataHelper.GetSceneStyle(Info.Scene_Number);
                 GameObjectItems[i].SetActive(true);
             }
             catch (UnityException e)
