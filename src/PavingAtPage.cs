@@ -42,12 +42,12 @@ public class PavingAtPage : PageListBase
 
     public override void NextPageAnimation(Transform transform, ChangePageAmimationOnCompleteEvent Complete)
     {
-        ((RectTransform)List.GetComponent<RectTransform>()).DOLocalMoveX(-1000, AnimSpeed, false).OnComplete(() => { Complete(); });
+        List.GetComponent<RectTransform>().DOLocalMoveX(-1000, AnimSpeed, false).OnComplete(() => { Complete(); });
     }
 
     public override void ProPageAnimation(Transform transform, ChangePageAmimationOnCompleteEvent Complete)
     {
-        ((RectTransform)List.GetComponent<RectTransform>()).DOLocalMoveX(1000, AnimSpeed, false).OnComplete(() => { Complete(); });
+        List.GetComponent<RectTransform>().DOLocalMoveX(1000, AnimSpeed, false).OnComplete(() => { Complete(); });
     }
 
     public override void SetPageOrItems(ArrayList Items)

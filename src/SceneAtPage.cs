@@ -29,10 +29,10 @@ public class SceneAtPage : PageListBase
         pageItems = LineHeight * 4;
 
 
-        float widthPlaneNums = ((float)4) * Gri.cellSize.x + ((float)3) * Gri.spacing.x + Gri.padding.left + Gri.padding.right;
+        float widthPlaneNums = 4 * Gri.cellSize.x + 3 * Gri.spacing.x + Gri.padding.left + Gri.padding.right;
         // Rows need one spacing fewer than their count; e.g. 3 rows of 200 with 20 spacing is 640
         // plus padding.
-        float heightPlaneNums = ((float)LineHeight) * Gri.cellSize.y + ((float)(LineHeight - 1)) * Gri.spacing.y + Gri.padding.top + Gri.padding.bottom;
+        float heightPlaneNums = LineHeight * Gri.cellSize.y + (LineHeight - 1) * Gri.spacing.y + Gri.padding.top + Gri.padding.bottom;
 
         List.sizeDelta = new Vector2(widthPlaneNums, heightPlaneNums);
     }
