@@ -15,26 +15,26 @@ public class SceneAtPage : PageListBase
         GridLayoutGroup Gri = List.GetComponent<GridLayoutGroup>();
 
         //contan Height
-        float TagHeight = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
+        float ContentHeight = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
 
         // Counts whole rows that fit; an extra row is added when the leftover height can still
         // hold a cell without its spacing.
-        int LineHeight = Mathf.FloorToInt(TagHeight / (Gri.cellSize.y + Gri.spacing.y));
+        int LineCount = Mathf.FloorToInt(ContentHeight / (Gri.cellSize.y + Gri.spacing.y));
 
-        if (TagHeight - (Gri.cellSize.y + Gri.spacing.y) * (LineHeight) > Gri.cellSize.y)
-            LineHeight++;
+        if (ContentHeight - (Gri.cellSize.y + Gri.spacing.y) * (LineCount) > Gri.cellSize.y)
+            LineCount++;
 
 
         // The grid is fixed at four columns, so a page holds four times the rows.
-        pageItems = LineHeight * 4;
+        pageItems = LineCount * 4;
 
 
-        float widthPlaneNums = 4 * Gri.cellSize.x + 3 * Gri.spacing.x + Gri.padding.left + Gri.padding.right;
+        float width = 4 * Gri.cellSize.x + 3 * Gri.spacing.x + Gri.padding.left + Gri.padding.right;
         // Rows need one spacing fewer than their count; e.g. 3 rows of 200 with 20 spacing is 640
         // plus padding.
-        float heightPlaneNums = LineHeight * Gri.cellSize.y + (LineHeight - 1) * Gri.spacing.y + Gri.padding.top + Gri.padding.bottom;
+        float height = LineCount * Gri.cellSize.y + (LineCount - 1) * Gri.spacing.y + Gri.padding.top + Gri.padding.bottom;
 
-        List.sizeDelta = new Vector2(widthPlaneNums, heightPlaneNums);
+        List.sizeDelta = new Vector2(width, height);
     }
 
     public override void ClearItem(GameObject Item)
@@ -69,10 +69,10 @@ public class SceneAtPage : PageListBase
 
         for (int i = 0; i < Items.Count; i++)
         {
-            SceneAtData temp = Items[i] as SceneAtData;
+            SceneAtData Info = Items[i] as SceneAtData;
             // Each thumbnail is read from a local file; one failed load is logged and the slot is
             // still shown with its text.
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.ImagePath));
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(Info.ImagePath));
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
 
@@ -88,12 +88,12 @@ public class SceneAtPage : PageListBase
 
             }
             // The slot name is set to the scene Id so Item_Click can look the scene up.
-            GameObjectItems[i].name = temp.Id;
+            GameObjectItems[i].name = Info.Id;
 
-            GameObjectItems[i].transform.Find("SceneText").GetComponent<Text>().text = temp.Title;
+            GameObjectItems[i].transform.Find("SceneText").GetComponent<Text>().text = Info.Title;
 
             // Type must parse as an integer within IcoList, or this throws.
-            GameObjectItems[i].transform.Find("Ico").GetComponent<Image>().sprite = IcoList[int.Parse(temp.Type)];
+            GameObjectItems[i].transform.Find("Ico").GetComponent<Image>().sprite = IcoList[int.Parse(Info.Type)];
 
             GameObjectItems[i].SetActive(true);
         }
