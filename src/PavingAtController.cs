@@ -172,12 +172,12 @@ public class PavingAtController : MonoBehaviour {
     private IEnumerator GetData(string parentid)
     {
         ArrayList products = new ArrayList();
-        foreach (string item in GlobalClass.Pavings.Keys)
+        foreach (string key in GlobalClass.Pavings.Keys)
         {
-            PavingData temp = GlobalClass.Pavings[item];
-            if (temp.ParentId == parentid)
+            PavingData paving = GlobalClass.Pavings[key];
+            if (paving.ParentId == parentid)
             {
-                products.Add(temp);
+                products.Add(paving);
             }
         }
         PPage.SetItems(products);
@@ -220,9 +220,9 @@ public class PavingAtController : MonoBehaviour {
         // Item names are product ids, set by PavingAtPage.ILoadItems; unknown names do nothing.
         if (GlobalClass.Pavings.ContainsKey(Item.name))
         {
-            PavingData input = GlobalClass.Pavings[Item.name];
+            PavingData paving = GlobalClass.Pavings[Item.name];
             ImagePanel.SetActive(true);
-            Adv.TexturePaths = input.Images;
+            Adv.TexturePaths = paving.Images;
             Adv.SetImages();
         }
     }

@@ -65,8 +65,8 @@ public class PavingAtPage : PageListBase
         // no more items than one page holds.
         for (int i = 0; i < Items.Count; i++)
         {
-            PavingData temp = (PavingData)Items[i];
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.MinImage));
+            PavingData Paving = (PavingData)Items[i];
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(Paving.MinImage));
             yield return LoadTexture;
             // On a failed load the cell stays without a sprite but still gets its id, title and
             // visibility.
@@ -79,8 +79,8 @@ public class PavingAtPage : PageListBase
                 Debug.Log(LoadTexture.error);
             }
             LoadTexture.Dispose();
-            GameObjectItems[i].name = temp.Id;
-            GameObjectItems[i].transform.Find("Button/Text").GetComponent<Text>().text = temp.Title;
+            GameObjectItems[i].name = Paving.Id;
+            GameObjectItems[i].transform.Find("Button/Text").GetComponent<Text>().text = Paving.Title;
             GameObjectItems[i].SetActive(true);
         }
         LoadTexture = null;
