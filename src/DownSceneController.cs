@@ -60,17 +60,17 @@ public class DownSceneController : MonoBehaviour
                 // stop at a failed head item.
                 for (int i = 0; i < HTList.Count; i++)
                 {
-                    DownScene Temp = (DownScene)HTList[i];
-                    Temp.State = 0;
+                    DownScene Item = (DownScene)HTList[i];
+                    Item.State = 0;
                     // DownScene is assigned back into the list after the change, which is needed
                     // if it is a value type.
-                    HTList[i] = Temp;
-                    if (List != null && List.Find(Temp.Id) != null)
+                    HTList[i] = Item;
+                    if (List != null && List.Find(Item.Id) != null)
                     {
-                        List.Find(Temp.Id).Find("State").gameObject.SetActive(true);
-                        List.Find(Temp.Id).Find("State").GetComponent<Text>().text = "等待中...";
-                        List.Find(Temp.Id).Find("Slider").gameObject.SetActive(false);
-                        List.Find(Temp.Id).Find("Edit/DeleteBtn").gameObject.SetActive(true);
+                        List.Find(Item.Id).Find("State").gameObject.SetActive(true);
+                        List.Find(Item.Id).Find("State").GetComponent<Text>().text = "等待中...";
+                        List.Find(Item.Id).Find("Slider").gameObject.SetActive(false);
+                        List.Find(Item.Id).Find("Edit/DeleteBtn").gameObject.SetActive(true);
                     }
                 }
                 
@@ -91,15 +91,15 @@ public class DownSceneController : MonoBehaviour
                     {                    
                         for (int i = 0; i < HTList.Count; i++)
                         {
-                            DownScene Temp = (DownScene)HTList[i];
-                            Temp.State = 0;
-                            HTList[i] = Temp;
-                            if (List != null && List.Find(Temp.Id) != null)
+                            DownScene Item = (DownScene)HTList[i];
+                            Item.State = 0;
+                            HTList[i] = Item;
+                            if (List != null && List.Find(Item.Id) != null)
                             {
-                                List.Find(Temp.Id).Find("State").gameObject.SetActive(true);
-                                List.Find(Temp.Id).Find("State").GetComponent<Text>().text = "等待中...";
-                                List.Find(Temp.Id).Find("Slider").gameObject.SetActive(false);
-                                List.Find(Temp.Id).Find("Edit/DeleteBtn").gameObject.SetActive(true);
+                                List.Find(Item.Id).Find("State").gameObject.SetActive(true);
+                                List.Find(Item.Id).Find("State").GetComponent<Text>().text = "等待中...";
+                                List.Find(Item.Id).Find("Slider").gameObject.SetActive(false);
+                                List.Find(Item.Id).Find("Edit/DeleteBtn").gameObject.SetActive(true);
                             }
                         }
                     
@@ -133,9 +133,9 @@ public class DownSceneController : MonoBehaviour
         }
        
         // The head item goes back to waiting, so starting again downloads it first.
-        DownScene Temp = (DownScene)HTList[0];
-        Temp.State = 0;
-        HTList[0] = Temp;
+        DownScene Item = (DownScene)HTList[0];
+        Item.State = 0;
+        HTList[0] = Item;
         DownCanvasUI.transform.Find("UI/Window/Bottom/StartBtn").gameObject.SetActive(true);
         Btn.gameObject.SetActive(false);
         // Aborting the request lets the pending yield finish, and IsStartDown set to false stops
@@ -153,8 +153,8 @@ public class DownSceneController : MonoBehaviour
         string Id = Btn.transform.parent.parent.name;
         for (int i = 0; i < HTList.Count; i++)
         {
-            DownScene Temp = (DownScene)HTList[i];
-            if (Temp.Id == Id)
+            DownScene Item = (DownScene)HTList[i];
+            if (Item.Id == Id)
             {   
                 HTList.RemoveAt(i);
                 // Unparenting first drops the row from the layout and child indexes at once,
@@ -218,12 +218,12 @@ public class DownSceneController : MonoBehaviour
         // Rows are added in queue order, so child index i matches HTList[i].
         for (int i = 0; i < HTList.Count; i++)
         {
-            DownScene Temp = (DownScene)HTList[i];
-            if (Temp.State == 1)
+            DownScene Item = (DownScene)HTList[i];
+            if (Item.State == 1)
             {
                 GameObject Scene = Instantiate(Resources.Load("DownBase")) as GameObject;
-                Scene.name = Temp.Id;
-                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Temp.SceneNumber;
+                Scene.name = Item.Id;
+                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Scene.transform.Find("State").gameObject.SetActive(false);
                 Scene.transform.Find("Slider").gameObject.SetActive(true);
                 Scene.transform.Find("Edit/DeleteBtn").gameObject.SetActive(false);
@@ -232,11 +232,11 @@ public class DownSceneController : MonoBehaviour
                 DownUI = Scene;
                 Scene.transform.SetParent(List, false);
             }
-            else if (Temp.State == 0)
+            else if (Item.State == 0)
             {
                 GameObject Scene = Instantiate(Resources.Load("DownBase")) as GameObject;
-                Scene.name = Temp.Id;
-                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Temp.SceneNumber;
+                Scene.name = Item.Id;
+                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Scene.transform.Find("State").gameObject.SetActive(true);
                 Scene.transform.Find("State").GetComponent<Text>().text = "等待中...";
                 Scene.transform.Find("Slider").gameObject.SetActive(false);
@@ -244,11 +244,11 @@ public class DownSceneController : MonoBehaviour
                 Scene.transform.Find("Edit/DeleteBtn").GetComponent<ButtonClick>().ButtonOnClick += this.DeleteDownBase;
                 Scene.transform.SetParent(List, false);
             }
-            else if (Temp.State == -1)
+            else if (Item.State == -1)
             {
                 GameObject Scene = Instantiate(Resources.Load("DownBase")) as GameObject;
-                Scene.name = Temp.Id;
-                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Temp.SceneNumber;
+                Scene.name = Item.Id;
+                Scene.transform.Find("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Scene.transform.Find("State").gameObject.SetActive(true);
                 Scene.transform.Find("State").GetComponent<Text>().text = "下载失败！";
                 Scene.transform.Find("Slider").gameObject.SetActive(false);
@@ -266,10 +266,10 @@ public class DownSceneController : MonoBehaviour
         // Returns the item's State (0, 1 or -1), or -2 when the Id is not queued.
         for (int i = 0; i < HTList.Count; i++)
         {
-            DownScene Temp = (DownScene)HTList[i];
-            if (Temp.Id == Id)
+            DownScene Item = (DownScene)HTList[i];
+            if (Item.Id == Id)
             {
-                return Temp.State;
+                return Item.State;
             }
         }
         return -2;
@@ -330,35 +330,35 @@ public class DownSceneController : MonoBehaviour
         // Processes only the head of the queue, then calls itself again for the next item.
         if (HTList.Count > 0)
         {
-            DownScene Temp = (DownScene)HTList[0];
+            DownScene Item = (DownScene)HTList[0];
            
             // A failed head item means every pending item has been tried, because failures are
             // moved to the end. The loop stops there.
-            if (Temp.State != -1)
+            if (Item.State != -1)
             {
                 // The open list's row for HTList[0], if it has one: a scene queued after the list
                 // was opened has none.
                 DownUI = null;
-                if (List != null && List.Find(Temp.Id) != null)
+                if (List != null && List.Find(Item.Id) != null)
                 {
-                    DownUI = List.Find(Temp.Id).gameObject;
+                    DownUI = List.Find(Item.Id).gameObject;
                     DownUI.transform.Find("State").gameObject.SetActive(false);
                     DownUI.transform.Find("Slider").gameObject.SetActive(true);
                     DownUI.transform.Find("Edit/DeleteBtn").gameObject.SetActive(false);
                 }
                 DownSceneUI = null;
-                if (SceneList != null && SceneList.Find(Temp.Id) != null)
+                if (SceneList != null && SceneList.Find(Item.Id) != null)
                 {
-                    DownSceneUI = SceneList.transform.Find(Temp.Id).GetComponent<RectTransform>();
+                    DownSceneUI = SceneList.transform.Find(Item.Id).GetComponent<RectTransform>();
                     DownSceneUI.transform.Find("DownLoadPanel").gameObject.SetActive(true);
                     DownSceneUI.transform.Find("DownLoad").gameObject.SetActive(false);
                     DownSceneUI.transform.Find("Waiting").gameObject.SetActive(false);
                     DownSceneUI.transform.Find("Delete").gameObject.SetActive(false);
                 }
-                Temp.State = 1;
-                HTList[0] = Temp;
+                Item.State = 1;
+                HTList[0] = Item;
                 IsStartDown = true;
-                DataTable Table = DataHelper.SelectSceneBySceneId(Temp.Id);
+                DataTable Table = DataHelper.SelectSceneBySceneId(Item.Id);
                 // Expects exactly one database row for the Id, and an empty result throws here.
                 string SceneNumber = Table.Rows[0]["scene_number"].ToString();
                 string SceneUrl = Table.Rows[0]["scene_url"].ToString();
@@ -380,7 +380,7 @@ public class DownSceneController : MonoBehaviour
                     File.WriteAllBytes(ScenePath, PressData.StructToByte(new MySceneFile(NetWorkObject.downloadHandler.data, Table.Rows[0]["scene_version"].ToString())));
                     // The item leaves the queue only after the file has been written.
                     HTList.RemoveAt(0);
-                    DeleteElement(Temp.Id);
+                    DeleteElement(Item.Id);
                     if (DownUI != null)
                     {
                         DownUI.transform.parent = null;
@@ -412,7 +412,7 @@ public class DownSceneController : MonoBehaviour
                         print("NetworkObjectError:" + NetWorkObject.error);
                         // A failed item moves to the end of the queue as -1, and that is what
                         // later stops the loop.
-                        HTList.Add(new DownScene(Temp.Id, Temp.SceneNumber, -1));
+                        HTList.Add(new DownScene(Item.Id, Item.SceneNumber, -1));
                         HTList.RemoveAt(0);
                         if (DownUI != null)
                         {
@@ -479,13 +479,13 @@ public class DownSceneController : MonoBehaviour
         xml.Load(XmlPath);
         XmlNode xmlnote = xml.SelectSingleNode("note");
         XmlNodeList xmlList = xmlnote.ChildNodes;
-        foreach (XmlNode xl in xmlList)
+        foreach (XmlNode node in xmlList)
         {
             // Only the first matching entry is removed. AddDown keeps Ids unique by checking
             // ExiteId first.
-            if (xl.Attributes["id"].Value == Id)
+            if (node.Attributes["id"].Value == Id)
             {     
-                xmlnote.RemoveChild(xl);
+                xmlnote.RemoveChild(node);
                 break;
             }
         }
