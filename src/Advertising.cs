@@ -322,14 +322,14 @@ public class Advertising : MonoBehaviour
         // With fewer than two dots there is no other image to change to.
         if (FocusList.childCount < 2)
             return;
-        int ii = Index + 1;
+        int next = Index + 1;
         if (Index == ImageList.childCount - 1)
         {
-            ii = 0;
+            next = 0;
         }
-        if (FocusList.GetChild(ii).GetComponent<Toggle>() != null)
+        if (FocusList.GetChild(next).GetComponent<Toggle>() != null)
         {
-            FocusList.GetChild(ii).GetComponent<Toggle>().isOn = true;
+            FocusList.GetChild(next).GetComponent<Toggle>().isOn = true;
         }
     }
 
