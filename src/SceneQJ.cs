@@ -16,11 +16,11 @@ public class SceneQJ : MonoBehaviour
     string Herf;
     public static void Show(string herf)
     {
-        GameObject prefabs = Instantiate(Resources.Load("QJCanvas")) as GameObject;
-        prefabs.transform.localScale = new Vector3(1, 1, 1);
-        prefabs.GetComponent<SceneQJ>().Herf = herf;
+        GameObject canvas = Instantiate(Resources.Load("QJCanvas")) as GameObject;
+        canvas.transform.localScale = new Vector3(1, 1, 1);
+        canvas.GetComponent<SceneQJ>().Herf = herf;
         // Herf is kept so the same page can be opened again when the product panel closes.
-        prefabs.GetComponent<SceneQJ>().URL = GlobalClass.GetBrand_FilePath() + "/" + herf;
+        canvas.GetComponent<SceneQJ>().URL = GlobalClass.GetBrand_FilePath() + "/" + herf;
     }
     // Use this for initialization
     void Start()
