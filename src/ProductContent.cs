@@ -79,7 +79,7 @@ public class ProductContent : MonoBehaviour
 
             // The main image button is named "product"; ChangeImage switches on these names, so
             // renaming a button breaks image selection.
-            GameObject ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
+            GameObject ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
             ButtonPrefab.name = "product";
             ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "产品主图";
             ButtonPrefab.transform.SetParent(ContentBtnList, false);
@@ -88,7 +88,7 @@ public class ProductContent : MonoBehaviour
             ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             for (int i = 0; i < ContentData.Xiaoguo.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
+                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
                 // Names are 1-based ("xiaoguo1" for index 0); ChangeImage subtracts 1 to get the
                 // list index back.
                 _ButtonPrefab.name = "xiaoguo" + (i + 1).ToString();
@@ -101,7 +101,7 @@ public class ProductContent : MonoBehaviour
 
             for (int i = 0; i < ContentData.Peijian.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
+                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
                 _ButtonPrefab.name = "peijian" + (i + 1).ToString();
                 _ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "配件" + (i + 1).ToString();
                 _ButtonPrefab.transform.SetParent(ContentBtnList, false);
@@ -197,7 +197,7 @@ public class ProductContent : MonoBehaviour
                     {
                         // Gets the 1-based number from the name, for example "xiaoguo3" gives 3,
                         // which is index 2 in Xiaoguo.
-                        id = Tog.name.Replace("xiaoguo", string.Empty).ToString();
+                        id = Tog.name.Replace("xiaoguo", string.Empty);
 
                         Content.Find("ProductText").GetComponent<Text>().text =
                         "品名：" + ContentData.Name +
@@ -209,7 +209,7 @@ public class ProductContent : MonoBehaviour
                     }
                     else if (Tog.name.Contains("peijian"))
                     {
-                        id = Tog.name.Replace("peijian", string.Empty).ToString();
+                        id = Tog.name.Replace("peijian", string.Empty);
                         // For a peijian part, the model and size lines come from that part instead
                         // of the product.
                         Content.Find("ProductText").GetComponent<Text>().text = 
