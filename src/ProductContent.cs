@@ -33,17 +33,17 @@ public class ProductContent : MonoBehaviour
     /// </summary>
     public static void Show(string id, UnityAction _callBack)
     {
-        GameObject prefabs = Instantiate(Resources.Load("ProductContentCanvas")) as GameObject;
-        prefabs.GetComponent<ProductContent>().ProductId = id;
-        prefabs.GetComponent<ProductContent>().CallBack = _callBack;
+        GameObject panel = Instantiate(Resources.Load("ProductContentCanvas")) as GameObject;
+        panel.GetComponent<ProductContent>().ProductId = id;
+        panel.GetComponent<ProductContent>().CallBack = _callBack;
     }
     void Start()
     {
         PrintBtn.SetActive(false);
-        GameObject ProductImage = ContentObject.transform.Find("QrCodeImage").gameObject;
+        GameObject QrCodeImage = ContentObject.transform.Find("QrCodeImage").gameObject;
         // A long press on the QR image opens the share URL in the system browser; nothing happens
         // until ProductShareUrl is set.
-        ProductImage.GetComponent<UIEvent>().OnLongPress += this.OpenQRURL;
+        QrCodeImage.GetComponent<UIEvent>().OnLongPress += this.OpenQRURL;
         StartCoroutine(CreatProductContent(ProductId));
     }
     IEnumerator CreatProductContent(string id)
@@ -151,12 +151,12 @@ public class ProductContent : MonoBehaviour
         // exist; otherwise the current sprite is shown alone.
         if (ShowImageName == "product" && ProductImages.Count > 1)
         {
-            ArrayList al = new ArrayList();
+            ArrayList ImageList = new ArrayList();
             for (int i = 0; i < ProductImages.Count; i++)
             {
-                al.Add(new uguiShowImageList.ImageItem(TextString, ProductImages[i]));
+                ImageList.Add(new uguiShowImageList.ImageItem(TextString, ProductImages[i]));
             }
-            uguiShowImageList.Show(al);
+            uguiShowImageList.Show(ImageList);
         }
         else
         {
@@ -242,9 +242,9 @@ public class ProductContent : MonoBehaviour
     {
         ProductImages.Clear();
         ProductImages.Add(ContentData.BigPath);
-        foreach (string i in GlobalClass.Products.Keys)
+        foreach (string key in GlobalClass.Products.Keys)
         {
-            var proDataTemp = GlobalClass.Products[i];
+            var proDataTemp = GlobalClass.Products[key];
             if (proDataTemp.ParentId == "N" + ContentData.Id)
             {
                 ProductImages.Add(proDataTemp.BigPath);
@@ -266,9 +266,9 @@ public class ProductContent : MonoBehaviour
         // placeholder texture to the image's real size.
         try
         {
-            Texture2D xx = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            xx.LoadImage(System.IO.File.ReadAllBytes(GlobalClass.GetProduct_Path() + "/" + fileName));
-            return Sprite.Create(xx, new Rect(0, 0, xx.width, xx.height), new Vector2(0, 0));
+            Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            texture.LoadImage(System.IO.File.ReadAllBytes(GlobalClass.GetProduct_Path() + "/" + fileName));
+            return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
         }
         catch
         {
