@@ -83,7 +83,7 @@ public class SelectProducCompent : MonoBehaviour {
         ArrayList products = new ArrayList();
         foreach(string ProdId in GlobalClass.Products.Keys)
         {
-            ProductData product = (ProductData)GlobalClass.Products[ProdId];
+            ProductData product = GlobalClass.Products[ProdId];
             if(product.IsNew && !ToruleoutProductList.Contains(product.Id))
             {
                 products.Add(product);
@@ -123,7 +123,7 @@ public class SelectProducCompent : MonoBehaviour {
         ArrayList products = new ArrayList();
         foreach (string ProdId in GlobalClass.Products.Keys)
         {
-            ProductData product = (ProductData)GlobalClass.Products[ProdId];
+            ProductData product = GlobalClass.Products[ProdId];
             if (product.ParentId == parentid && !ToruleoutProductList.Contains(product.Id))
             {
                 products.Add(product);
@@ -152,7 +152,7 @@ public class SelectProducCompent : MonoBehaviour {
         List<ProductData> Products = new List<ProductData>();
         foreach (string ProdId in GlobalClass.Products.Keys)
         {
-            ProductData product = (ProductData)GlobalClass.Products[ProdId];
+            ProductData product = GlobalClass.Products[ProdId];
             // Spare parts are linked by a ParentId of "N" plus the product id, so product "12"
             // gets the entries whose ParentId is "N12". Excluded ids are dropped here too.
             if (product.ParentId == "N" + id && !ToruleoutProductList.Contains(product.Id))
@@ -176,7 +176,7 @@ public class SelectProducCompent : MonoBehaviour {
         ArrayList products = new ArrayList();
         foreach (string ProdId in GlobalClass.Products.Keys)
         {
-            ProductData product = (ProductData)GlobalClass.Products[ProdId];
+            ProductData product = GlobalClass.Products[ProdId];
             // Both sides are upper-cased, so the match ignores case. Select never passes empty
             // text.
             if (product.Name.ToUpper().Contains(SelectText.ToUpper()) && !ToruleoutProductList.Contains(product.Id))
