@@ -303,35 +303,35 @@ public class ProductScenePage : PageListBase
         // <summary>
         /// 列单位大小
         /// </summary>
-        GridLayoutGroup GL = List.GetComponent<GridLayoutGroup>();
+        GridLayoutGroup Grid = List.GetComponent<GridLayoutGroup>();
         ///计算容器列表可用大小 首先获取画布的可用大小 在获取父类的内外边距 然后父类的上下内边距 最后在减去最后父类的下内边距
-        float TempSize = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
+        float AvailableHeight = UICanvesScaler.GetScaleHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
         ///容器可用大小比列单位还要小,那么就将容器可用大小设置为列单位大小
-        if (TempSize < GL.cellSize.y)
+        if (AvailableHeight < Grid.cellSize.y)
         {
             // Keeps at least one row so the row count below is never zero.
-            TempSize = GL.cellSize.y;
+            AvailableHeight = Grid.cellSize.y;
         }
 
-        int Hor = Mathf.FloorToInt(TempSize / GL.cellSize.y);
-        float TempSpacing = 0;
-        if (Hor > 1)
+        int Rows = Mathf.FloorToInt(AvailableHeight / Grid.cellSize.y);
+        float RowSpacing = 0;
+        if (Rows > 1)
         {
             // Spacing spreads the leftover height over the gaps between rows. Example: 800 - 3*250
             // - 0 - 0 = 50 over 2 gaps gives 25. With only one row it stays 0.
-            TempSpacing = (TempSize - (Hor * GL.cellSize.y) - GL.padding.top - GL.padding.bottom) / (Hor - 1);
+            RowSpacing = (AvailableHeight - (Rows * Grid.cellSize.y) - Grid.padding.top - Grid.padding.bottom) / (Rows - 1);
         }
         // Caps the row gap at 30 so a tall screen does not spread rows far apart.
-        if (TempSpacing > 30)
+        if (RowSpacing > 30)
         {
-            TempSpacing = 30;
+            RowSpacing = 30;
         }
-        GL.spacing = new Vector2(GL.spacing.x, TempSpacing);
+        Grid.spacing = new Vector2(Grid.spacing.x, RowSpacing);
         // The grid is always 4 columns, so a page holds rows times 4 items. For example, 3 rows
         // give 12 items.
-        pageItems = Hor * 4;
-        float Width = 4 * GL.cellSize.x + 3 * GL.spacing.x + GL.padding.left + GL.padding.right;
-        float Height = Hor * GL.cellSize.y + (Hor - 1) * GL.spacing.y + GL.padding.top + GL.padding.bottom;
+        pageItems = Rows * 4;
+        float Width = 4 * Grid.cellSize.x + 3 * Grid.spacing.x + Grid.padding.left + Grid.padding.right;
+        float Height = Rows * Grid.cellSize.y + (Rows - 1) * Grid.spacing.y + Grid.padding.top + Grid.padding.bottom;
         List.sizeDelta = new Vector2(Width,Height);
     }
     /// <summary>
@@ -399,13 +399,13 @@ public class ProductScenePage : PageListBase
             // Item slots are reused, so the download panel left from a previous page is hidden
             // first.
             GameObjectItems[i].transform.Find("DownLoadPanel").gameObject.SetActive(false);
-            SceneInformation temp = (SceneInformation)Items[i];
+            SceneInformation SceneInfo = (SceneInformation)Items[i];
             try
             {
                 // Image load failures that raise UnityException are caught below. Other exception
                 // types end this coroutine.
-                Texture2D tempTexture = GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Image);
-                if (File.Exists(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Path))
+                Texture2D SceneTexture = GlobalClass.LoadTextureByPath(GlobalClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Image);
+                if (File.Exists(GlobalClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Path))
                 {
                     GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive(false);
                     GameObjectItems[i].transform.Find("Waiting").gameObject.SetActive(false);
@@ -414,7 +414,7 @@ public class ProductScenePage : PageListBase
                 else
                 {
                     //此条场景文件是否在下载队列中
-                    int num = DownSceneController.Init.ExiteId(temp.Scene_ID);
+                    int num = DownSceneController.Init.ExiteId(SceneInfo.Scene_ID);
                     //不在下载队列中
                     if (num == -2)
                     {
@@ -439,7 +439,7 @@ public class ProductScenePage : PageListBase
                     GameObjectItems[i].transform.Find("Delete").gameObject.SetActive(false);
                 }
                 // Istour "0" means no panorama. Any other value shows the 360 label.
-                if (temp.Istour == "0")
+                if (SceneInfo.Istour == "0")
                 {
                     GameObjectItems[i].transform.Find("360Label").gameObject.SetActive(false);
                 }
@@ -448,12 +448,12 @@ public class ProductScenePage : PageListBase
                     GameObjectItems[i].transform.Find("360Label").gameObject.SetActive(true);
                 }
                 GameObjectItems[i].transform.Find("Area").gameObject.SetActive(true);
-                GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = temp.Area + "m²";
-                GameObjectItems[i].transform.Find("SceneImage").GetComponent<RawImage>().texture = tempTexture;
-                GameObjectItems[i].name = temp.Scene_ID;
+                GameObjectItems[i].transform.Find("Area/Text").GetComponent<Text>().text = SceneInfo.Area + "m²";
+                GameObjectItems[i].transform.Find("SceneImage").GetComponent<RawImage>().texture = SceneTexture;
+                GameObjectItems[i].name = SceneInfo.Scene_ID;
                 // The "型号：" prefix is stripped again in LoadSceneFile, so both places must use the
                 // same text.
-                GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + temp.Scene_Number;
+                GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + SceneInfo.Scene_Number;
                 GameObjectItems[i].SetActive(true);
             }
             catch(UnityException ex) {
@@ -560,8 +560,8 @@ public class ProductScenePage : PageListBase
                 int Index = GetIndexInItems(Item);
                 try
                 {
-                    SceneInformation temp = (SceneInformation)Items[Index];
-                    File.Delete(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Path);
+                    SceneInformation SceneInfo = (SceneInformation)Items[Index];
+                    File.Delete(GlobalClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Path);
                     // In the all-scenes view the item stays and goes back to a downloadable state.
                     // In filtered views it is removed.
                     if (Type == "AllScene")
@@ -630,9 +630,9 @@ public class ProductScenePage : PageListBase
     }
     IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        SceneInformation temp = (SceneInformation)Items[ItemIndex];
-        GameObjectItems[pageItems - 1].name = temp.Scene_ID;
-        if (temp.Istour == "0")
+        SceneInformation SceneInfo = (SceneInformation)Items[ItemIndex];
+        GameObjectItems[pageItems - 1].name = SceneInfo.Scene_ID;
+        if (SceneInfo.Istour == "0")
         {
             GameObjectItems[pageItems - 1].transform.Find("360Label").gameObject.SetActive(false);
         }
@@ -640,9 +640,9 @@ public class ProductScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.Find("360Label").gameObject.SetActive(true);
         }
-        GameObjectItems[pageItems - 1].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + temp.Scene_Number;
+        GameObjectItems[pageItems - 1].transform.Find("SceneNumber").GetComponent<Text>().text = "型号：" + SceneInfo.Scene_Number;
         GameObjectItems[pageItems - 1].transform.Find("Area").gameObject.SetActive(true);
-        GameObjectItems[pageItems - 1].transform.Find("Area/Text").GetComponent<Text>().text = temp.Area + "m²";
+        GameObjectItems[pageItems - 1].transform.Find("Area/Text").GetComponent<Text>().text = SceneInfo.Area + "m²";
         GameObjectItems[pageItems - 1].transform.Find("DownLoad").gameObject.SetActive(false);
         GameObjectItems[pageItems - 1].transform.Find("Waiting").gameObject.SetActive(false);
         GameObjectItems[pageItems - 1].transform.Find("Delete").gameObject.SetActive(true);
@@ -650,7 +650,7 @@ public class ProductScenePage : PageListBase
         yield return null;
         // The image loads after the item is already visible. If the load fails, the slot keeps
         // whatever texture it had.
-        WWW LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + temp.Scene_Image));
+        WWW LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(GlobalClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Image));
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
