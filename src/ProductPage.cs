@@ -101,9 +101,9 @@ public class ProductPage : PageListBase
         // Assumes GameObjectItems has at least Items.Count entries.
         for (int i = 0; i < Items.Count; i++)
         {
-            ProductData temp = (ProductData)Items[i];
+            ProductData product = (ProductData)Items[i];
             
-            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(temp.MinPath));
+            LoadTexture = new WWW("file://" + GlobalClass.EscapeURL(product.MinPath));
 
             // Each thumbnail is loaded in turn. An item stays hidden until its image request ends.
             yield return LoadTexture;
@@ -123,8 +123,8 @@ public class ProductPage : PageListBase
             {
                 GameObjectItems[i].transform.Find("Collection").gameObject.SetActive(true);
             }
-            GameObjectItems[i].name = temp.Id;
-            GameObjectItems[i].transform.Find("ProductName").GetComponent<Text>().text = temp.Title + temp.Name;
+            GameObjectItems[i].name = product.Id;
+            GameObjectItems[i].transform.Find("ProductName").GetComponent<Text>().text = product.Title + product.Name;
             GameObjectItems[i].SetActive(true);
         }
         LoadTexture = null;
