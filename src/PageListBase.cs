@@ -129,24 +129,24 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
         {
             IsStart = false;
         }
-        ArrayList templist = new ArrayList();
+        ArrayList pageList = new ArrayList();
         // Page Index covers item positions (Index-1)*pageItems up to Index*pageItems-1; e.g. page
         // 2 of 6 is items 6 to 11, cut short at the end of Items.
         for (int i = (Index - 1) * pageItems; i < Index * pageItems; i++)
         {
             if (i < Items.Count)
             {
-                templist.Add(Items[i]);
+                pageList.Add(Items[i]);
             }
             else break;
         }
         if (!IsSetItemsHaveImage)
         {
-            StartCoroutine(SetPageItems(templist));
+            StartCoroutine(SetPageItems(pageList));
         }
         else
         {
-            SetPageOrItems(templist);
+            SetPageOrItems(pageList);
         }
     }
 
@@ -154,12 +154,12 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
     /// One item is filled per frame, spreading loading cost; the collider stays active to block
     /// input until all are set.
     /// </summary>
-    IEnumerator SetPageItems(ArrayList templist)
+    IEnumerator SetPageItems(ArrayList pageList)
     {
         yield return null;
-        for (int i = 0; i < templist.Count; i++)
+        for (int i = 0; i < pageList.Count; i++)
         {
-            SetItem(GameObjectItems[i], templist[i]);
+            SetItem(GameObjectItems[i], pageList[i]);
             yield return null;
         }
         if (ColliderGamgObject != null)
@@ -172,13 +172,13 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
 
     public void DeleteItem(GameObject Item)
     {
-        int temp = GetChildIndex(Item, List);
+        int slotIndex = GetChildIndex(Item, List);
 
 
         // Maps slot position to data position; e.g. slot 2 on page 3 with 6 per page is item 14.
-        int datatemp = pageIndex == 1 ? temp : ((pageIndex - 1) * pageItems) + temp;
+        int itemIndex = pageIndex == 1 ? slotIndex : ((pageIndex - 1) * pageItems) + slotIndex;
 
-        Items.RemoveAt(datatemp);
+        Items.RemoveAt(itemIndex);
 
         pageSum = Items.Count / pageItems;
         if (Items.Count % pageItems > 0) pageSum++;
@@ -204,12 +204,12 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
             {
                 // Shifts later items up into the freed slot and its followers, clearing slots past
                 // the end of Items.
-                for (int j = temp; j < pageItems; j++)
+                for (int j = slotIndex; j < pageItems; j++)
                 {
-                    if (datatemp < Items.Count)
+                    if (itemIndex < Items.Count)
                     {
-                        SetItem(GameObjectItems[j], Items[datatemp]);
-                        datatemp++;
+                        SetItem(GameObjectItems[j], Items[itemIndex]);
+                        itemIndex++;
                     }
                     else
                     {
@@ -219,7 +219,7 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
             }
             else
             {
-                DeleteUpdateItems(temp, datatemp);
+                DeleteUpdateItems(slotIndex, itemIndex);
             }
         }
 
@@ -231,9 +231,9 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
 
     public int GetIndexInItems(GameObject Item)
     {
-        int temp = GetChildIndex(Item, List);
-        int datatemp = pageIndex == 1 ? temp : ((pageIndex - 1) * pageItems) + temp;
-        return datatemp;
+        int slotIndex = GetChildIndex(Item, List);
+        int itemIndex = pageIndex == 1 ? slotIndex : ((pageIndex - 1) * pageItems) + slotIndex;
+        return itemIndex;
 
     }
 
