@@ -189,7 +189,7 @@ public class MyTreeView : MonoBehaviour
     /// <param name="id">Identifier.</param>
     private bool IsParentMenu(string Menuid, string id)
     {
-        bool canbe = false;
+        bool isParent = false;
         if (Menuid == id)
         {
             return true;
@@ -198,14 +198,14 @@ public class MyTreeView : MonoBehaviour
         {
             if (MenuData[id] == Menuid)
             {
-                canbe = true;
+                isParent = true;
             }
             else
             {
-                canbe = IsParentMenu(Menuid, MenuData[id]);
+                isParent = IsParentMenu(Menuid, MenuData[id]);
             }
         }
-        return canbe;
+        return isParent;
     }
     /// <summary>
     /// Item the specified ItemName.
@@ -268,24 +268,24 @@ public class MyTreeView : MonoBehaviour
     /// <summary>
     /// Creatit item child.
     /// </summary>
-    /// <param name="TreeView">Tree view.</param>
-    public void CreatItemChild(MyTreeViewItem TreeView)
+    /// <param name="ParentItem">Parent item.</param>
+    public void CreatItemChild(MyTreeViewItem ParentItem)
     {
         // IsSetState makes ShowOrHide ignore the isOn change below, so restoring the locked leaf
         // does not re-run selection or fire OnItem_Click.
         IsSetState = true;
         // Children go right after the parent in _items order. If the parent is not found, index is
         // 0 and they go to the top.
-        int index = GetItemIndex(TreeView.transform) + 1;
+        int index = GetItemIndex(ParentItem.transform) + 1;
         for (int i = 0; i < _items.Count; i++)
         {
-            if (_items[i].ParentId == TreeView.Data.Id)
+            if (_items[i].ParentId == ParentItem.Data.Id)
             {
                 GameObject go = Instantiate(ItemTemplete) as GameObject;
                 go.SetActive(true);
                 // Indent grows by Shrinkage per level (0, 10, 20 with the default 10). It must be
                 // set before Data, whose setter positions the icon from shrinkage immediately.
-                go.GetComponent<MyTreeViewItem>().shrinkage = TreeView.shrinkage + Shrinkage;
+                go.GetComponent<MyTreeViewItem>().shrinkage = ParentItem.shrinkage + Shrinkage;
                 go.GetComponent<MyTreeViewItem>().Data = _items[i];
                 bool haveChild = HaveChild(_items[i].Id);
                 if (!haveChild)
@@ -309,8 +309,8 @@ public class MyTreeView : MonoBehaviour
     /// <summary>
     /// Deletes the item child.
     /// </summary>
-    /// <param name="TreeView">Tree view.</param>
-    public void DeleteItemChild(MyTreeViewItem TreeView)
+    /// <param name="ParentItem">Parent item.</param>
+    public void DeleteItemChild(MyTreeViewItem ParentItem)
     {
         // Destroy takes effect only at end of frame, so childCount stays the same during the loop
         // and GetChild(i) still returns the row just destroyed. Grandchildren are removed first by
@@ -318,12 +318,12 @@ public class MyTreeView : MonoBehaviour
         for (int i = List.childCount - 1; i >= 0; i--)
         {
             MyTreeViewItem item = List.GetChild(i).GetComponent<MyTreeViewItem>();
-            if (item.Data.ParentId == TreeView.Data.Id)
+            if (item.Data.ParentId == ParentItem.Data.Id)
             {
                 if (item.HaveChild)
                     DeleteItemChild(item);
                 Destroy(List.GetChild(i).gameObject);
-                if (List.GetChild(i).GetComponent<MyTreeViewItem>().Data.Id == TreeView.Data.Id)
+                if (List.GetChild(i).GetComponent<MyTreeViewItem>().Data.Id == ParentItem.Data.Id)
                 {
                     break;
                 }
@@ -365,19 +365,19 @@ public class MyTreeView : MonoBehaviour
     /// </summary>
     public string GetFristChild(string id)
     {
-        string iid = string.Empty;
+        string leafId = string.Empty;
         for (int i = 0; i < _items.Count; i++)
         {
             if (_items[i].ParentId == id)
             {
-                iid = GetFristChild(_items[i].Id);
+                leafId = GetFristChild(_items[i].Id);
                 break;
             }
         }
-        if (iid == string.Empty)
+        if (leafId == string.Empty)
         {
-            iid = id;
+            leafId = id;
         }
-        return iid;
+        return leafId;
     }
 }
