@@ -396,25 +396,25 @@ public class NavigationMenu : MonoBehaviour
         MoreBtn.SetActive(false);
         Resources.UnloadUnusedAssets();
         AddNavigation(ParentId, "全部", true);
-        List<MenuData> Temp = new List<MenuData>();  // 临时保存父菜单用
+        List<MenuData> Parents = new List<MenuData>();  // 临时保存父菜单用
 
         foreach (XmlNode xnode in Menus)
         {
             if (xnode.Attributes["tid"].Value == MenuId)
             {
                 // 开始寻找父菜单
-                getMenuParents(ref Temp, xnode.Attributes["parentid"].Value);
+                getMenuParents(ref Parents, xnode.Attributes["parentid"].Value);
                 break;
             }
         }
         // 添加父菜单
-        Debug.Log(Temp.Count);
+        Debug.Log(Parents.Count);
         // Ancestors are collected nearest-first, so they are added in reverse to get root-to-leaf
         // order.
-        for (int i = Temp.Count - 1; i >= 0; i--)
+        for (int i = Parents.Count - 1; i >= 0; i--)
         {
-            Debug.Log(Temp[i].ParentTitle);
-            AddNavigation(Temp[i].Parentid, Temp[i].ParentTitle, true);
+            Debug.Log(Parents[i].ParentTitle);
+            AddNavigation(Parents[i].Parentid, Parents[i].ParentTitle, true);
         }
         // 新加当前选中的菜单，并且启动子菜单刷新
         foreach (XmlNode Menu in Menus)
