@@ -390,9 +390,7 @@ public class Product : MonoBehaviour
         
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "该系列暂无产品";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "该系列暂无产品", UguiMessageButtonStyle.Ok);
         }
     }
 
@@ -440,9 +438,7 @@ public class Product : MonoBehaviour
         yield return null;
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "该系列暂无产品";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "该系列暂无产品", UguiMessageButtonStyle.Ok);
         }
 
     }
@@ -542,9 +538,7 @@ public class Product : MonoBehaviour
         // When nothing matches, the current page is kept and only a notice is shown.
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "没有搜索到符合条件的产品！";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "没有搜索到符合条件的产品！", UguiMessageButtonStyle.Ok);
 
         }
         else
