@@ -294,8 +294,7 @@ public class ProductContent : MonoBehaviour
     {
         if (ProductId != string.Empty)
         {
-            string path = ContentData.MinPath;
-            ShareController.CreatShare(ProductShareUrl, path);
+            ShareController.CreatShare(ProductShareUrl, ContentData.MinPath);
         }
     }
 
