@@ -232,8 +232,7 @@ public abstract class PageListBase : MonoBehaviour, IBeginDragHandler, IDragHand
     public int GetIndexInItems(GameObject Item)
     {
         int slotIndex = GetChildIndex(Item, List);
-        int itemIndex = pageIndex == 1 ? slotIndex : ((pageIndex - 1) * pageItems) + slotIndex;
-        return itemIndex;
+        return pageIndex == 1 ? slotIndex : ((pageIndex - 1) * pageItems) + slotIndex;
 
     }
 
