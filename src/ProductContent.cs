@@ -79,35 +79,35 @@ public class ProductContent : MonoBehaviour
 
             // The main image button is named "product"; ChangeImage switches on these names, so
             // renaming a button breaks image selection.
-            GameObject ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
-            ButtonPrefab.name = "product";
-            ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "产品主图";
-            ButtonPrefab.transform.SetParent(ContentBtnList, false);
-            ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-            ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-            ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+            GameObject MainButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
+            MainButton.name = "product";
+            MainButton.transform.Find("Label").GetComponent<Text>().text = "产品主图";
+            MainButton.transform.SetParent(ContentBtnList, false);
+            MainButton.transform.localScale = new Vector3(1, 1, 1);
+            MainButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+            MainButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             for (int i = 0; i < ContentData.Xiaoguo.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
+                GameObject ImageButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
                 // Names are 1-based ("xiaoguo1" for index 0); ChangeImage subtracts 1 to get the
                 // list index back.
-                _ButtonPrefab.name = "xiaoguo" + (i + 1).ToString();
-                _ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "效果图" + (i + 1).ToString();
-                _ButtonPrefab.transform.SetParent(ContentBtnList, false);
-                _ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-                _ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-                _ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+                ImageButton.name = "xiaoguo" + (i + 1).ToString();
+                ImageButton.transform.Find("Label").GetComponent<Text>().text = "效果图" + (i + 1).ToString();
+                ImageButton.transform.SetParent(ContentBtnList, false);
+                ImageButton.transform.localScale = new Vector3(1, 1, 1);
+                ImageButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+                ImageButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             }
 
             for (int i = 0; i < ContentData.Peijian.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
-                _ButtonPrefab.name = "peijian" + (i + 1).ToString();
-                _ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "配件" + (i + 1).ToString();
-                _ButtonPrefab.transform.SetParent(ContentBtnList, false);
-                _ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-                _ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-                _ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+                GameObject ImageButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
+                ImageButton.name = "peijian" + (i + 1).ToString();
+                ImageButton.transform.Find("Label").GetComponent<Text>().text = "配件" + (i + 1).ToString();
+                ImageButton.transform.SetParent(ContentBtnList, false);
+                ImageButton.transform.localScale = new Vector3(1, 1, 1);
+                ImageButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+                ImageButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             }
             // Scrolling is only turned on when there are three or more buttons; two or fewer fit
             // without scrolling.
@@ -118,7 +118,7 @@ public class ProductContent : MonoBehaviour
 
             // Turning the main button on last fires ChangeImage, which loads the first image after
             // all handlers are attached.
-            ButtonPrefab.GetComponent<Toggle>().isOn = true;
+            MainButton.GetComponent<Toggle>().isOn = true;
         }
     }
 
@@ -244,10 +244,10 @@ public class ProductContent : MonoBehaviour
         ProductImages.Add(ContentData.BigPath);
         foreach (string key in GlobalClass.Products.Keys)
         {
-            var proDataTemp = GlobalClass.Products[key];
-            if (proDataTemp.ParentId == "N" + ContentData.Id)
+            var product = GlobalClass.Products[key];
+            if (product.ParentId == "N" + ContentData.Id)
             {
-                ProductImages.Add(proDataTemp.BigPath);
+                ProductImages.Add(product.BigPath);
             }
         }
     }
