@@ -414,15 +414,15 @@ public class ProductScenePage : PageListBase
                 else
                 {
                     //此条场景文件是否在下载队列中
-                    int num = DownSceneController.Init.ExiteId(SceneInfo.Scene_ID);
+                    int DownState = DownSceneController.Init.ExiteId(SceneInfo.Scene_ID);
                     //不在下载队列中
-                    if (num == -2)
+                    if (DownState == -2)
                     {
                         GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive(true);
                         GameObjectItems[i].transform.Find("Waiting").gameObject.SetActive(false);
                     }
                     //在Index为0的位置(此条场景文件正在下载)，
-                    else if (num == 0 || num == -1)
+                    else if (DownState == 0 || DownState == -1)
                     {
                         GameObjectItems[i].transform.Find("DownLoad").gameObject.SetActive(false);
                         GameObjectItems[i].transform.Find("Waiting").gameObject.SetActive(true);
