@@ -577,18 +577,18 @@ public class Product : MonoBehaviour
             XmlDocument Doc = new XmlDocument();
             Doc.LoadXml(NetworkObject.text);
             XmlNodeList Node = Doc.SelectSingleNode("note").ChildNodes;
-            ArrayList Products = new ArrayList();
+            ArrayList Favorites = new ArrayList();
             // The local favourites map is replaced with the server's list. The proid key is what
             // Collection_Click checks to prevent duplicates.
             ProductConllection.ConllectionList.Clear();
             foreach (XmlNode node in Node)
             {
-                Products.Add(new ProductFavoriteData(node.Attributes["id"].Value, node.Attributes["proid"].Value));
+                Favorites.Add(new ProductFavoriteData(node.Attributes["id"].Value, node.Attributes["proid"].Value));
                 // A proid repeated in the response would make Add throw and end the coroutine.
                 ProductConllection.ConllectionList.Add(node.Attributes["proid"].Value, node.Attributes["id"].Value);
             }
 
-            ProductConllection.ShowProductConllection(Products);
+            ProductConllection.ShowProductConllection(Favorites);
         }
         else
         {
