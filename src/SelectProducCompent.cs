@@ -206,10 +206,10 @@ public class SelectProducCompent : MonoBehaviour {
         if (PList.SelectProduts.Count > 0)
         {
             ArrayList products = new ArrayList();
-            foreach (DictionaryEntry pd in PList.SelectProduts)
+            foreach (DictionaryEntry entry in PList.SelectProduts)
             {
                 // The caller receives the keys of PList.SelectProduts, in the table's own order.
-                products.Add(pd.Key);
+                products.Add(entry.Key);
             }
             // The callback only runs when at least one product is selected. The window closes
             // after it returns.
