@@ -390,9 +390,7 @@ public class Product : MonoBehaviour
         
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "该系列暂无产品";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "该系列暂无产品", UguiMessageButtonStyle.Ok);
         }
     }
 
@@ -440,9 +438,7 @@ public class Product : MonoBehaviour
         yield return null;
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "该系列暂无产品";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "该系列暂无产品", UguiMessageButtonStyle.Ok);
         }
 
     }
@@ -542,9 +538,7 @@ public class Product : MonoBehaviour
         // When nothing matches, the current page is kept and only a notice is shown.
         if (products.Count == 0)
         {
-            string Title = "提示";
-            string Text = "没有搜索到符合条件的产品！";
-            UguiMessageBox.Show(Title, Text, UguiMessageButtonStyle.Ok);
+            UguiMessageBox.Show("提示", "没有搜索到符合条件的产品！", UguiMessageButtonStyle.Ok);
 
         }
         else
@@ -583,18 +577,18 @@ public class Product : MonoBehaviour
             XmlDocument Doc = new XmlDocument();
             Doc.LoadXml(NetworkObject.text);
             XmlNodeList Node = Doc.SelectSingleNode("note").ChildNodes;
-            ArrayList Products = new ArrayList();
+            ArrayList Favorites = new ArrayList();
             // The local favourites map is replaced with the server's list. The proid key is what
             // Collection_Click checks to prevent duplicates.
             ProductConllection.ConllectionList.Clear();
             foreach (XmlNode node in Node)
             {
-                Products.Add(new ProductFavoriteData(node.Attributes["id"].Value, node.Attributes["proid"].Value));
+                Favorites.Add(new ProductFavoriteData(node.Attributes["id"].Value, node.Attributes["proid"].Value));
                 // A proid repeated in the response would make Add throw and end the coroutine.
                 ProductConllection.ConllectionList.Add(node.Attributes["proid"].Value, node.Attributes["id"].Value);
             }
 
-            ProductConllection.ShowProductConllection(Products);
+            ProductConllection.ShowProductConllection(Favorites);
         }
         else
         {

@@ -33,17 +33,17 @@ public class ProductContent : MonoBehaviour
     /// </summary>
     public static void Show(string id, UnityAction _callBack)
     {
-        GameObject prefabs = Instantiate(Resources.Load("ProductContentCanvas")) as GameObject;
-        prefabs.GetComponent<ProductContent>().ProductId = id;
-        prefabs.GetComponent<ProductContent>().CallBack = _callBack;
+        GameObject panel = Instantiate(Resources.Load("ProductContentCanvas")) as GameObject;
+        panel.GetComponent<ProductContent>().ProductId = id;
+        panel.GetComponent<ProductContent>().CallBack = _callBack;
     }
     void Start()
     {
         PrintBtn.SetActive(false);
-        GameObject ProductImage = ContentObject.transform.Find("QrCodeImage").gameObject;
+        GameObject QrCodeImage = ContentObject.transform.Find("QrCodeImage").gameObject;
         // A long press on the QR image opens the share URL in the system browser; nothing happens
         // until ProductShareUrl is set.
-        ProductImage.GetComponent<UIEvent>().OnLongPress += this.OpenQRURL;
+        QrCodeImage.GetComponent<UIEvent>().OnLongPress += this.OpenQRURL;
         StartCoroutine(CreatProductContent(ProductId));
     }
     IEnumerator CreatProductContent(string id)
@@ -79,35 +79,35 @@ public class ProductContent : MonoBehaviour
 
             // The main image button is named "product"; ChangeImage switches on these names, so
             // renaming a button breaks image selection.
-            GameObject ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
-            ButtonPrefab.name = "product";
-            ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "产品主图";
-            ButtonPrefab.transform.SetParent(ContentBtnList, false);
-            ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-            ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-            ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+            GameObject MainButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
+            MainButton.name = "product";
+            MainButton.transform.Find("Label").GetComponent<Text>().text = "产品主图";
+            MainButton.transform.SetParent(ContentBtnList, false);
+            MainButton.transform.localScale = new Vector3(1, 1, 1);
+            MainButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+            MainButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             for (int i = 0; i < ContentData.Xiaoguo.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
+                GameObject ImageButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
                 // Names are 1-based ("xiaoguo1" for index 0); ChangeImage subtracts 1 to get the
                 // list index back.
-                _ButtonPrefab.name = "xiaoguo" + (i + 1).ToString();
-                _ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "效果图" + (i + 1).ToString();
-                _ButtonPrefab.transform.SetParent(ContentBtnList, false);
-                _ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-                _ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-                _ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+                ImageButton.name = "xiaoguo" + (i + 1).ToString();
+                ImageButton.transform.Find("Label").GetComponent<Text>().text = "效果图" + (i + 1).ToString();
+                ImageButton.transform.SetParent(ContentBtnList, false);
+                ImageButton.transform.localScale = new Vector3(1, 1, 1);
+                ImageButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+                ImageButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             }
 
             for (int i = 0; i < ContentData.Peijian.Count; i++)
             {
-                GameObject _ButtonPrefab = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn")) as GameObject;
-                _ButtonPrefab.name = "peijian" + (i + 1).ToString();
-                _ButtonPrefab.transform.Find("Label").GetComponent<Text>().text = "配件" + (i + 1).ToString();
-                _ButtonPrefab.transform.SetParent(ContentBtnList, false);
-                _ButtonPrefab.transform.localScale = new Vector3(1, 1, 1);
-                _ButtonPrefab.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
-                _ButtonPrefab.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
+                GameObject ImageButton = Instantiate(Resources.Load<GameObject>(@"Prefabs/ProductContentBtn"));
+                ImageButton.name = "peijian" + (i + 1).ToString();
+                ImageButton.transform.Find("Label").GetComponent<Text>().text = "配件" + (i + 1).ToString();
+                ImageButton.transform.SetParent(ContentBtnList, false);
+                ImageButton.transform.localScale = new Vector3(1, 1, 1);
+                ImageButton.GetComponent<Toggle>().group = ContentBtnList.GetComponent<ToggleGroup>();
+                ImageButton.GetComponent<ToggleValueChange>().ValueChange += ChangeImage;
             }
             // Scrolling is only turned on when there are three or more buttons; two or fewer fit
             // without scrolling.
@@ -118,7 +118,7 @@ public class ProductContent : MonoBehaviour
 
             // Turning the main button on last fires ChangeImage, which loads the first image after
             // all handlers are attached.
-            ButtonPrefab.GetComponent<Toggle>().isOn = true;
+            MainButton.GetComponent<Toggle>().isOn = true;
         }
     }
 
@@ -151,12 +151,12 @@ public class ProductContent : MonoBehaviour
         // exist; otherwise the current sprite is shown alone.
         if (ShowImageName == "product" && ProductImages.Count > 1)
         {
-            ArrayList al = new ArrayList();
+            ArrayList ImageList = new ArrayList();
             for (int i = 0; i < ProductImages.Count; i++)
             {
-                al.Add(new uguiShowImageList.ImageItem(TextString, ProductImages[i]));
+                ImageList.Add(new uguiShowImageList.ImageItem(TextString, ProductImages[i]));
             }
-            uguiShowImageList.Show(al);
+            uguiShowImageList.Show(ImageList);
         }
         else
         {
@@ -197,7 +197,7 @@ public class ProductContent : MonoBehaviour
                     {
                         // Gets the 1-based number from the name, for example "xiaoguo3" gives 3,
                         // which is index 2 in Xiaoguo.
-                        id = Tog.name.Replace("xiaoguo", string.Empty).ToString();
+                        id = Tog.name.Replace("xiaoguo", string.Empty);
 
                         Content.Find("ProductText").GetComponent<Text>().text =
                         "品名：" + ContentData.Name +
@@ -209,7 +209,7 @@ public class ProductContent : MonoBehaviour
                     }
                     else if (Tog.name.Contains("peijian"))
                     {
-                        id = Tog.name.Replace("peijian", string.Empty).ToString();
+                        id = Tog.name.Replace("peijian", string.Empty);
                         // For a peijian part, the model and size lines come from that part instead
                         // of the product.
                         Content.Find("ProductText").GetComponent<Text>().text = 
@@ -242,12 +242,12 @@ public class ProductContent : MonoBehaviour
     {
         ProductImages.Clear();
         ProductImages.Add(ContentData.BigPath);
-        foreach (string i in GlobalClass.Products.Keys)
+        foreach (string key in GlobalClass.Products.Keys)
         {
-            var proDataTemp = GlobalClass.Products[i];
-            if (proDataTemp.ParentId == "N" + ContentData.Id)
+            var product = GlobalClass.Products[key];
+            if (product.ParentId == "N" + ContentData.Id)
             {
-                ProductImages.Add(proDataTemp.BigPath);
+                ProductImages.Add(product.BigPath);
             }
         }
     }
@@ -266,9 +266,9 @@ public class ProductContent : MonoBehaviour
         // placeholder texture to the image's real size.
         try
         {
-            Texture2D xx = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            xx.LoadImage(System.IO.File.ReadAllBytes(GlobalClass.GetProduct_Path() + "/" + fileName));
-            return Sprite.Create(xx, new Rect(0, 0, xx.width, xx.height), new Vector2(0, 0));
+            Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            texture.LoadImage(System.IO.File.ReadAllBytes(GlobalClass.GetProduct_Path() + "/" + fileName));
+            return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
         }
         catch
         {
@@ -294,8 +294,7 @@ public class ProductContent : MonoBehaviour
     {
         if (ProductId != string.Empty)
         {
-            string path = ContentData.MinPath;
-            ShareController.CreatShare(ProductShareUrl, path);
+            ShareController.CreatShare(ProductShareUrl, ContentData.MinPath);
         }
     }
 
