@@ -603,9 +603,9 @@ public class LoadProduct:MonoBehaviour {
     /// <returns></returns>
     IEnumerator GetBigZDYHP(string name)
     {
-        if (UIController.UIObject.SelectedTool!=null)
+        if (UIController.UIObject.IsSelect!=null)
         {
-            UIController.UIObject.SelectedTool.isOn=false;
+            UIController.UIObject.IsSelect.isOn=false;
         }
         // Combinations always count as public products, so the bottom controls are restored to
         // their public state.
@@ -776,15 +776,15 @@ public class LoadProduct:MonoBehaviour {
     {
         if (Tog.isOn)
         {
-            if (UIController.UIObject.SelectedTool!=null)
+            if (UIController.UIObject.IsSelect!=null)
             {
-                UIController.UIObject.SelectedTool.isOn=false;
+                UIController.UIObject.IsSelect.isOn=false;
             }
             ProductType="public";
             IsPublic(true);
-            if (UIController.UIObject.SelectedTool!=null)
+            if (UIController.UIObject.IsSelect!=null)
             {
-                UIController.UIObject.SelectedTool.isOn=false;
+                UIController.UIObject.IsSelect.isOn=false;
             }
             // The name comparison uses the combination prefix, so a ZJBDX item matches only when
             // its file name contains "@". Only then is SelectTextureName updated.
@@ -1149,9 +1149,9 @@ public class LoadProduct:MonoBehaviour {
     /// <returns></returns>
     IEnumerator GetBigProduct(string id)
     {
-        if (UIController.UIObject.SelectedTool!=null)
+        if (UIController.UIObject.IsSelect!=null)
         {
-            UIController.UIObject.SelectedTool.isOn=false;
+            UIController.UIObject.IsSelect.isOn=false;
         }
         //如果选中产品和原来选中产品不相同
         if(TextureController.UserTexture.SelectTextureName!=id)

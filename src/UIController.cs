@@ -69,7 +69,7 @@ public class UIController : MonoBehaviour {
     public GameObject SetCreatWindows;
     public Toggle QuanjingBtn;   
     [System.NonSerialized]
-    public Toggle SelectedTool;
+    public Toggle IsSelect;
     public Image Logo;
     public GameObject UIWindow;
     public GameObject ShareBtn;
@@ -215,9 +215,9 @@ public class UIController : MonoBehaviour {
             // Leaving panorama switches that tool back on.
             if (Tog.isOn)
             {
-                if (SelectedTool!=null)
+                if (IsSelect!=null)
                 {
-                    SelectedTool.isOn = false;
+                    IsSelect.isOn = false;
                 }
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = true;
                 Tog.targetGraphic = Tog.transform.Find("Mark").GetComponent<Graphic>();
@@ -226,9 +226,9 @@ public class UIController : MonoBehaviour {
             }
             else
             {
-                if (SelectedTool != null)
+                if (IsSelect != null)
                 {
-                    SelectedTool.isOn = true;
+                    IsSelect.isOn = true;
                 }
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = false;
                 Tog.targetGraphic = Tog.transform.Find("BackGround").GetComponent<Graphic>();
@@ -1736,11 +1736,11 @@ public class UIController : MonoBehaviour {
 		{
             // The right-side tools are mutually exclusive. Switching one on turns the previous one
             // off and turns panorama off.
-            if (SelectedTool!=null && SelectedTool!=Tog)
+            if (IsSelect!=null && IsSelect!=Tog)
             {
-                SelectedTool.isOn = false;
+                IsSelect.isOn = false;
             }
-            SelectedTool = Tog;
+            IsSelect = Tog;
             QuanjingBtn.isOn = false;
 			Tog.transform.Find("Checkmark").gameObject.SetActive(true);
 			Tog.transform.Find("Background").gameObject.SetActive(false);
@@ -1757,11 +1757,11 @@ public class UIController : MonoBehaviour {
         }
 		else
 		{
-            // SelectedTool is cleared only when this toggle was the selected one. Panorama is turned
+            // IsSelect is cleared only when this toggle was the selected one. Panorama is turned
             // back on whenever a tool is switched off.
-            if (SelectedTool != null && SelectedTool == Tog)
+            if (IsSelect != null && IsSelect == Tog)
             {
-                SelectedTool = null;
+                IsSelect = null;
             }
             Tog.transform.Find("Background").gameObject.SetActive(true);
 			Tog.transform.Find("Checkmark").gameObject.SetActive(false);
